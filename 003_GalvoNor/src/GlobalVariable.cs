@@ -30,6 +30,7 @@ namespace GalvoNor
         public static int ReadyCommunicationFlag;
         public static int HandleUSBRemovedMessageFlag;
         public static SerialPort RS232 = new SerialPort();
+        public static IUsbDriver USB;
 
         public static string[] MessageString = new string[109];
         public static string MessageBoxTitle = string.Empty;
