@@ -59,6 +59,15 @@ namespace GalvoNor
             timerPoll = new Timer { Interval = 100 };
             timerPoll.Tick += timerPoll_Tick;
 
+            // Function forms: one menu item each, named as its language key.
+            // menuParameterList
+
+            // menuPrMode
+
+            // menuAutoGainTuning
+
+            // menuMotorResponse
+
             menuCommunication.DropDownItems.Add(menuOnline);
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFunction, menuCommunication, menuLanguage, menuServoType });
 
