@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
 using GalvoNor.Properties;
@@ -150,6 +152,36 @@ namespace GalvoNor
         private void menuOnline_Click(object sender, EventArgs e)
         {
             SetOnline(!Settings.Default.Online);
+        }
+
+        /// <summary>
+        /// The serial frame formats ModbusProtocol selects: data bits, parity, stop bits.
+        /// </summary>
+        internal static readonly string[] FrameFormats = { "7,N,2", "7,E,1", "7,O,1", "8,N,2", "8,E,1", "8,O,1" };
+
+        /// <summary>
+        /// Opens GlobalVariable.RS232 with the communication settings; false when it cannot be opened.
+        /// </summary>
+        internal static bool OpenRS232()
+        {
+            SerialPort port = GlobalVariable.RS232;
+            if (port.IsOpen)
+                port.Close();
+            string format = FrameFormats[Settings.Default.ModbusProtocol];
+            try
+            {
+                port.PortName = Settings.Default.ComPort;
+                port.BaudRate = Settings.Default.Boundrate;
+                port.DataBits = format[0] - '0';
+                port.Parity = format[2] == 'E' ? Parity.Even : format[2] == 'O' ? Parity.Odd : Parity.None;
+                port.StopBits = format[4] == '2' ? StopBits.Two : StopBits.One;
+                port.Open();
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is InvalidOperationException)
+            {
+                return false;
+            }
         }
 
         private void SetOnline(bool bOnline)
