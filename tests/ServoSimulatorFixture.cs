@@ -10,13 +10,15 @@ namespace GalvoNor.Tests
 {
     /// <summary>
     /// The drive for tests: two socat pty pairs and the servo simulator (stubs/ServoSimulator)
-    /// serving the far side of both. PortNames[0] is the serial port the program opens,
-    /// PortNames[1] the line for the USB stand-ins. Use it with [Collection(ServoSimulatorFixture.Collection)].
+    /// serving the far side of both (DrivePortNames). PortNames[0] is the serial port the program
+    /// opens, PortNames[1] the line for the USB stand-ins. Use it with
+    /// [Collection(ServoSimulatorFixture.Collection)].
     /// </summary>
     public sealed class ServoSimulatorFixture : IDisposable
     {
         public const string Collection = "Drive";
         public readonly string[] PortNames = new string[2];
+        public readonly string[] DrivePortNames = new string[2];
         private readonly string directory = Path.Combine(Path.GetTempPath(), "galvonor-" + Guid.NewGuid().ToString("N"));
         private readonly Process[] socats = new Process[2];
         private readonly StringBuilder log = new StringBuilder();
@@ -31,7 +33,8 @@ namespace GalvoNor.Tests
                 for (int i = 0; i < PortNames.Length; i++)
                 {
                     PortNames[i] = Path.Combine(directory, "program" + i);
-                    socats[i] = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={PortNames[i]} pty,raw,echo=0,link={directory}/drive{i}") { UseShellExecute = false });
+                    DrivePortNames[i] = Path.Combine(directory, "drive" + i);
+                    socats[i] = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={PortNames[i]} pty,raw,echo=0,link={DrivePortNames[i]}") { UseShellExecute = false });
                 }
                 waitFor(() => File.Exists(PortNames[0]) && File.Exists(PortNames[1]));
                 StartSimulator();
@@ -45,19 +48,20 @@ namespace GalvoNor.Tests
 
         public void StartSimulator()
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServoSimulator.exe")}\" --port {directory}/drive0 --port {directory}/drive1")
+            ProcessStartInfo info = new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServoSimulator.exe")}\" --port {DrivePortNames[0]} --port {DrivePortNames[1]}")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
+            int start = Log.Length;
             simulator = Process.Start(info);
             simulator.OutputDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
             simulator.ErrorDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
             simulator.BeginOutputReadLine();
             simulator.BeginErrorReadLine();
-            waitFor(() => Log.Contains("ready"));
+            waitFor(() => Log.Substring(start).Contains("ready"));
         }
 
         public void StopSimulator()

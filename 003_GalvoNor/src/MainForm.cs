@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
+using GalvoNor.Dialog;
 using GalvoNor.Properties;
 
 namespace GalvoNor
@@ -70,6 +71,7 @@ namespace GalvoNor
 
             // menuMotorResponse
 
+            menuCommunication.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { new CommunicationSettingsDialog().ShowDialog(this); }) { Name = "menuCommunicationSettings" });
             menuCommunication.DropDownItems.Add(menuOnline);
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFunction, menuCommunication, menuLanguage, menuServoType });
 
@@ -149,9 +151,25 @@ namespace GalvoNor
         #endregion
 
         #region Communication
+        /// <summary>
+        /// A saved online state opens the port again; if it cannot be opened the program starts
+        /// offline, without a message.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (Settings.Default.Online)
+                SetOnline(true);
+        }
+
         private void menuOnline_Click(object sender, EventArgs e)
         {
-            SetOnline(!Settings.Default.Online);
+            if (!SetOnline(!Settings.Default.Online))
+            {
+                StringBuilder sb = new StringBuilder(256);
+                GlobalVariable.GetPrivateProfileString("MainForm", "PortCannotBeOpened", "", sb, sb.Capacity, GlobalVariable.LanguageFilePath);
+                MessageBox.Show(sb + " " + Settings.Default.ComPort, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         /// <summary>
@@ -184,13 +202,26 @@ namespace GalvoNor
             }
         }
 
-        private void SetOnline(bool bOnline)
+        /// <summary>
+        /// Opens (or closes) the device of the communication settings, saves Settings.Online and
+        /// tells the children; false when the device cannot be opened (the program stays offline).
+        /// </summary>
+        internal bool SetOnline(bool bOnline)
         {
+            // USB (CommunicationDevice 1): opening GlobalVariable.USB comes with the USB issue.
+            bool opened = !bOnline || (Settings.Default.CommunicationDevice == 0 && OpenRS232());
+            if (!bOnline || !opened)
+            {
+                if (GlobalVariable.RS232.IsOpen)
+                    GlobalVariable.RS232.Close();
+                bOnline = false;
+            }
             Settings.Default.Online = bOnline;
             Settings.Default.Save();
             menuOnline.Checked = bOnline;
             foreach (Form child in MdiChildren)
                 (child as IFunctionForm)?.OnlineModeChanged(bOnline);
+            return opened;
         }
         #endregion
 
