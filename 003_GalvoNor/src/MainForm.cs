@@ -60,7 +60,7 @@ namespace GalvoNor
             timerPoll.Tick += timerPoll_Tick;
 
             // Function forms: one menu item each, named as its language key.
-            // menuParameterList
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.ParameterListForm()); }) { Name = "menuParameterList" });
 
             // menuPrMode
 

@@ -12,8 +12,6 @@ namespace GalvoNor.FunctionDlg
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Windows.Forms;
-    using TrcServo;
-    using TrcServoUsbDriver;
 
     internal partial class ParameterListForm : FunctionForm
     {
@@ -138,9 +136,9 @@ namespace GalvoNor.FunctionDlg
                 this.settingValuePanel.Visible = true;
             }
             this.settingValueTextBox.Focus();
-            // Bit values are replaced as a whole, so all text is selected. Other types put the
+            // Hex values are replaced as a whole, so all text is selected. Decimal values put the
             // caret at the end for appending.
-            if (this.settingValueTextBox.ParameterType == SetValueTextBox.ParameterTypes.Bit)
+            if (this.settingValueTextBox.ParameterType == NumericalType.Hexadecimal)
             {
                 this.settingValueTextBox.SelectionStart = 0;
                 this.settingValueTextBox.SelectionLength = this.settingValueTextBox.TextLength;
@@ -180,12 +178,12 @@ namespace GalvoNor.FunctionDlg
         }
 
         /// <summary>
-        /// Builds the help popup for the edited parameter. Bit parameters and an unassigned editor
-        /// show no help.
+        /// Builds the help popup for the edited parameter. Decimal parameters and an unassigned
+        /// editor show no help.
         /// </summary>
         private void UpdateSmallHelper()
         {
-            if (!this.settingValueTextBox.AssignParameter || (this.settingValueTextBox.ParameterType == SetValueTextBox.ParameterTypes.Bit))
+            if (!this.settingValueTextBox.AssignParameter || (this.settingValueTextBox.ParameterType == NumericalType.Decimalism))
             {
                 this.smallHelper.Message = "";
                 this.smallHelper.Visible = false;

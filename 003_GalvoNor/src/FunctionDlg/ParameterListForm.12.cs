@@ -5,9 +5,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using EUDockManager;
 using EUControl;
-using PopManager;
 
 namespace GalvoNor.FunctionDlg
 {

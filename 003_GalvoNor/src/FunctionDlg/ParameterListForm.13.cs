@@ -1,6 +1,5 @@
 namespace GalvoNor.FunctionDlg
 {
-    using SDAControl.Command;
     using GalvoNor;
     using System;
     using System.ComponentModel;
@@ -90,9 +89,9 @@ namespace GalvoNor.FunctionDlg
                                 // This empty string fills one string slot that a reader has to
                                 // consume before the first value.
                                 writer.Write("");
-                                for (int i = 0; i < base.NormalParameterGroupNumber; i++)
+                                for (int i = 0; i < NormalParameterGroupNumber; i++)
                                 {
-                                    for (int m = 0; m < base.ParameterNumbers[i]; m++)
+                                    for (int m = 0; m < this.ParameterNumbers[i]; m++)
                                     {
                                         // Values go out as stored text, without the "0x" prefix
                                         // the other formats add for hex parameters.
@@ -149,12 +148,12 @@ namespace GalvoNor.FunctionDlg
                                 }
                                 textWriter.WriteLine(indent + "===========================================================================================");
                                 textWriter.WriteLine();
-                                for (int k = 0; k < base.NormalParameterGroupNumber; k++)
+                                for (int k = 0; k < NormalParameterGroupNumber; k++)
                                 {
                                     // A heading line comes before every group, so each group reads
                                     // as its own table.
                                     textWriter.WriteLine(indent + "  [" + columnHeaders[0] + "]  [" + columnHeaders[1] + "]  [" + columnHeaders[2] + "]  [" + columnHeaders[3] + "]  [" + columnHeaders[4] + "]  [    " + columnHeaders[5] + "    ]  [" + columnHeaders[6] + "]");
-                                    for (int paramIndex = 0; paramIndex < base.ParameterNumbers[k]; paramIndex++)
+                                    for (int paramIndex = 0; paramIndex < this.ParameterNumbers[k]; paramIndex++)
                                     {
                                         string valueText;
                                         string defaultText;
@@ -186,13 +185,13 @@ namespace GalvoNor.FunctionDlg
                                             // and PadRight only pad and never truncate, so a
                                             // longer field pushes the later columns right. The two
                                             // language branches use different widths.
-                                            textWriter.WriteLine(indent + ("  " + base.ParameterGroupSymbols[k] + "-" + (paramIndex + 1).ToString("D2")).PadRight(7) + "  " + this.Symbols[k][paramIndex].PadRight(8) + "  " + valueText.PadLeft(7) + "  " + defaultText.PadLeft(9) + "  " + this.Units[k][paramIndex].PadRight(8) + "  " + rangeText.PadLeft(13) + "  " + this.Descriptions[k][paramIndex]);
+                                            textWriter.WriteLine(indent + ("  " + this.ParameterGroupSymbols[k] + "-" + (paramIndex + 1).ToString("D2")).PadRight(7) + "  " + this.Symbols[k][paramIndex].PadRight(8) + "  " + valueText.PadLeft(7) + "  " + defaultText.PadLeft(9) + "  " + this.Units[k][paramIndex].PadRight(8) + "  " + rangeText.PadLeft(13) + "  " + this.Descriptions[k][paramIndex]);
                                         }
                                         else
                                         {
                                             // The leading literal is the same five spaces as
                                             // indent.
-                                            textWriter.WriteLine("     " + ("  " + base.ParameterGroupSymbols[k] + "-" + (paramIndex + 1).ToString("D2")).PadRight(8) + "  " + this.Symbols[k][paramIndex].PadRight(6) + "  " + valueText.PadLeft(8) + "  " + defaultText.PadLeft(8) + "  " + this.Units[k][paramIndex].PadRight(8) + "  " + rangeText.PadLeft(12) + "  " + this.Descriptions[k][paramIndex]);
+                                            textWriter.WriteLine("     " + ("  " + this.ParameterGroupSymbols[k] + "-" + (paramIndex + 1).ToString("D2")).PadRight(8) + "  " + this.Symbols[k][paramIndex].PadRight(6) + "  " + valueText.PadLeft(8) + "  " + defaultText.PadLeft(8) + "  " + this.Units[k][paramIndex].PadRight(8) + "  " + rangeText.PadLeft(12) + "  " + this.Descriptions[k][paramIndex]);
                                         }
                                     }
                                     textWriter.WriteLine("");
@@ -289,7 +288,7 @@ namespace GalvoNor.FunctionDlg
                         }
                         // The sheet count comes from NormalParaGroNum_m for the current servo
                         // type, while ParameterNumbers[i] gives each sheet's row count.
-                        for (int i = 0; i < this.NormalParaGroNum_m[(int) GlobalVariable.ServoType]; i++)
+                        for (int i = 0; i < NormalParaGroNum_m[(int) GlobalVariable.ServoType]; i++)
                         {
                             object sheet = sheets[i];
                             values = new object[] { this.ParameterGroupSymbols[i] + "-XX" };
@@ -349,7 +348,7 @@ namespace GalvoNor.FunctionDlg
                             interior.GetType().InvokeMember("ColumnWidth", BindingFlags.SetProperty, null, interior, parameters);
                             Marshal.ReleaseComObject(interior);
                             interior = null;
-                            for (int k = 0; k < base.ParameterNumbers[i]; k++)
+                            for (int k = 0; k < this.ParameterNumbers[i]; k++)
                             {
                                 // For SDB, some group 0 and group 2 numbers are reserved. Their
                                 // row keeps only the label and the fixed reserved text in column
@@ -479,7 +478,7 @@ namespace GalvoNor.FunctionDlg
                                 return false;
                             }
                         }
-                        object headerSheet = sheets[this.NormalParaGroNum_m[(int) GlobalVariable.ServoType]];
+                        object headerSheet = sheets[NormalParaGroNum_m[(int) GlobalVariable.ServoType]];
                         values = new object[] { "Header Information" };
                         parameters = values;
                         headerSheet.GetType().InvokeMember("Name", BindingFlags.SetProperty, null, headerSheet, parameters);
@@ -755,7 +754,7 @@ namespace GalvoNor.FunctionDlg
                         {
                             rowCount -= 0x22;
                         }
-                        tables.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, tables, new object[] { range, rowCount + this.NormalParameterGroupNumber, 7, missing, missing });
+                        tables.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, tables, new object[] { range, rowCount + NormalParameterGroupNumber, 7, missing, missing });
                         Marshal.ReleaseComObject(range);
                         range = null;
                         Marshal.ReleaseComObject(bookmark);
@@ -819,7 +818,7 @@ namespace GalvoNor.FunctionDlg
                         // the next heading goes to row 5.
                         int headerRow = 1;
                         int currentRow = 0;
-                        for (int group = 0; group < base.NormalParameterGroupNumber; group++)
+                        for (int group = 0; group < NormalParameterGroupNumber; group++)
                         {
                             currentRow++;
                             for (int col = 1; col <= columnCount; col++)

@@ -529,10 +529,8 @@ namespace GalvoNor.FunctionDlg
 
             System.Drawing.Printing.PageSettings ps = PrintDocument.DefaultPageSettings;
             //format for most type of paper
-            ps.Margins.Left = 40;
-            ps.Margins.Right = 30;
-            ps.Margins.Top = 40;
-            ps.Margins.Bottom = 100;
+            // Set as a whole: under Mono reading Margins throws while no printer is installed.
+            ps.Margins = new Margins(40, 30, 40, 100);
         }
         public ParameterListForm()
             : this(true)

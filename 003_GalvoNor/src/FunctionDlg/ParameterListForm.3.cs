@@ -81,6 +81,8 @@ namespace GalvoNor.FunctionDlg
             Ranges = new string[TotalParameterGroupNumber][];
             Word = new string[TotalParameterGroupNumber][];
             parameterAttributeFlags = new BitArray[TotalParameterGroupNumber];
+            // This runs before the arrays below, which are sized from the group count it reads.
+            initializeParameterSettings();
             settingValues = new string[TotalParameterGroupNumber][];
             tempSettingValues = new string[TotalParameterGroupNumber][];
 
@@ -103,10 +105,6 @@ namespace GalvoNor.FunctionDlg
             // such as the group combo box, excelTable1, tabControl1 and the print dialogs.
             InitializeComponent();
             Add_cbGroup_Item();
-
-            // This runs before the sums and flag arrays below, which read ParameterNumbers and the
-            // group counts.
-            initializeParameterSettings();
 
             // This is the total count over the normal groups only. For example, if four groups are
             // normal it is 45 + 30 + 45 + 30 = 150.
@@ -387,27 +385,6 @@ namespace GalvoNor.FunctionDlg
             popManager.ZorderControl = 0;
             popManager.ZorderPopPanel = 1;
             #endregion
-        }
-
-        /// <summary>
-        /// A finished edit only hides the panel. The actual commit happens in
-        /// settingValuePanel_VisibleChanged, so every way of hiding the panel stores the value.
-        /// </summary>
-        void settingValueTextBox_ParameterChanged(object sender, EventArgs e)
-        {
-            settingValuePanel.Visible = false;
-        }
-
-        /// <summary>
-        /// This fires on both show and hide, so it is limited to the hide case. Otherwise opening
-        /// the editor would also commit a value.
-        /// </summary>
-        void settingValuePanel_VisibleChanged(object sender, EventArgs e)
-        {
-            if (settingValuePanel.Visible == false)
-            {
-                setEditingValue();
-            }
         }
     }
 }

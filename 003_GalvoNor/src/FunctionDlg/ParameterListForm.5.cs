@@ -26,6 +26,15 @@ namespace GalvoNor.FunctionDlg
             // capacity, and its length must be reset to zero after each read so the next value
             // starts empty.
             StringBuilder strBuilder = new StringBuilder(256);
+            // The labels, the check box, the buttons and the message tabs take their text from the
+            // key of their name.
+            foreach (Control control in new Control[] { label1, label2, ckSmallHelper, btnReadAllParameter, btnWriteSingleParameter,
+                btnWriteParameters, btnRefreshInitialValue, btnClose, tabPage1, tabPage2 })
+            {
+                GlobalVariable.GetPrivateProfileString("ParameterListForm", control.Name, "", strBuilder, strBuilder.Capacity, GlobalVariable.LanguageFilePath);
+                control.Text = strBuilder.ToString();
+                strBuilder.Remove(0, strBuilder.Length);
+            }
             foreach (ToolStripItem tsI in toolStrip1.Items)
             {
                 if (tsI.ToolTipText != null)

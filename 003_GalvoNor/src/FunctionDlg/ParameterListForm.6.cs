@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using Excel = Microsoft.Office.Interop.Excel;
-using Microsoft.Office.Interop.Word;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using GalvoNor.Properties;

@@ -10,14 +10,8 @@ using System.Windows.Forms;
 using SDAControl;
 using CustomPopManager;
 
-using TangentSolutions;
 
-using SDABus;
-using SDALanguage;
-using SDARegistryInformation;
-using EasyUseControl;
 
-using TrcServoUsbDriver;
 
 namespace GalvoNor.FunctionDlg {
     internal partial class ParameterListForm : FunctionForm {

@@ -5,9 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Threading;
 
-using TrcDriverCSharp;
 using SDAControl;
-using GalvoNor.Common;
 
 namespace GalvoNor.FunctionDlg
 {

@@ -85,7 +85,7 @@ namespace GalvoNor.FunctionDlg
         /// <summary>
         /// 打印文件。
         /// </summary>
-        private static PrintDocument PrintDocument;
+        private static PrintDocument PrintDocument = new PrintDocument();
 
         /// <summary>
         /// Jagged string array; each row may have its own length.
@@ -101,20 +101,20 @@ namespace GalvoNor.FunctionDlg
         /// <summary>
         /// Static like the other group-count fields, so its contents outlive any one form instance.
         /// </summary>
-        private static Int32[] NormalParaGroNum_m;
+        private static Int32[] NormalParaGroNum_m = { 4, 4, 6, 5 };
 
         /// <summary>
         /// 其他相关参数所包含的组数。
         /// </summary>
-        private static Int32[] OtherRelatedParaGroNum;
+        private static Int32[] OtherRelatedParaGroNum = { 9, 9, 12, 9 };
         /// <summary>
         /// 第1套隐藏参数第一组包含的参数数量。
         /// </summary>
-        private static Int32[] HideParaGroNum1_Matrix = null;
+        private static Int32[] HideParaGroNum1_Matrix = { 1, 1, 1, 1 };
         /// <summary>
         /// 第2套隐藏参数第一组包含的参数数量。
         /// </summary>
-        private static Int32[] HideParaGroNum2_Matrix;
+        private static Int32[] HideParaGroNum2_Matrix = { 3, 3, 1, 1 };
 
         /// <summary>
         /// 参数组总数。
@@ -177,9 +177,9 @@ namespace GalvoNor.FunctionDlg
         private string strRange;
 
         /// <summary>
-        /// strNotShlinFile = get_StringFromResource( "strNotShlinFile" )。
+        /// strNotCyvalorFile = get_StringFromResource( "strNotCyvalorFile" )。
         /// </summary>
-        private string strNotShlinFile;
+        private string strNotCyvalorFile;
 
         /// <summary>
         /// strReadEnd = get_StringFromResource( "strReadEnd" )。
@@ -459,14 +459,7 @@ namespace GalvoNor.FunctionDlg
         /// <summary>
         /// 通讯方式
         /// </summary>
-        CommunicationType communicationType = CommunicationType.USBCommunication;
-
-        /// <summary>
-        /// On .NET Framework every delegate type gets BeginInvoke/EndInvoke, so a call with this
-        /// signature can run off the UI thread. The Int32 argument is the index passed to the call,
-        /// and the Int32 result comes back from EndInvoke.
-        /// </summary>
-        private delegate Int32 ParameterCommunicationDelegate(Int32 index); // 一个委托
+        CommunicationType communicationType = CommunicationType.None;
 
         /// <summary>
         /// A BeginInvoke made through this field has to be finished with EndInvoke on this same
@@ -485,9 +478,9 @@ namespace GalvoNor.FunctionDlg
         /// </summary>
         private string errMsg;
 
-        private EventHandler eventHandler1;
-        private EventHandler eventHandler2;
-        private EventHandler eventHandler3;
+        private EventHandler w;
+        private EventHandler x;
+        private EventHandler y;
         #endregion
 
 

@@ -395,6 +395,10 @@ namespace GalvoNor.FunctionDlg
         /// 表示資料傳送的方式
         /// </summary>
         private enum CommunicationType { None, ReadAllParameter, WriteChangedParameter, WriteAllParameter, RefreshInitialValue, CompareParameter }
+        /// <summary>
+        /// The header rows of a saved file (infoHeader), in the order they are written; Num is their count.
+        /// </summary>
+        private enum eSubBookType { eP0, eP1, eP2, eP3, eP4, A, E, F, G, H, U, Num }
         #endregion
 
         #region 委派

@@ -78,6 +78,19 @@ namespace CustomPopManager
         public string AutoHideToopTipText { get; set; }
 
         /// <summary>
+        /// The hosted control's size; the pop panel takes its width.
+        /// </summary>
+        public Size ControlSize
+        {
+            get { return information.Control.Size; }
+            set
+            {
+                information.Control.Size = value;
+                popPanel.Width = value.Width;
+            }
+        }
+
+        /// <summary>
         /// The z-order index the hosted control takes inside the pop panel.
         /// </summary>
         public int ZorderControl { get; set; }
