@@ -64,7 +64,7 @@ namespace GalvoNor
 
             // menuPrMode
 
-            // menuAutoGainTuning
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.AutoGainTuningForm()); }) { Name = "menuAutoGainTuning" });
 
             // menuMotorResponse
 

@@ -42,6 +42,23 @@ namespace GalvoNor.FunctionDlg
         private EUControl.NumericalTextBox[] ntbComputeResults;
         private Label[] labDriverValues;
 
+        // Set by LanguageChanged.
+        private string TUNNING_MODE_MANUAL, TUNNING_MODE_AUTO, TUNNING_MODE_SEMI_AUTO;
+        private string SERVO_STATUS_ON, SERVO_STATUS_OFF;
+        private static readonly Color COLOR_TUNNING_MODE = Color.LightSkyBlue;
+        private static readonly Color COLOR_SERVO_STATUS = Color.LightGreen;
+        private static readonly Color COLOR_AUTO_MANUAL_SWITCH = Color.Khaki;
+        private static readonly Color COLOR_WRITE_BUTTON = Color.LightSalmon;
+        private static readonly Color COLOR_DISABLE = SystemColors.Control;
+        // SDA addresses (group << 8 | command), as in "; auto gain tuning" of the configuration files.
+        private const short ADDRESS_PA02 = 0x0302;
+        private const short ADDRESS_PA03 = 0x0303;
+        private const short ADDRESS_SERVO_STATUS = 0x0200;
+        private const short ADDRESS_PB06 = 0x0432;
+
+        private enum TunningModes { Manual, Auto, SemiAuto }
+        private enum ServoStatus { On, Off }
+
         #region Controls
         private System.ComponentModel.IContainer components;
         private GroupBox groupBox1;
@@ -328,6 +345,16 @@ namespace GalvoNor.FunctionDlg
             // Index 1 is the starting choice for rigid holding.
             cbRigidHolding.SelectedIndex = 1;
             startCommunicationDelegate = new MainForm.StartCommunicationDelegate(ReadDSPState);
+            // The poll reads PA02; while chkActivate is checked its value is applied.
+            GlobalVariable.MainForm.AddAsyncCommunication(this, startCommunicationDelegate, delegate(byte[] data)
+            {
+                short pa02 = BitConverter.ToInt16(data, 0);
+                if (chkActivate.Checked)
+                {
+                    initializeComboAutoManaulSwitch(pa02);
+                    updateWorkArea(pa02);
+                }
+            });
 
             // Index i here pairs with index i in labDriverValues, so both arrays must keep the
             // same order and length.
@@ -745,6 +772,29 @@ namespace GalvoNor.FunctionDlg
             }
         }              
         
+        /// <summary>
+        /// The background poll's read: PA02 as two bytes, -1 when the read failed.
+        /// </summary>
+        private byte[] ReadDSPState()
+        {
+            return BitConverter.GetBytes(getServoParameter(ADDRESS_PA02));
+        }
+
+        private void ConnectingFailed(string errMsg)
+        {
+            MessageBox.Show(this, errMsg, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
+        private void comboAutoManualSwitch_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // Clearing the items (LanguageChanged) leaves no selection: nothing to write.
+            if (comboAutoManualSwitch.SelectedIndex < 0)
+                return;
+            // Index 0, 1 and 2 write PA02 = 0, 2 and 3, the inverse of initializeComboAutoManaulSwitch.
+            setServoParameter(ADDRESS_PA02, (short)(comboAutoManualSwitch.SelectedIndex == 0 ? 0 : comboAutoManualSwitch.SelectedIndex + 1));
+            updateWorkArea(getServoParameter(ADDRESS_PA02));
+        }
+
         private void ntbBandwidth_Leave(object sender, EventArgs e)
         {
             // An empty bandwidth resets to 100.
