@@ -201,12 +201,12 @@ namespace GalvoNor.FunctionDlg
             this.panelWorkArea.Controls.AddRange(new Control[] { panelTop, panelCenter });
             this.groupBox2.Controls.AddRange(new Control[] { panelActivate, panelWorkArea });
 
-            this.panel28 = new Panel { Name = "panel28", BorderStyle = BorderStyle.FixedSingle, Location = new Point(650, 35), Size = new Size(365, 100) };
+            this.panel28 = new Panel { Name = "panel28", BorderStyle = BorderStyle.FixedSingle, Location = new Point(650, 35), Size = new Size(340, 100) };
             this.labPromptMsg = new Label { Name = "labPromptMsg", Dock = DockStyle.Fill, ForeColor = Color.Red };
             this.panel28.Controls.Add(labPromptMsg);
 
             this.Name = "AutoGainTuningForm";
-            this.ClientSize = new Size(1020, 647);
+            this.ClientSize = new Size(995, 647);
             this.Controls.AddRange(new Control[] { ckAutoDetect, panelAutoDetect, groupBox2, panel28, panelBase });
         }
 
