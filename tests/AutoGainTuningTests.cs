@@ -11,13 +11,20 @@ namespace GalvoNor.Tests
 {
     public class AutoGainTuningTests
     {
-        /// <summary>Opens the form from MainForm's function menu, as the program does.</summary>
-        internal static AutoGainTuningForm Open(MainForm mainForm)
+        /// <summary>Runs job on a MainForm and the form opened from its function menu, as the program does.</summary>
+        internal static void WithForm(Action<MainForm, AutoGainTuningForm> job)
         {
-            mainForm.Show();
-            ToolStripMenuItem menuFunction = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"];
-            menuFunction.DropDownItems["menuAutoGainTuning"].PerformClick();
-            return mainForm.MdiChildren.OfType<AutoGainTuningForm>().Single();
+            using (MainForm mainForm = new MainForm())
+            {
+                mainForm.Show();
+                Menu(mainForm, "menuFunction").DropDownItems["menuAutoGainTuning"].PerformClick();
+                job(mainForm, mainForm.MdiChildren.OfType<AutoGainTuningForm>().Single());
+            }
+        }
+
+        internal static ToolStripMenuItem Menu(MainForm mainForm, string name)
+        {
+            return (ToolStripMenuItem)mainForm.MainMenuStrip.Items[name];
         }
 
         internal static T Find<T>(Form form, string name) where T : Control
@@ -62,9 +69,8 @@ namespace GalvoNor.Tests
             GlobalVariable.ServoType = ServoTypes.SDA;
             try
             {
-                using (MainForm mainForm = new MainForm())
+                WithForm((mainForm, form) =>
                 {
-                    AutoGainTuningForm form = Open(mainForm);
                     TextBox bandwidth = Find<TextBox>(form, "ntbBandwidth");
                     TextBox inertiaRatio = Find<TextBox>(form, "ftbInertiaRatio");
                     foreach (string[] entry in new[] { new[] { "", "100" }, new[] { "007", "7" } })
@@ -87,7 +93,7 @@ namespace GalvoNor.Tests
                     Assert.Equal("abc", inertiaRatio.Text);
                     Application.DoEvents();
                     Assert.Same(inertiaRatio, form.ActiveControl);
-                }
+                });
             }
             finally
             {
@@ -101,10 +107,9 @@ namespace GalvoNor.Tests
             string saved = Settings.Default.CurrentLanguage;
             try
             {
-                using (MainForm mainForm = new MainForm())
+                WithForm((mainForm, form) =>
                 {
-                    AutoGainTuningForm form = Open(mainForm);
-                    ToolStripMenuItem menuLanguage = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuLanguage"];
+                    ToolStripMenuItem menuLanguage = Menu(mainForm, "menuLanguage");
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
                     Assert.Equal("Auto gain tuning", form.Text);
                     Assert.Equal("Auto notch", Find<Label>(form, "lab_AutonotchTitle").Text);
@@ -117,7 +122,7 @@ namespace GalvoNor.Tests
                     Assert.Equal("自動增益調整", form.Text);
                     Assert.Equal("啟動伺服", Find<Button>(form, "btnServoOn").Text);
                     Assert.Equal(new[] { "手動", "自動", "半自動" }, Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());
-                }
+                });
             }
             finally
             {
@@ -132,10 +137,9 @@ namespace GalvoNor.Tests
             bool saved = Settings.Default.Online;
             try
             {
-                using (MainForm mainForm = new MainForm())
+                WithForm((mainForm, form) =>
                 {
-                    AutoGainTuningForm form = Open(mainForm);
-                    ToolStripMenuItem menuCommunication = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuCommunication"];
+                    ToolStripMenuItem menuCommunication = Menu(mainForm, "menuCommunication");
                     string[] names = { "ckAutoDetect", "btnWriteToDriver_Gain", "btnWriteToDriver_Notch", "btnUpload" };
                     if (!Settings.Default.Online)
                         menuCommunication.DropDownItems["menuOnline"].PerformClick();
@@ -143,7 +147,7 @@ namespace GalvoNor.Tests
                     menuCommunication.DropDownItems["menuOnline"].PerformClick();
                     Assert.False(Settings.Default.Online);
                     Assert.All(names, name => Assert.False(Find<Control>(form, name).Enabled, name));
-                }
+                });
             }
             finally
             {
