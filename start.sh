@@ -15,7 +15,7 @@ mkdir -p "$run"
 rm -f "$run/tty" "$run/drive" "$run/simulator.in"
 mkfifo "$run/simulator.in"
 pids=()
-trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
+trap 'kill "${pids[@]}" 2>/dev/null; rm -f "$run/simulator.in"' EXIT
 socat pty,raw,echo=0,link="$run/tty" pty,raw,echo=0,link="$run/drive" &
 pids+=($!)
 for _ in $(seq 50); do [ -e "$run/tty" ] && [ -e "$run/drive" ] && break; sleep 0.1; done

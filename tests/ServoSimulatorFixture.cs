@@ -57,8 +57,8 @@ namespace GalvoNor.Tests
             };
             int start = Log.Length;
             simulator = Process.Start(info);
-            simulator.OutputDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
-            simulator.ErrorDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
+            simulator.OutputDataReceived += (sender, e) => { lock (log) if (e.Data != null) log.AppendLine(e.Data); };
+            simulator.ErrorDataReceived += (sender, e) => { lock (log) if (e.Data != null) log.AppendLine(e.Data); };
             simulator.BeginOutputReadLine();
             simulator.BeginErrorReadLine();
             waitFor(() => Log.Substring(start).Contains("ready"));
