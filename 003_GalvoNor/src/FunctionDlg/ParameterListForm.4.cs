@@ -113,7 +113,9 @@ namespace GalvoNor.FunctionDlg
             SizeF   titleSize;
             using (Font titleFont = new Font("Arial", 12F, FontStyle.Bold),
                         lineFont  = new Font("Arial", 10F))
-            using (StringFormat sf = new StringFormat())
+            // NoClip: for a printer, libgdiplus measures the text larger than its cell and would
+            // leave the cell empty.
+            using (StringFormat sf = new StringFormat(StringFormatFlags.NoClip))
             {
                 // Only the first page carries the large series title; later pages start directly
                 // with the rule line and column headers.
@@ -181,7 +183,7 @@ namespace GalvoNor.FunctionDlg
                 StringFormat[]  stringFormat = new StringFormat[columnRectangles.Length];
                 for (int i = 0; i < stringFormat.Length; i++)
                 {
-                    stringFormat[i] = new StringFormat();
+                    stringFormat[i] = new StringFormat(StringFormatFlags.NoClip);
                 }
                 stringFormat[0].Alignment = StringAlignment.Near;   stringFormat[0].LineAlignment = StringAlignment.Center;   // Parameter
                 stringFormat[1].Alignment = StringAlignment.Center; stringFormat[1].LineAlignment = StringAlignment.Center;   // Symbol

@@ -159,6 +159,9 @@ namespace GalvoNor.FunctionDlg {
                     }
                 }
                 try {
+                    // Mono's preview leaves its own controller on the document; a direct print
+                    // sets the printer's back.
+                    PrintDocument.PrintController = new StandardPrintController();
                     PrintDocument.Print();
                 } catch (Exception exception) {
                     MessageBox.Show(this, exception.Message, GlobalVariable.MessageBoxTitle,
@@ -190,6 +193,9 @@ namespace GalvoNor.FunctionDlg {
                     }
                 }
                 try {
+                    // Mono's preview leaves its own controller on the document; a direct print
+                    // sets the printer's back.
+                    PrintDocument.PrintController = new StandardPrintController();
                     PrintDocument.Print();
                 } catch (Exception exception) {
                     MessageBox.Show(this, exception.Message, GlobalVariable.MessageBoxTitle,

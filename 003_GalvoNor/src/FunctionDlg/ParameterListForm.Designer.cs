@@ -186,6 +186,8 @@ namespace GalvoNor.FunctionDlg
             this.tabPage2.Controls.Add(this.tbCompareMessage);
             this.tabControl1.Name = "tabControl1";
             this.tabControl1.DrawMode = TabDrawMode.OwnerDrawFixed;
+            this.tabControl1.SizeMode = TabSizeMode.Fixed;
+            this.tabControl1.ItemSize = new Size(110, 22);
             this.tabControl1.ShowToolTips = true;
             this.tabControl1.Size = new Size(375, 250);
             this.tabControl1.Controls.Add(this.tabPage1);
