@@ -1,20 +1,20 @@
-using System.ComponentModel;
 using System.Configuration;
 
-namespace GalvoNor.Properties
-{
-    internal sealed partial class Settings
-    {
+namespace GalvoNor.Properties {
+    
+    internal sealed partial class Settings {
+        
         /// <summary>
-        /// Mono's settings provider writes every setting still at its default as an empty value,
-        /// which the next start then reads back instead of the default; assigning each setting
-        /// its own value before the save has them all written as they are.
+        /// Mono saves a user setting that was not changed as an empty value, which the next start
+        /// cannot parse; setting each one to itself first keeps its value.
         /// </summary>
-        protected override void OnSettingsSaving(object sender, CancelEventArgs e)
-        {
-            foreach (SettingsProperty property in Properties)
-                this[property.Name] = this[property.Name];
-            base.OnSettingsSaving(sender, e);
+        public override void Save() {
+            foreach (SettingsProperty property in this.Properties) {
+                if (property.Attributes[typeof(UserScopedSettingAttribute)] != null) {
+                    this[property.Name] = this[property.Name];
+                }
+            }
+            base.Save();
         }
     }
 }
