@@ -22,6 +22,11 @@ for _ in $(seq 50); do [ -e "$run/tty" ] && [ -e "$run/drive" ] && break; sleep 
 # Opened read-write, the FIFO never ends, so writers may come and go.
 mono stubs/ServoSimulator/bin/Debug/net48/ServoSimulator.exe --port "$run/drive" "$@" <>"$run/simulator.in" >"$run/simulator.log" 2>&1 &
 pids+=($!)
+# Printing goes to a PDF queue (cups-pdf) where CUPS is installed; the PDFs land in ~/PDF.
+if command -v cupsd >/dev/null; then
+    lpstat -r 2>/dev/null | grep -q "is running" || cupsd || true
+    lpstat -p PDF >/dev/null 2>&1 || { lpadmin -p PDF -v cups-pdf:/ -E -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd 2>/dev/null && lpadmin -d PDF; } || true
+fi
 echo "Port for the communication settings: $run/tty"
 echo "Simulator log: $run/simulator.log; set a register: echo 'set 0200 0001' > $run/simulator.in"
 MONO_IOMAP=all LD_PRELOAD="$PWD/bin/Debug/net48/libptyserial.so" mono bin/Debug/net48/GalvoNor.exe
