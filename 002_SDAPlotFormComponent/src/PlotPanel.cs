@@ -3,7 +3,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 using SDAInterface;
-using EUClass.Forms;
 
 namespace SDAPlotForm.Component
 {

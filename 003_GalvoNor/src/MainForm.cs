@@ -66,7 +66,7 @@ namespace GalvoNor
 
             // menuAutoGainTuning
 
-            // menuMotorResponse
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.MotorResponseSingleForm()); }) { Name = "menuMotorResponse" });
 
             menuCommunication.DropDownItems.Add(menuOnline);
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFunction, menuCommunication, menuLanguage, menuServoType });

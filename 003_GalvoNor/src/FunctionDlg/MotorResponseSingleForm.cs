@@ -4,8 +4,6 @@ using System.Threading;
 using System.Text;
 using System.Drawing;
 
-using GalvoNor.Controls;
-
 namespace GalvoNor.FunctionDlg
 {
 	/// <summary>
@@ -243,7 +241,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labColor4.Location = new System.Drawing.Point(3, 37);
 			this.labColor4.Name = "labColor4";
-			this.labColor4.Size = new System.Drawing.Size(77, 11);
+			this.labColor4.Size = new System.Drawing.Size(77, 20);
 			this.labColor4.TabIndex = 2;
 			this.labColor4.Tag = "SeriesColor";
 			this.labColor4.Text = "線條顏色:";
@@ -253,7 +251,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labItem4.Location = new System.Drawing.Point(3, 11);
 			this.labItem4.Name = "labItem4";
-			this.labItem4.Size = new System.Drawing.Size(77, 17);
+			this.labItem4.Size = new System.Drawing.Size(77, 20);
 			this.labItem4.TabIndex = 0;
 			this.labItem4.Tag = "RetrieveItem";
 			this.labItem4.Text = "擷取項目:";
@@ -312,7 +310,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labColor3.Location = new System.Drawing.Point(3, 37);
 			this.labColor3.Name = "labColor3";
-			this.labColor3.Size = new System.Drawing.Size(77, 11);
+			this.labColor3.Size = new System.Drawing.Size(77, 20);
 			this.labColor3.TabIndex = 2;
 			this.labColor3.Tag = "SeriesColor";
 			this.labColor3.Text = "線條顏色:";
@@ -322,7 +320,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labItem3.Location = new System.Drawing.Point(3, 11);
 			this.labItem3.Name = "labItem3";
-			this.labItem3.Size = new System.Drawing.Size(77, 17);
+			this.labItem3.Size = new System.Drawing.Size(77, 20);
 			this.labItem3.TabIndex = 0;
 			this.labItem3.Tag = "RetrieveItem";
 			this.labItem3.Text = "擷取項目:";
@@ -369,7 +367,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labColor2.Location = new System.Drawing.Point(3, 37);
 			this.labColor2.Name = "labColor2";
-			this.labColor2.Size = new System.Drawing.Size(77, 11);
+			this.labColor2.Size = new System.Drawing.Size(77, 20);
 			this.labColor2.TabIndex = 2;
 			this.labColor2.Tag = "SeriesColor";
 			this.labColor2.Text = "線條顏色:";
@@ -379,7 +377,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labItem2.Location = new System.Drawing.Point(3, 11);
 			this.labItem2.Name = "labItem2";
-			this.labItem2.Size = new System.Drawing.Size(77, 17);
+			this.labItem2.Size = new System.Drawing.Size(77, 20);
 			this.labItem2.TabIndex = 0;
 			this.labItem2.Tag = "RetrieveItem";
 			this.labItem2.Text = "擷取項目:";
@@ -610,7 +608,7 @@ namespace GalvoNor.FunctionDlg
 			//
 			this.labItem1.Location = new System.Drawing.Point(3, 12);
 			this.labItem1.Name = "labItem1";
-			this.labItem1.Size = new System.Drawing.Size(77, 17);
+			this.labItem1.Size = new System.Drawing.Size(77, 20);
 			this.labItem1.TabIndex = 0;
 			this.labItem1.Tag = "RetrieveItem";
 			this.labItem1.Text = "擷取項目:";
@@ -888,7 +886,7 @@ namespace GalvoNor.FunctionDlg
 			btnStart.Image = bmpStartPop;
 
 			bBtnStopPush = true;
-			btnStop.Image = bmpStartPush;
+			btnStop.Image = bmpStopPush;
 
 			// 終止命令對話直
 			if (asyncResult != null)
@@ -1081,7 +1079,7 @@ namespace GalvoNor.FunctionDlg
                             {
                                 // With merge turned on, every selected channel shares the first
                                 // chart. Otherwise each channel gets its own chart.
-                                if (ckMergeChannel.Checked == true && Di == 0)
+                                if (ckMergeChannel.Checked == true && figure.Charts.Count == 0)
                                 {
                                     figure.Charts.Add(chart);
                                 }

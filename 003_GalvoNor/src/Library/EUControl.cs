@@ -54,7 +54,12 @@ namespace EUControl
         {
             base.OnCreateControl();
             if (SelectedIndex < 0)
+            {
+                // A colour set in the designer joins the list, so it stays the chosen colour.
+                if (BackColor != SystemColors.Window && !Items.Contains(BackColor))
+                    Items.Add(BackColor);
                 SelectedItem = Items.Contains(BackColor) ? (object)BackColor : Items[0];
+            }
         }
 
         protected override void OnSelectedIndexChanged(EventArgs e)
