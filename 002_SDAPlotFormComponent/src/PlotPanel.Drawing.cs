@@ -110,10 +110,20 @@ namespace SDAPlotForm.Component
                 xMax = yMax = 1;
             }
 
-            double xStep, yStep;
+            // The X axis spans the data exactly (the ticks fall inside it); the Y axis widens to
+            // whole ticks.
+            double xFirst = xMin, xLast = xMax, xStep, yStep;
 
-            niceScale(ref xMin, ref xMax, out xStep);
+            niceScale(ref xFirst, ref xLast, out xStep);
             niceScale(ref yMin, ref yMax, out yStep);
+
+            if (xMax - xMin < 1e-12)
+            {
+                xMin = xFirst;
+                xMax = xLast;
+            }
+
+            xFirst = Math.Ceiling(xMin / xStep - 1e-9) * xStep;
 
             g.FillRectangle(Brushes.White, plot);
 
@@ -125,9 +135,9 @@ namespace SDAPlotForm.Component
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Near;
 
-                for (int i = 0; xMin + i * xStep <= xMax + xStep * 1e-6; i++)
+                for (int i = 0; xFirst + i * xStep <= xMax + xStep * 1e-6; i++)
                 {
-                    double value = xMin + i * xStep;
+                    double value = xFirst + i * xStep;
                     float x = plot.Left + (float)((value - xMin) / (xMax - xMin) * plot.Width);
 
                     g.DrawLine(gridPen, x, plot.Top, x, plot.Bottom);
@@ -201,12 +211,15 @@ namespace SDAPlotForm.Component
 
             using (Font font = chart.LegendFontProperty.Font)
             {
-                float rowHeight = g.MeasureString("Xy", font).Height;
+                float rowHeight = 0;
                 float textWidth = 0;
 
                 foreach (Series series in chart.SeriesList)
                 {
-                    textWidth = Math.Max(textWidth, g.MeasureString(series.LineName, font).Width);
+                    SizeF size = g.MeasureString(series.LineName + "Xy", font);
+
+                    rowHeight = Math.Max(rowHeight, size.Height);
+                    textWidth = Math.Max(textWidth, size.Width);
                 }
 
                 RectangleF box = new RectangleF(plot.Right - textWidth - 38, plot.Top + 4, textWidth + 32, rowHeight * chart.SeriesList.Count + 6);
