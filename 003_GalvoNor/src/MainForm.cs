@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
+using GalvoNor.Dialog;
 using GalvoNor.Properties;
 
 namespace GalvoNor
@@ -60,7 +63,7 @@ namespace GalvoNor
             timerPoll.Tick += timerPoll_Tick;
 
             // Function forms: one menu item each, named as its language key.
-            // menuParameterList
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.ParameterListForm()); }) { Name = "menuParameterList" });
 
             // menuPrMode
 
@@ -68,6 +71,7 @@ namespace GalvoNor
 
             menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.MotorResponseSingleForm()); }) { Name = "menuMotorResponse" });
 
+            menuCommunication.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { new CommunicationSettingsDialog().ShowDialog(this); }) { Name = "menuCommunicationSettings" });
             menuCommunication.DropDownItems.Add(menuOnline);
             menuStrip1.Items.AddRange(new ToolStripItem[] { menuFunction, menuCommunication, menuLanguage, menuServoType });
 
@@ -147,18 +151,77 @@ namespace GalvoNor
         #endregion
 
         #region Communication
-        private void menuOnline_Click(object sender, EventArgs e)
+        /// <summary>
+        /// A saved online state opens the port again; if it cannot be opened the program starts
+        /// offline, without a message.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
         {
-            SetOnline(!Settings.Default.Online);
+            base.OnShown(e);
+            if (Settings.Default.Online)
+                SetOnline(true);
         }
 
-        private void SetOnline(bool bOnline)
+        private void menuOnline_Click(object sender, EventArgs e)
         {
+            if (!SetOnline(!Settings.Default.Online))
+            {
+                StringBuilder sb = new StringBuilder(256);
+                GlobalVariable.GetPrivateProfileString("MainForm", "PortCannotBeOpened", "", sb, sb.Capacity, GlobalVariable.LanguageFilePath);
+                MessageBox.Show(sb + " " + Settings.Default.ComPort, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        /// <summary>
+        /// The serial frame formats ModbusProtocol selects: data bits, parity, stop bits.
+        /// </summary>
+        internal static readonly string[] FrameFormats = { "7,N,2", "7,E,1", "7,O,1", "8,N,2", "8,E,1", "8,O,1" };
+
+        /// <summary>
+        /// Opens GlobalVariable.RS232 with the communication settings; false when it cannot be opened.
+        /// </summary>
+        internal static bool OpenRS232()
+        {
+            SerialPort port = GlobalVariable.RS232;
+            if (port.IsOpen)
+                port.Close();
+            string format = FrameFormats[Settings.Default.ModbusProtocol];
+            try
+            {
+                port.PortName = Settings.Default.ComPort;
+                port.BaudRate = Settings.Default.Boundrate;
+                port.DataBits = format[0] - '0';
+                port.Parity = format[2] == 'E' ? Parity.Even : format[2] == 'O' ? Parity.Odd : Parity.None;
+                port.StopBits = format[4] == '2' ? StopBits.Two : StopBits.One;
+                port.Open();
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is InvalidOperationException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Opens (or closes) the device of the communication settings, saves Settings.Online and
+        /// tells the children; false when the device cannot be opened (the program stays offline).
+        /// </summary>
+        internal bool SetOnline(bool bOnline)
+        {
+            // USB (CommunicationDevice 1): opening GlobalVariable.USB comes with the USB issue.
+            bool opened = !bOnline || (Settings.Default.CommunicationDevice == 0 && OpenRS232());
+            if (!bOnline || !opened)
+            {
+                if (GlobalVariable.RS232.IsOpen)
+                    GlobalVariable.RS232.Close();
+                bOnline = false;
+            }
             Settings.Default.Online = bOnline;
             Settings.Default.Save();
             menuOnline.Checked = bOnline;
             foreach (Form child in MdiChildren)
                 (child as IFunctionForm)?.OnlineModeChanged(bOnline);
+            return opened;
         }
         #endregion
 
