@@ -117,9 +117,10 @@ namespace ServoSimulator
                     byte[] reply = new byte[2 + 2 * count];
                     reply[0] = pdu[0];
                     reply[1] = (byte)(2 * count);
+                    ushort[] words = drive.Read(address, count);
                     for (int i = 0; i < count; i++)
                     {
-                        ushort word = drive.Get(address + i);
+                        ushort word = words[i];
                         reply[2 + 2 * i] = (byte)(word >> 8);
                         reply[3 + 2 * i] = (byte)word;
                     }

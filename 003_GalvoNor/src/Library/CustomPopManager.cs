@@ -31,6 +31,7 @@ namespace CustomPopManager
         private readonly Panel popPanel = new Panel();
         private readonly Label title = new Label();
         private readonly Button hideButton = new Button();
+        private readonly Button showButton = new Button();
         private readonly ToolTip toolTip = new ToolTip();
 
         public PopManager(PopManagerInformation information)
@@ -60,13 +61,25 @@ namespace CustomPopManager
             popPanel.Controls.Add(title);
             popPanel.Visible = false;
             information.Owner.Controls.Add(popPanel);
+
+            // While the panel is hidden, a strip at the owner's right edge brings it back.
+            showButton.Text = "\u00AB";
+            showButton.Dock = DockStyle.Right;
+            showButton.Width = 22;
+            showButton.Visible = false;
+            showButton.Click += delegate { Show(); };
+            information.Owner.Controls.Add(showButton);
             Text = information.Text;
         }
 
         public string Text
         {
             get { return title.Text; }
-            set { title.Text = value; }
+            set
+            {
+                title.Text = value;
+                toolTip.SetToolTip(showButton, value);
+            }
         }
 
         public string HideToopTipText
@@ -105,11 +118,13 @@ namespace CustomPopManager
             popPanel.Controls.SetChildIndex(information.Control, Math.Min(ZorderControl, popPanel.Controls.Count - 1));
             information.Owner.Controls.SetChildIndex(popPanel, Math.Min(ZorderPopPanel, information.Owner.Controls.Count - 1));
             popPanel.Visible = true;
+            showButton.Visible = false;
         }
 
         public void Hide()
         {
             popPanel.Visible = false;
+            showButton.Visible = true;
         }
     }
 }
