@@ -1,0 +1,318 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using GalvoNor.FunctionDlg;
+using GalvoNor.Properties;
+using SDAClass;
+using SDAPlotForm;
+using SDAPlotForm.Component;
+using Xunit;
+
+namespace GalvoNor.Tests
+{
+    [Collection(ServoSimulatorFixture.Collection)]
+    public class MotorResponseTests
+    {
+        private readonly ServoSimulatorFixture drive;
+
+        public MotorResponseTests(ServoSimulatorFixture drive)
+        {
+            this.drive = drive;
+            drive.Online(0);
+            GlobalVariable.ServoType = ServoTypes.SDH;
+            Settings.Default.Online = true;
+            Settings.Default.CurrentLanguage = "zh-TW";
+            GlobalVariable.LoadLanguage();
+        }
+
+        /// <summary>The main window with the form opened from its menu, as the program does.</summary>
+        private static MainForm open(out MotorResponseSingleForm form)
+        {
+            MainForm mainForm = new MainForm();
+            mainForm.Show();
+            ((ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"]).DropDownItems["menuMotorResponse"].PerformClick();
+            form = mainForm.MdiChildren.OfType<MotorResponseSingleForm>().Single();
+            return mainForm;
+        }
+
+        private static T find<T>(Control form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        private static TabControl tabs(Control form)
+        {
+            return find<TabControl>(form, "tabStrip1");
+        }
+
+        private static Figure figure(Control form, int tab)
+        {
+            return ((PlotPanel)tabs(form).TabPages[tab].Tag).Figure;
+        }
+
+        private static void pump(Func<bool> condition, int milliseconds = 20000)
+        {
+            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds && !condition();)
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+        }
+
+        /// <summary>
+        /// Runs action and pumps until a message box shows; closes it and returns its text (null:
+        /// none within milliseconds).
+        /// </summary>
+        private static string closeMessageBox(Action action, int milliseconds = 1000)
+        {
+            string text = null;
+            using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                closer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                        box.Close();
+                    }
+                };
+                closer.Start();
+                action();
+                pump(() => text != null, milliseconds);
+            }
+            return text;
+        }
+
+        /// <summary>The samples the drive serves for a channel, read as the form reads them.</summary>
+        private static int[] served(int channel, int length)
+        {
+            byte[] select = Encoding.ASCII.GetBytes("000" + channel);
+            Assert.True(Communication.PCtoDSP(5, 0x14, ref select, 0, 4, out string errMsg), errMsg);
+            int[] samples = new int[length];
+            for (int block = 0; block * 14 < length; block++)
+            {
+                byte[] data = new byte[Math.Min(14, length - block * 14) * 8];
+                Assert.True(Communication.DSPtoPC(2, 0xA1 + block, ref data, 0, data.Length, out errMsg), errMsg);
+                for (int i = 0; i < data.Length / 8; i++)
+                {
+                    string text = Encoding.ASCII.GetString(data, i * 8, 8);
+                    samples[block * 14 + i] = int.Parse(text.Substring(4, 4) + text.Substring(0, 4), NumberStyles.HexNumber);
+                }
+            }
+            return samples;
+        }
+
+        private static void assertSeries(Series series, int channel, double timeStep, double scale)
+        {
+            int[] raw = served(channel, series.Points.Length);
+            Assert.Contains(raw, value => value != 0);
+            for (int i = 0; i < raw.Length; i++)
+            {
+                Assert.Equal(i * timeStep, series.Points[i].X, 9);
+                Assert.Equal(raw[i] * scale, series.Points[i].Y, 9);
+            }
+        }
+
+        // Two channels in bands, then three merged on an edge trigger: a tab each, the series hold
+        // the drive's samples scaled (speed: Q0 x 1; current: Q12 x the model's 0.9 A).
+        [Fact]
+        public void EachCaptureAddsATabWithTheScaledSamplesTheDriveServed()
+        {
+            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            {
+                find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
+                drive.TakeLog();
+                find<Button>(form, "btnStart").PerformClick();
+                Assert.True(mainForm.ContinuingCommunicationFlag);
+                pump(() => tabs(form).TabCount == 1);
+                Assert.False(mainForm.ContinuingCommunicationFlag);
+                Assert.Contains("< :010605090000EB", drive.TakeLog());
+
+                Figure bands = figure(form, 0);
+                Assert.Equal(2, bands.Charts.Count);
+                Assert.Equal("馬達速度 (rpm)", bands.Charts[0].SeriesList.Single().LineName);
+                Assert.Equal(1024, bands.Charts[0].SeriesList[0].Points.Length);
+                assertSeries(bands.Charts[0].SeriesList[0], 0, 0.1, 1);
+                assertSeries(bands.Charts[1].SeriesList.Single(), 1, 0.1, 0.9 / 4096);
+
+                form.Controls.OfType<Button>().Single(b => b.Text == "\u00AB").PerformClick();
+                find<ComboBox>(form, "cbRetrieveItem3").SelectedIndex = 3;
+                find<CheckBox>(form, "ckMergeChannel").Checked = true;
+                find<ComboBox>(form, "cbTriggerType").SelectedIndex = 1;
+                find<NumericUpDown>(form, "nudTriggerValue").Value = 500;
+                find<Button>(form, "btnStart").PerformClick();
+                pump(() => tabs(form).TabCount == 2);
+                Assert.Contains("< :0106051201F4ED", drive.TakeLog());
+
+                Chart merged = figure(form, 1).Charts.Single();
+                Assert.Equal(3, merged.SeriesList.Count);
+                Assert.Equal(512, merged.SeriesList[0].Points.Length);
+                assertSeries(merged.SeriesList[0], 0, 0.1, 1);
+                assertSeries(merged.SeriesList[2], 2, 0.1, 1.0 / 16);
+                Assert.Same(tabs(form).TabPages[1], tabs(form).SelectedTab);
+            }
+        }
+
+        // Merged with channel 1 unused the chart still comes; 1024 samples at 2 ms switch the time
+        // axis to seconds; the model code 0003 (2.6 A) scales a current, negative samples included.
+        [Fact]
+        public void ScalingFollowsTheModelTheSamplingAndTheMergedChannels()
+        {
+            drive.Set(0x0251, 3);
+            try
+            {
+                using (MainForm mainForm = open(out MotorResponseSingleForm form))
+                {
+                    find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
+                    find<CheckBox>(form, "ckMergeChannel").Checked = true;
+                    find<TrackBar>(form, "trackBar1").Value = 20;
+                    find<Button>(form, "btnStart").PerformClick();
+                    pump(() => tabs(form).TabCount == 1);
+
+                    Figure merged = figure(form, 0);
+                    Assert.EndsWith("(sec)", merged.Text);
+                    Series current = merged.Charts.Single().SeriesList.Single();
+                    Assert.Contains(current.Points, point => point.Y < 0);
+                    assertSeries(current, 1, 0.002, 2.6 / 4096);
+                }
+            }
+            finally
+            {
+                drive.Set(0x0251, 1);
+            }
+        }
+
+        [Fact]
+        public void StartWithNoItemShowsItsMessage()
+        {
+            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            {
+                string text = closeMessageBox(() => find<Button>(form, "btnStart").PerformClick());
+                Assert.Equal(GlobalVariable.MessageString[(int)AppMessageBox.需至少選取一個擷取項目], text);
+                Assert.False(mainForm.ContinuingCommunicationFlag);
+            }
+        }
+
+        [Fact]
+        public void StopDuringACaptureEndsItAndFreesTheFlag()
+        {
+            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            {
+                find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                drive.TakeLog();
+                find<Button>(form, "btnStart").PerformClick();
+                pump(() => drive.Log.Contains("< :010302A1"));
+                find<Button>(form, "btnStop").PerformClick();
+                Assert.False(mainForm.ContinuingCommunicationFlag);
+                Assert.True(find<TrackBar>(form, "trackBar1").Enabled);
+                drive.TakeLog();
+                pump(() => false, 500);
+                Assert.DoesNotContain("< :", drive.TakeLog());
+                Assert.Equal(0, tabs(form).TabCount);
+            }
+        }
+
+        [Fact]
+        public void CaptureWithTheDriveStoppedEndsWithItsMessage()
+        {
+            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            {
+                find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                drive.StopSimulator();
+                try
+                {
+                    string text = closeMessageBox(() => find<Button>(form, "btnStart").PerformClick(), 30000);
+                    Assert.StartsWith(GlobalVariable.MessageString[(int)AppMessageBox.命令無法完成通訊] + " ==> ", text);
+                    Assert.False(mainForm.ContinuingCommunicationFlag);
+                    Assert.Equal(0, tabs(form).TabCount);
+                }
+                finally
+                {
+                    drive.StartSimulator();
+                }
+            }
+        }
+
+        [Fact]
+        public void SamplingTimeStaysWithinOneToAThousand()
+        {
+            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            {
+                TrackBar trackBar = find<TrackBar>(form, "trackBar1");
+                Button decrease = find<Button>(form, "btnDecreaseSampling"), increase = find<Button>(form, "btnIncreaseSampling");
+                decrease.PerformClick();
+                Assert.Equal(1, trackBar.Value);
+                increase.PerformClick();
+                increase.PerformClick();
+                Assert.Equal(3, trackBar.Value);
+                Assert.EndsWith(" = 0.3 ms", find<Label>(form, "labSampling").Text);
+                trackBar.Value = 1000;
+                increase.PerformClick();
+                Assert.Equal(1000, trackBar.Value);
+                Assert.EndsWith(" = 100.0 ms", find<Label>(form, "labSampling").Text);
+            }
+        }
+
+        [Fact]
+        public void ShiftWhileOpeningTheItemListShowsTheFullList()
+        {
+            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            {
+                ComboBox items = find<ComboBox>(form, "cbRetrieveItem1");
+                MethodInfo onDropDown = typeof(ComboBox).GetMethod("OnDropDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                try
+                {
+                    GlobalVariable.IsShiftKeyDown = true;
+                    onDropDown.Invoke(items, new object[] { EventArgs.Empty });
+                    Assert.Equal(32, items.Items.Count);
+                    Assert.Equal("觀測器轉矩 (%)", items.Items[31]);
+                }
+                finally
+                {
+                    GlobalVariable.IsShiftKeyDown = false;
+                }
+                onDropDown.Invoke(items, new object[] { EventArgs.Empty });
+                Assert.Equal(28, items.Items.Count);
+            }
+        }
+
+        [Fact]
+        public void LanguageSwitchRelabelsTheForm()
+        {
+            try
+            {
+                using (MainForm mainForm = open(out MotorResponseSingleForm form))
+                {
+                    ToolStripMenuItem menuLanguage = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuLanguage"];
+                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
+                    Assert.Equal("Motor response (single capture)", form.Text);
+                    Assert.Equal("Capture item:", find<Label>(form, "labItem3").Text);
+                    Assert.Equal("Rising edge", find<ComboBox>(form, "cbTriggerType").Items[1]);
+                    Assert.Equal("Phase U current (A)", find<ComboBox>(form, "cbRetrieveItem4").Items[9]);
+                    Assert.StartsWith("Sampling = ", find<Label>(form, "labSampling").Text);
+                    Assert.Equal("Motor response", ((ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"]).DropDownItems["menuMotorResponse"].Text);
+                }
+            }
+            finally
+            {
+                Settings.Default.CurrentLanguage = "zh-TW";
+                GlobalVariable.LoadLanguage();
+            }
+        }
+
+        [Fact]
+        public void SeriesKeepsACopyOfItsPoints()
+        {
+            PointD[] points = { new PointD(0, 1), new PointD(1, 2) };
+            Series series = new Series(points);
+            points[1] = new PointD(1, 5);
+            Assert.Equal(2, series.Points[1].Y);
+        }
+    }
+}
