@@ -69,7 +69,7 @@ namespace GalvoNor
 
             menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.AutoGainTuningForm()); }) { Name = "menuAutoGainTuning" });
 
-            // menuMotorResponse
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.MotorResponseSingleForm()); }) { Name = "menuMotorResponse" });
 
             menuCommunication.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { new CommunicationSettingsDialog().ShowDialog(this); }) { Name = "menuCommunicationSettings" });
             menuCommunication.DropDownItems.Add(menuOnline);
