@@ -62,7 +62,7 @@ namespace GalvoNor
             // Function forms: one menu item each, named as its language key.
             // menuParameterList
 
-            // menuPrMode
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.PrMode()); }) { Name = "menuPrMode" });
 
             // menuAutoGainTuning
 

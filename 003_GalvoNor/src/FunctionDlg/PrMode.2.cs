@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Generic;
-using GalvoNor.FunctionLib;
 using EUClass;
 
 namespace GalvoNor.FunctionDlg
@@ -22,7 +21,7 @@ namespace GalvoNor.FunctionDlg
                     else if (indexNumber == 2)
                         Home_Matrix2Control();
                     else if (indexNumber == 3)
-                        PR64_Matrix2Control("1");
+                        PR64_Matrix2Control(btn_typemode.Text.Substring(3, 2));
 
                     panel_Left[indexNumber].Visible = !panel_Left[indexNumber].Visible;
                     tab_MainPanel.SelectedTab = tabpage_MainPanel[indexNumber];
@@ -142,7 +141,7 @@ namespace GalvoNor.FunctionDlg
                 PR64_Matrix2Control(sentbutton);
             }
 
-            GlobalVariable.CurrentFocus = int.Parse(sentbutton);
+            CurrentFocus = int.Parse(sentbutton);
         }
 
         private void Remember_PR64WriteData_btnTextChanged(object sender, EventArgs e)
@@ -151,6 +150,7 @@ namespace GalvoNor.FunctionDlg
             // e.g. "PR#07" gives 6.
             int countfoucsindex = short.Parse(curPRi_btnText.Substring(3, 2)) - 1;
             CurrentFocus = int.Parse(btn_typemode.Text.Substring(3, 2));
+            curPRi_btnText = btn_typemode.Text;
 
             PR_32bitDecide_Control2Matrix(out strWRITEDATA, out strBIGDATA, out strTYPE, out strSwitchFigure, out strJumpPath);
             // The old words are kept so an edit can be detected by comparing them with the freshly

@@ -6,15 +6,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Media;
 
-using Evvinia.GalvoNor;
-using Evvinia.PlotControl;
-
-using PlotControl;
-using POP_Manager;
-using GalvoNor.DataSavingClass;
-using GalvoNor.DataSavingDlg;
-using TRCLibraryControl;
-using FileFunction;
 using PLOT = System.Drawing.Point;
 #endregion
 

@@ -563,7 +563,6 @@ namespace GalvoNor.FunctionDlg
             // failed read returns null.
             if (ck_showPATH.Checked)
             {
-                string errMsg;
                 if (Communication.DSPtoPC(0x08, 0xA2, ref saveBuf, 0, 8, out errMsg, false) == true)
                 {
                     return saveBuf;

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
-using GalvoNor.Communication;
-using GalvoNor.CommonFunction;
+using EUClass;
 using System.Threading;
 
 namespace GalvoNor.FunctionDlg
@@ -251,6 +250,23 @@ namespace GalvoNor.FunctionDlg
         /// Holds the two row indices of PR64WriteData.
         /// </summary>
         private int [] PR64_DATA=new int[]{0,1};
+        /// <summary> 語言檔路徑 (underpanel 讀取) </summary>
+        private string FilePATH;
+        /// <summary> 目前路徑剛由驅動器讀寫過: 下一次切換不標記 "*" </summary>
+        private bool RiceSign;
+        /// <summary> 目前路徑編號 (1~63) </summary>
+        private int CurrentFocus;
+        /// <summary> 參數檔/驅動器的全部參數值 </summary>
+        private string[][] allParameterValues;
+        /// <summary> 分割動作視窗 </summary>
+        internal PRmodeDivision pRmodeDivision;
+        /// <summary> 通訊錯誤訊息 </summary>
+        private string errMsg;
+        /// <summary> PR_32bitDecide_Control2Matrix 的輸出 </summary>
+        private string strWRITEDATA, strBIGDATA, strTYPE, strSwitchFigure, strJumpPath;
+        private Button[] btn_Left, btn_MainSpeedSet;
+        private Panel[] panel_Left, panelfocus;
+        private TabPage[] tabpage_MainPanel, tabpage_PR64;
         #endregion
         /// <summary>
         /// 構造函數，註冊命令
