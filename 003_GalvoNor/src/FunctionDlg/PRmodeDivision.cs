@@ -22,12 +22,12 @@ namespace GalvoNor.FunctionDlg
         private readonly int currentFocus;
         private StringBuilder sb = new StringBuilder(256);
 
-        private Label lab_Start, lab_StartPath, lab_Count, lab_Distance, lab_ACC, lab_DEC, lab_SPD, lab_DLY;
-        private NumericUpDown nud_Count;
-        private TextBox tb_Distance;
-        private ComboBox cb_ACC, cb_DEC, cb_SPD, cb_DLY;
-        private CheckBox ck_Auto;
-        private Button btn_OK, btn_Cancel;
+        internal Label lab_Start, lab_StartPath, lab_Count, lab_Distance, lab_ACC, lab_DEC, lab_SPD, lab_DLY;
+        internal NumericUpDown nud_Count;
+        internal TextBox tb_Distance;
+        internal ComboBox cb_ACC, cb_DEC, cb_SPD, cb_DLY;
+        internal CheckBox ck_Auto;
+        internal Button btn_OK, btn_Cancel;
 
         public PRmodeDivision(PrMode owner, int currentFocus)
         {
