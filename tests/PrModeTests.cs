@@ -27,6 +27,28 @@ namespace GalvoNor.Tests
             return form;
         }
 
+        /// <summary>
+        /// MainForm with the form open. Closing the form ends its entry in MainForm's poll (under
+        /// Mono neither disposing nor closing MainForm closes its children, and its poll goes on).
+        /// </summary>
+        internal sealed class Session : IDisposable
+        {
+            public readonly MainForm MainForm = new MainForm();
+            public readonly PrMode Form;
+
+            public Session(bool pathPage = true)
+            {
+                Settings.Default.Online = false;
+                Form = Open(MainForm, pathPage);
+            }
+
+            public void Dispose()
+            {
+                Form.Close();
+                MainForm.Dispose();
+            }
+        }
+
         internal static void Click(PrMode form, int entry)
         {
             ((Button)form.panel4.Controls[entry - 1]).PerformClick();
@@ -68,9 +90,9 @@ namespace GalvoNor.Tests
         [Fact]
         public void PathEditorKeepsEditsAcrossEntriesAndSteps()
         {
-            using (MainForm mainForm = new MainForm())
+            using (Session session = new Session())
             {
-                PrMode form = Open(mainForm);
+                PrMode form = session.Form;
                 Click(form, 3);
                 Assert.StartsWith("PR#03", form.btn_typemode.Text);
                 Assert.StartsWith("PE07:", form.lab_PE03.Text);
@@ -106,9 +128,9 @@ namespace GalvoNor.Tests
         [Fact]
         public void DegreesConvertToPulsesOfOneTurn()
         {
-            using (MainForm mainForm = new MainForm())
+            using (Session session = new Session())
             {
-                PrMode form = Open(mainForm);
+                PrMode form = session.Form;
                 form.cb_typechoose.SelectedIndex = 6;
                 form.tb_degree.Text = "90";
                 form.btn_Degree2pulse.PerformClick();
@@ -122,14 +144,14 @@ namespace GalvoNor.Tests
         [Fact]
         public void DivisionFillsConsecutiveEntriesFromTheCurrentOne()
         {
-            using (MainForm mainForm = new MainForm())
+            using (Session session = new Session())
             {
-                PrMode form = Open(mainForm);
+                PrMode form = session.Form;
                 Click(form, 5);
                 form.btn_division.PerformClick();
                 Application.DoEvents();
                 PRmodeDivision division = form.pRmodeDivision;
-                Assert.Contains(division, mainForm.MdiChildren);
+                Assert.Contains(division, session.MainForm.MdiChildren);
                 Assert.Equal("PR#05", division.lab_StartPath.Text);
                 Assert.Equal("POA02: 200 (PF50)", division.cb_ACC.Items[1]);
                 division.nud_Count.Value = 3;
@@ -154,12 +176,12 @@ namespace GalvoNor.Tests
             string saved = Settings.Default.CurrentLanguage;
             try
             {
-                using (MainForm mainForm = new MainForm())
+                using (Session session = new Session())
                 {
-                    PrMode form = Open(mainForm);
+                    PrMode form = session.Form;
                     form.cb_typechoose.SelectedIndex = 6;
                     Click(form, 2);
-                    ToolStripMenuItem menuLanguage = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuLanguage"];
+                    ToolStripMenuItem menuLanguage = (ToolStripMenuItem)session.MainForm.MainMenuStrip.Items["menuLanguage"];
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
 
                     Assert.Equal("PR mode", form.Text);
@@ -187,9 +209,9 @@ namespace GalvoNor.Tests
         [Fact]
         public void EntryWordsEncodeTheControlsOfEachType()
         {
-            using (MainForm mainForm = new MainForm())
+            using (Session session = new Session())
             {
-                PrMode form = Open(mainForm);
+                PrMode form = session.Form;
                 // type 1: trigger bits 4/2/1, ACC, DEC, a 0, DLY
                 form.cb_typechoose.SelectedIndex = 1;
                 form.Radbtn1_opt1YES.Checked = form.Radbtn1_opt3PPS.Checked = true;
@@ -251,9 +273,9 @@ namespace GalvoNor.Tests
         [Fact]
         public void DecodingRefusesEntriesOutOfRange()
         {
-            using (MainForm mainForm = new MainForm())
+            using (Session session = new Session())
             {
-                PrMode form = Open(mainForm);
+                PrMode form = session.Form;
                 // a jump past entry 63, a group digit of 7, an option digit past the radio buttons
                 form.PR64WriteData[0][9] = "00000007";
                 form.PR64WriteData[1][9] = "00000050";
@@ -274,9 +296,9 @@ namespace GalvoNor.Tests
         [Fact]
         public void ValuesOutsideTheirRangeAreRefused()
         {
-            using (MainForm mainForm = new MainForm())
+            using (Session session = new Session(false))
             {
-                PrMode form = Open(mainForm, false);
+                PrMode form = session.Form;
                 form.btn_OtherParaSet.PerformClick();
                 form.tb_PA06.Text = "67108865";
                 Assert.False(form.ValidateChildren());
@@ -296,6 +318,219 @@ namespace GalvoNor.Tests
                 pov01.Text = "6001";
                 Assert.False(form.ValidateChildren());
                 Assert.Equal(GlobalVariable.MessageString[18], form.errorProvider1.GetError(pov01));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The PR mode form's jobs against the simulated drive. Each runs under Answering, so a
+    /// message box (a failed exchange) is answered and fails the test instead of blocking it.
+    /// </summary>
+    [Collection(ServoSimulatorFixture.Collection)]
+    public class PrModeDriveTests
+    {
+        private readonly ServoSimulatorFixture drive;
+
+        public PrModeDriveTests(ServoSimulatorFixture drive)
+        {
+            this.drive = drive;
+            drive.Online(0);
+        }
+
+        private static void run(Action action)
+        {
+            Assert.Empty(PrModeTests.Answering(DialogResult.OK, action));
+        }
+
+        /// <summary>A 32-bit value as the drive holds it: low word at address, high word above.</summary>
+        private void set32(int address, int value)
+        {
+            drive.Set(address, value & 0xFFFF);
+            drive.Set(address + 1, (value >> 16) & 0xFFFF);
+        }
+
+        private int get32(int address)
+        {
+            return drive.Get(address + 1) << 16 | drive.Get(address);
+        }
+
+        private static int count(string log, string frameStart)
+        {
+            return log.Split('\n').Count(line => line.Contains("< " + frameStart));
+        }
+
+        /// <summary>The simulator's log until it holds expected requests starting so (it comes a little late).</summary>
+        private string logUntil(string frameStart, int expected)
+        {
+            string log = "";
+            for (int i = 0; i < 50 && count(log += drive.TakeLog(), frameStart) < expected; i++)
+                System.Threading.Thread.Sleep(50);
+            return log;
+        }
+
+        private static TextBox speedBox(PrMode form, int index)
+        {
+            Panel group = form.panel_48pen.Controls.OfType<Panel>().ElementAt(index / 16);
+            return (TextBox)group.Controls[index % 16].Controls[0];
+        }
+
+        [Fact]
+        public void SpeedTimeTableReadsAndWritesBackAnEdit()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session(false))
+            {
+                PrMode form = session.Form;
+                form.btn_SpeedSet.PerformClick();
+                set32(0x0860, 1234);
+                drive.TakeLog();
+                run(form.but_READ1_speedtime.PerformClick);
+                Assert.Equal(48, count(logUntil(":010308", 48), ":010308"));
+                Assert.Equal("1234", speedBox(form, 0).Text);
+
+                speedBox(form, 2).Text = "555";
+                run(form.but_WRITE1_speedtime.PerformClick);
+                Assert.Equal(48, count(logUntil(":011008", 48), ":011008"));
+                Assert.Equal(555, get32(0x0864));
+                Assert.Equal(1234, get32(0x0860));
+            }
+        }
+
+        [Fact]
+        public void SpeedTableBoxesMapToTheirPfRegisters()
+        {
+            // boxes 0-15 POA (PF49-PF64), 16-31 DLY (PF65-PF80), 32-47 POV (PF33-PF48); PFn is at 0x0800 + 2(n - 1)
+            int[] firstPf = { 49, 65, 33 };
+            using (PrModeTests.Session session = new PrModeTests.Session(false))
+            {
+                PrMode form = session.Form;
+                form.btn_SpeedSet.PerformClick();
+                for (int pf = 33; pf <= 80; pf++)
+                    set32(0x0800 + 2 * (pf - 1), 70000 + pf);
+                run(form.but_READ1_speedtime.PerformClick);
+                for (int i = 0; i < 48; i++)
+                    Assert.Equal((70000 + firstPf[i / 16] + i % 16).ToString(), speedBox(form, i).Text);
+            }
+        }
+
+        [Fact]
+        public void OtherParametersWriteSkipsTheGearRatioWhileTheServoIsOn()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session(false))
+            {
+                PrMode form = session.Form;
+                form.btn_OtherParaSet.PerformClick();
+                set32(0x030A, 10);
+                set32(0x030C, 3);
+                set32(0x08A0, 0x50603021);
+                run(form.but_READ2_Parameter.PerformClick);
+                Assert.Equal("10", form.tb_PA06.Text);
+                Assert.Equal("3", form.tb_PA07.Text);
+                Assert.Equal(new[] { 1, 2, 0, 3, 6, 5 }, new[] { form.cb_PL_ACC, form.cb_NL_ACC, form.cb_SPL_ACC, form.cb_SNL_ACC, form.cb_OVF_ACC, form.cb_STP_ACC }.Select(c => c.SelectedIndex));
+
+                form.tb_PA06.Text = "20";
+                form.tb_PA07.Text = "7";
+                drive.Set(0x0200, 1);
+                try
+                {
+                    run(form.but_WRITE2_Parameter.PerformClick);
+                    Assert.Equal(20, get32(0x030A));
+                    Assert.Equal(3, get32(0x030C));
+                }
+                finally
+                {
+                    drive.Set(0x0200, 0);
+                }
+                run(form.but_WRITE2_Parameter.PerformClick);
+                Assert.Equal(7, get32(0x030C));
+                Assert.Equal(0x50603021, get32(0x08A0));
+            }
+        }
+
+        [Fact]
+        public void HomeSettingsReadAndWrite()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session(false))
+            {
+                PrMode form = session.Form;
+                set32(0x0306, 0x102);
+                set32(0x030E, 200);
+                set32(0x0700, 0x10200305);
+                set32(0x0702, -10);
+                run(form.but_READ3_Home.PerformClick);
+                Assert.Equal(new[] { 2, 0, 1 }, new[] { form.cb_homePA04_X.SelectedIndex, form.cb_homePA04_Y.SelectedIndex, form.cb_homePA04_Z.SelectedIndex });
+                Assert.Equal("200", form.tb_Home_PA08.Text);
+                Assert.Equal(new[] { 5, 3, 0, 2 }, new[] { form.cb_Home_PRi.SelectedIndex, form.cb_Home_ACC.SelectedIndex, form.cb_Home_DEC.SelectedIndex, form.cb_Home_DLY.SelectedIndex });
+                Assert.True(form.rb_HomeStart.Checked);
+                Assert.Equal("-10", form.tb_Homebigdata_PE02.Text);
+
+                form.tb_Home_PA08.Text = "300";
+                form.cb_Home_PRi.SelectedIndex = 7;
+                form.rb_homeStop.Checked = true;
+                run(form.but_WRITE3_Home.PerformClick);
+                Assert.Equal(300, get32(0x030E));
+                Assert.Equal(0x00200307, get32(0x0700));
+                Assert.Equal(-10, get32(0x0702));
+            }
+        }
+
+        [Fact]
+        public void PathEntryWritesAndReadsItsTwoWords()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session())
+            {
+                PrMode form = session.Form;
+                PrModeTests.Click(form, 3);
+                form.cb_typechoose.SelectedIndex = 2;
+                form.Radbtn2_01.Checked = true;
+                form.tb2_bigdata.Text = "10000";
+                run(form.btn_WRITE4_writedata.PerformClick);
+                Assert.Equal(0x42, get32(0x070C));
+                Assert.Equal(10000, get32(0x070E));
+                Assert.Equal("PE07:0x00000042", form.lab_PE03.Text);
+
+                // entry 50 lies in the second bank: group 8, offset 4
+                set32(0x0804, 0x00205351);
+                set32(0x0806, 500);
+                PrModeTests.Click(form, 50);
+                Assert.StartsWith("PF03:", form.lab_PE03.Text);
+                run(form.btn_READ4.PerformClick);
+                Assert.Equal(1, form.cb_typechoose.SelectedIndex);
+                Assert.Equal("500", form.tb1_bigdata.Text);
+                Assert.Equal("00205351", form.PR64WriteData[0][49]);
+            }
+        }
+
+        [Fact]
+        public void RunAndStopAPathAndShowTheCurrentOne()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session())
+            {
+                PrMode form = session.Form;
+                Settings.Default.Online = true;
+                try
+                {
+                    form.tB_runPATH.Text = "5";
+                    run(form.btn_runPATH_Write.PerformClick);
+                    Assert.Equal(5, get32(0x08A2));
+                    run(form.btn_stopPATH_Write.PerformClick);
+                    Assert.Equal(1000, get32(0x08A2));
+
+                    drive.Set(0x08A2, 23);
+                    form.ck_showPATH.Checked = true;
+                    run(delegate
+                    {
+                        for (int i = 0; i < 100 && form.lab_showPATH.Text != "23"; i++)
+                        {
+                            Application.DoEvents();
+                            System.Threading.Thread.Sleep(30);
+                        }
+                    });
+                    Assert.Equal("23", form.lab_showPATH.Text);
+                }
+                finally
+                {
+                    Settings.Default.Online = false;
+                }
             }
         }
     }

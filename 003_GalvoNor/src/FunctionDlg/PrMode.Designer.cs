@@ -85,13 +85,13 @@ namespace GalvoNor.FunctionDlg
             panel_Parameter = new Panel { Name = "panel_Parameter", Dock = DockStyle.Fill, AutoScroll = true };
             button35 = new Button { Name = "button35", Location = new Point(5, 5), Size = new Size(560, 25), FlatStyle = FlatStyle.Flat, TabStop = false };
             lab_ServoOFFsetGearRatio = new Label { Name = "lab_ServoOFFsetGearRatio", Location = new Point(5, 36), AutoSize = true, ForeColor = Color.Blue };
-            tb_PA06 = new TextBox { Name = "tb_PA06", Location = new Point(50, 58), Size = new Size(100, 20), Tag = "3" };
-            tb_PA07 = new TextBox { Name = "tb_PA07", Location = new Point(215, 58), Size = new Size(100, 20), Tag = "4" };
+            tb_PA06 = new TextBox { Name = "tb_PA06", Location = new Point(50, 58), Size = new Size(100, 20), Tag = "3", Text = "1" };
+            tb_PA07 = new TextBox { Name = "tb_PA07", Location = new Point(215, 58), Size = new Size(100, 20), Tag = "4", Text = "1" };
             button36 = new Button { Name = "button36", Location = new Point(5, 90), Size = new Size(560, 25), FlatStyle = FlatStyle.Flat, TabStop = false };
             ck_Plimit = new CheckBox { Name = "ck_Plimit", Location = new Point(5, 120), Size = new Size(250, 22) };
-            tb_PF86 = new TextBox { Name = "tb_PF86", Location = new Point(260, 120), Size = new Size(100, 20), Tag = "9", Enabled = false };
+            tb_PF86 = new TextBox { Name = "tb_PF86", Location = new Point(260, 120), Size = new Size(100, 20), Tag = "9", Enabled = false, Text = "2147483647" };
             ck_Nlimit = new CheckBox { Name = "ck_Nlimit", Location = new Point(5, 146), Size = new Size(250, 22) };
-            tb_PF87 = new TextBox { Name = "tb_PF87", Location = new Point(260, 146), Size = new Size(100, 20), Tag = "10", Enabled = false };
+            tb_PF87 = new TextBox { Name = "tb_PF87", Location = new Point(260, 146), Size = new Size(100, 20), Tag = "10", Enabled = false, Text = "-2147483647" };
             button37 = new Button { Name = "button37", Location = new Point(5, 180), Size = new Size(560, 25), FlatStyle = FlatStyle.Flat, TabStop = false };
             cb_PL_ACC = new ComboBox { Name = "cb_PL_ACC", Location = new Point(40, 210), Size = new Size(140, 21) };
             cb_NL_ACC = new ComboBox { Name = "cb_NL_ACC", Location = new Point(225, 210), Size = new Size(140, 21) };
