@@ -294,6 +294,38 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
+        public void ToolbarSavesStartsNewAndOpensAParameterFile()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prmode-" + Guid.NewGuid().ToString("N") + ".par");
+            try
+            {
+                using (Session session = new Session())
+                {
+                    PrMode form = session.Form;
+                    Click(form, 10);
+                    form.cb_typechoose.SelectedIndex = 1;
+                    form.tb1_bigdata.Text = "500";
+                    Click(form, 11);
+                    Answering(DialogResult.OK, form.tbSaveParameterFile.PerformClick, form.saveFileDialog, file);
+                    Assert.True(System.IO.File.Exists(file));
+
+                    Answering(DialogResult.No, form.tbNewParameterFile.PerformClick);
+                    Assert.Equal("00000000", form.PR64WriteData[0][9]);
+                    Assert.Equal("[PR#10] T:0", form.panel4.Controls[9].Text);
+
+                    Answering(DialogResult.OK, form.tbOpenParameterFile.PerformClick, form.openFileDialog, file);
+                    Assert.Equal("00000001", form.PR64WriteData[0][9]);
+                    Assert.Equal("000001f4", form.PR64WriteData[1][9]);
+                    Assert.StartsWith("[PR#10] T:1", form.panel4.Controls[9].Text);
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ValuesOutsideTheirRangeAreRefused()
         {
             using (Session session = new Session(false))
@@ -531,6 +563,60 @@ namespace GalvoNor.Tests
                 {
                     Settings.Default.Online = false;
                 }
+            }
+        }
+
+        [Fact]
+        public void ToolbarReadsAllParametersIntoTheForm()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session())
+            {
+                PrMode form = session.Form;
+                set32(0x0728, 0x351);
+                set32(0x072A, 500);
+                set32(0x0864, 555);
+                run(delegate
+                {
+                    form.tbReadAllParameter.PerformClick();
+                    for (int i = 0; i < 1200 && session.MainForm.ContinuingCommunicationFlag; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                });
+                Assert.False(session.MainForm.ContinuingCommunicationFlag);
+                Assert.Equal("00000351", form.PR64WriteData[0][9]);
+                Assert.Equal("000001f4", form.PR64WriteData[1][9]);
+                Assert.Equal("[PR#10] T:1", form.panel4.Controls[9].Text);
+                Assert.Equal("555", speedBox(form, 2).Text);
+            }
+        }
+
+        [Fact]
+        public void ToolbarWritesTablesParametersHomeAndEveryEntry()
+        {
+            using (PrModeTests.Session session = new PrModeTests.Session())
+            {
+                PrMode form = session.Form;
+                PrModeTests.Click(form, 10);
+                form.cb_typechoose.SelectedIndex = 4;
+                form.cb7_bigdata.SelectedIndex = 12;
+                PrModeTests.Click(form, 62);
+                form.cb_typechoose.SelectedIndex = 1;
+                form.tb1_bigdata.Text = "-5";
+                set32(0x0860, 0);
+                drive.TakeLog();
+                List<string> messages = PrModeTests.Answering(DialogResult.OK, form.tbWriteParameters.PerformClick);
+                Assert.Equal(new[] { GlobalVariable.MessageString[108] }, messages);
+                Assert.Equal(200, get32(0x0860));
+                Assert.Equal(100, get32(0x030E));
+                Assert.Equal(7, get32(0x0728));
+                Assert.Equal(12, get32(0x072A));
+                // entry 62: group 8, offset 4 * 13
+                Assert.Equal(1, get32(0x0834));
+                Assert.Equal(-5, get32(0x0836));
+                // 48 table entries, 5 other parameters (the limits unchecked), 5 home, the current entry twice, 63 entries twice
+                Assert.Equal(186, count(logUntil(":0110", 186), ":0110"));
             }
         }
     }
