@@ -40,21 +40,7 @@ namespace GalvoNor.Tests
             drive.TakeLog();
             try
             {
-                byte[] word = Encoding.ASCII.GetBytes("1234");
-                Assert.True(Communication.PCtoDSP(4, 0x11, ref word, 0, 4, out string errMsg), errMsg);
-                // Two words as the forms send them: "000204", low word, high word.
-                byte[] twoWords = Encoding.ASCII.GetBytes("00020456780009");
-                Assert.True(Communication.PCtoDSP(3, 0x54, ref twoWords, 0, 8, out errMsg), errMsg);
-                Assert.Equal(0x1234, drive.Get(0x0411));
-                Assert.Equal(0x5678, drive.Get(0x0354));
-                Assert.Equal(0x0009, drive.Get(0x0355));
-
-                byte[] read = new byte[4];
-                Assert.True(Communication.DSPtoPC(4, 0x11, ref read, 0, 4, out errMsg), errMsg);
-                Assert.Equal("1234", Encoding.ASCII.GetString(read));
-                read = new byte[8];
-                Assert.True(Communication.DSPtoPC(3, 0x54, ref read, 0, 8, out errMsg), errMsg);
-                Assert.Equal("56780009", Encoding.ASCII.GetString(read));
+                WriteAWordAndATwoWordValueAndReadThemBack(drive);
                 string log = drive.TakeLog();
                 Assert.Contains("< " + frames[0], log);
                 Assert.Contains("> " + frames[1], log);
@@ -65,6 +51,26 @@ namespace GalvoNor.Tests
             {
                 GlobalVariable.ServoType = ServoTypes.SDH;
             }
+        }
+
+        /// <summary>Writes 1234 to 4/0x11 and 0x00095678 to 3/0x54 through Communication and reads them back.</summary>
+        internal static void WriteAWordAndATwoWordValueAndReadThemBack(ServoSimulatorFixture drive)
+        {
+            byte[] word = Encoding.ASCII.GetBytes("1234");
+            Assert.True(Communication.PCtoDSP(4, 0x11, ref word, 0, 4, out string errMsg), errMsg);
+            // Two words as the forms send them: "000204", low word, high word.
+            byte[] twoWords = Encoding.ASCII.GetBytes("00020456780009");
+            Assert.True(Communication.PCtoDSP(3, 0x54, ref twoWords, 0, 8, out errMsg), errMsg);
+            Assert.Equal(0x1234, drive.Get(0x0411));
+            Assert.Equal(0x5678, drive.Get(0x0354));
+            Assert.Equal(0x0009, drive.Get(0x0355));
+
+            byte[] read = new byte[4];
+            Assert.True(Communication.DSPtoPC(4, 0x11, ref read, 0, 4, out errMsg), errMsg);
+            Assert.Equal("1234", Encoding.ASCII.GetString(read));
+            read = new byte[8];
+            Assert.True(Communication.DSPtoPC(3, 0x54, ref read, 0, 8, out errMsg), errMsg);
+            Assert.Equal("56780009", Encoding.ASCII.GetString(read));
         }
 
         [Fact]

@@ -170,7 +170,7 @@ namespace GalvoNor
             {
                 StringBuilder sb = new StringBuilder(256);
                 GlobalVariable.GetPrivateProfileString("MainForm", "PortCannotBeOpened", "", sb, sb.Capacity, GlobalVariable.LanguageFilePath);
-                MessageBox.Show(sb + " " + Settings.Default.ComPort, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(sb + " " + (Settings.Default.CommunicationDevice == 1 ? "USB" : Settings.Default.ComPort), GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
@@ -205,17 +205,27 @@ namespace GalvoNor
         }
 
         /// <summary>
+        /// Opens the USB device of the current servo type as GlobalVariable.USB; false when it cannot be opened.
+        /// </summary>
+        internal static bool OpenUSB()
+        {
+            GlobalVariable.USB?.Close();
+            GlobalVariable.USB = UsbDriverManager.CreateNewUsbDriver(GlobalVariable.ServoType);
+            return GlobalVariable.USB.Open();
+        }
+
+        /// <summary>
         /// Opens (or closes) the device of the communication settings, saves Settings.Online and
         /// tells the children; false when the device cannot be opened (the program stays offline).
         /// </summary>
         internal bool SetOnline(bool bOnline)
         {
-            // USB (CommunicationDevice 1): opening GlobalVariable.USB comes with the USB issue.
-            bool opened = !bOnline || (Settings.Default.CommunicationDevice == 0 && OpenRS232());
+            bool opened = !bOnline || (Settings.Default.CommunicationDevice == 1 ? OpenUSB() : OpenRS232());
             if (!bOnline || !opened)
             {
                 if (GlobalVariable.RS232.IsOpen)
                     GlobalVariable.RS232.Close();
+                GlobalVariable.USB?.Close();
                 bOnline = false;
             }
             Settings.Default.Online = bOnline;

@@ -1,0 +1,159 @@
+using System;
+using System.IO.USB;
+using System.Text;
+using GalvoNor.Properties;
+using Xunit;
+
+namespace GalvoNor.Tests
+{
+    /// <summary>
+    /// Communication over USB: the device stand-ins carry the frames over the fixture's second pty
+    /// pair (PortNames[1]) to the simulator.
+    /// </summary>
+    [Collection(ServoSimulatorFixture.Collection)]
+    public class UsbTests : IDisposable
+    {
+        private readonly ServoSimulatorFixture drive;
+        private readonly bool online = Settings.Default.Online;
+
+        public UsbTests(ServoSimulatorFixture drive)
+        {
+            this.drive = drive;
+            Environment.SetEnvironmentVariable(UsbLine.PortVariable, drive.PortNames[1]);
+            Settings.Default.CommunicationDevice = 1;
+            Settings.Default.Station = 1;
+        }
+
+        public void Dispose()
+        {
+            GlobalVariable.USB?.Close();
+            Settings.Default.CommunicationDevice = 0;
+            Settings.Default.Online = online;
+            GlobalVariable.ServoType = ServoTypes.SDH;
+        }
+
+        // Servo type, the driver going online gives, and the frames the simulator must log: the
+        // one-word write (echoed) and the two-word write with its reply (SDH: the adapter's
+        // ModbusDataBuilder frames, echoed; SDA: CommunicationActivator's block write).
+        [Theory]
+        [InlineData("SDH", typeof(TRC_USB), ":0106041112349E", ":0106035456780009CB", ":0106035456780009CB")]
+        [InlineData("SDA", typeof(SI_USB), ":0106041112349E", ":0110035400020456780009BB", ":01100354000296")]
+        public void OnlineOverUsbWritesAWordAndATwoWordValueAndReadsThemBack(string servoType, Type driver, params string[] frames)
+        {
+            GlobalVariable.ServoType = (ServoTypes)Enum.Parse(typeof(ServoTypes), servoType);
+            using (MainForm mainForm = new MainForm())
+            {
+                Assert.True(mainForm.SetOnline(true));
+                Assert.IsType(driver, GlobalVariable.USB);
+                drive.TakeLog();
+                CommunicationTests.WriteAWordAndATwoWordValueAndReadThemBack(drive);
+                string log = drive.TakeLog();
+                Assert.Contains(drive.DrivePortNames[1] + " < " + frames[0], log);
+                Assert.Contains(drive.DrivePortNames[1] + " > " + frames[0], log);
+                Assert.Contains(drive.DrivePortNames[1] + " < " + frames[1], log);
+                Assert.Contains(drive.DrivePortNames[1] + " > " + frames[2], log);
+                Assert.Contains(drive.DrivePortNames[1] + " < :010303540002A3", log);
+
+                // Offline closes the device; a call then says it was closed.
+                Assert.True(mainForm.SetOnline(false));
+                Assert.False(GlobalVariable.USB.IsOpen);
+                byte[] read = new byte[4];
+                Assert.False(Communication.DSPtoPC(4, 0x11, ref read, 0, 4, out string errMsg));
+                Assert.Equal(GlobalVariable.MessageString[67], errMsg);
+            }
+        }
+
+        [Fact]
+        public void AUsbDeviceThatCannotBeOpenedStaysOffline()
+        {
+            Environment.SetEnvironmentVariable(UsbLine.PortVariable, drive.PortNames[1] + "-missing");
+            using (MainForm mainForm = new MainForm())
+            {
+                foreach (ServoTypes servoType in new[] { ServoTypes.SDH, ServoTypes.SDA })
+                {
+                    GlobalVariable.ServoType = servoType;
+                    Assert.False(mainForm.SetOnline(true));
+                    Assert.False(Settings.Default.Online);
+                    Assert.False(GlobalVariable.USB.IsOpen);
+                }
+            }
+        }
+
+        [Fact]
+        public void DravoRixCallsReachTheDriveAndReportFalseWithTheCauseWhenItIsStopped()
+        {
+            Assert.True(DravoRix.PrivaraUsb_Initialize());
+            Assert.True(DravoRix.PrivaraUsb_Connect());
+            Assert.True(DravoRix.PrivaraUsb_IsAvailable());
+            // Every value goes out in the two-word frame, low word first.
+            Assert.True(DravoRix.PrivaraUsb_WriteData(0x0411, 0x1234));
+            Assert.True(DravoRix.PrivaraUsb_WriteData(0x0354, 0x00095678));
+            Assert.Equal(0x1234, drive.Get(0x0411));
+            Assert.Equal(0x0000, drive.Get(0x0412));
+            Assert.Equal(0x5678, drive.Get(0x0354));
+            Assert.Equal(0x0009, drive.Get(0x0355));
+            Assert.True(DravoRix.PrivaraUsb_ReadData(0x0354, out ulong data));
+            Assert.Equal(0x5678UL, data);
+
+            byte[] response = new byte[15];
+            Assert.Equal(15, DravoRix.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), response));
+            Assert.Equal(":01030200 09F1\r\n".Replace(" ", ""), Encoding.ASCII.GetString(response));
+            byte[] request = ModbusDataBuilder.ToWrite1WordPackage(0x0356, 0x0042);
+            response = new byte[request.Length];
+            Assert.Equal(request.Length, DravoRix.PrivaraUsb_WriteFrame(request, response));
+            Assert.Equal(request, response);
+            Assert.Equal(0x0042, drive.Get(0x0356));
+
+            drive.StopSimulator();
+            try
+            {
+                Assert.False(DravoRix.PrivaraUsb_ReadData(0x0354, out data));
+                Exception cause = DravoRix.Exception;
+                Assert.IsType<TimeoutException>(cause);
+                Assert.False(DravoRix.PrivaraUsb_WriteData(0x0354, 1));
+                Assert.NotSame(cause, DravoRix.Exception);
+                Assert.IsType<TimeoutException>(DravoRix.Exception);
+                Assert.Equal(0, DravoRix.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), new byte[15]));
+                Assert.Equal(0, DravoRix.PrivaraUsb_WriteFrame(request, response));
+            }
+            finally
+            {
+                drive.StartSimulator();
+            }
+            Assert.True(DravoRix.PrivaraUsb_Disconnect());
+            Assert.False(DravoRix.PrivaraUsb_IsAvailable());
+            Assert.True(DravoRix.PrivaraUsb_Disposed());
+            Assert.False(DravoRix.IsInitialized);
+            // Disposed drops the handle: a call now fails and keeps its cause.
+            Assert.False(DravoRix.PrivaraUsb_Disconnect());
+            Assert.IsType<NullReferenceException>(DravoRix.Exception);
+        }
+
+        // A reply longer or shorter than response is refused; a drive that stays silent (bad LRC)
+        // times out.
+        [Theory]
+        [InlineData(ServoTypes.SDH)]
+        [InlineData(ServoTypes.SDA)]
+        public void TransactionRefusesAReplyOfAnotherLengthAndTimesOutOnSilence(ServoTypes servoType)
+        {
+            IUsbDriver usb = UsbDriverManager.CreateNewUsbDriver(servoType);
+            Assert.True(usb.Open());
+            try
+            {
+                drive.Set(0x0411, 0x1234);
+                byte[] request = ModbusDataBuilder.ToReadNWordPackage(0x0411, 2);
+                byte[] response = new byte[19];
+                usb.Transaction(request, response, true);
+                Assert.StartsWith(":010304" + "1234", Encoding.ASCII.GetString(response));
+                Assert.Throws<InvalidOperationException>(() => usb.Transaction(request, new byte[15], true));
+                Assert.Throws<InvalidOperationException>(() => usb.Transaction(request, new byte[23], true));
+                request[request.Length - 3] ^= 1;
+                Assert.Throws<TimeoutException>(() => usb.Transaction(request, response, true));
+            }
+            finally
+            {
+                usb.Close();
+            }
+        }
+    }
+}
