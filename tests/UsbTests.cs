@@ -47,12 +47,11 @@ namespace GalvoNor.Tests
                 Assert.IsType(driver, GlobalVariable.USB);
                 drive.TakeLog();
                 CommunicationTests.WriteAWordAndATwoWordValueAndReadThemBack(drive);
+                // The simulator logs its commands' answers after the frames it logged before them.
+                drive.Get(0x0355);
                 string log = drive.TakeLog();
-                Assert.Contains(drive.DrivePortNames[1] + " < " + frames[0], log);
-                Assert.Contains(drive.DrivePortNames[1] + " > " + frames[0], log);
-                Assert.Contains(drive.DrivePortNames[1] + " < " + frames[1], log);
-                Assert.Contains(drive.DrivePortNames[1] + " > " + frames[2], log);
-                Assert.Contains(drive.DrivePortNames[1] + " < :010303540002A3", log);
+                foreach (string frame in new[] { "< " + frames[0], "> " + frames[0], "< " + frames[1], "> " + frames[2], "< :010303540002A3" })
+                    Assert.True(log.Contains(drive.DrivePortNames[1] + " " + frame), frame + " not in\n" + log);
 
                 // Offline closes the device; a call then says it was closed.
                 Assert.True(mainForm.SetOnline(false));
@@ -105,6 +104,7 @@ namespace GalvoNor.Tests
             Assert.Equal(0x0042, drive.Get(0x0356));
 
             drive.StopSimulator();
+            int restart = drive.Log.Length;
             try
             {
                 Assert.False(DravoRix.PrivaraUsb_ReadData(0x0354, out data));
@@ -119,6 +119,9 @@ namespace GalvoNor.Tests
             finally
             {
                 drive.StartSimulator();
+                // The frames sent meanwhile waited in the line: let the simulator answer them before the next test.
+                for (int i = 0; i < 50 && !drive.Log.Substring(restart).Contains("> " + Encoding.ASCII.GetString(request).Trim()); i++)
+                    System.Threading.Thread.Sleep(100);
             }
             Assert.True(DravoRix.PrivaraUsb_Disconnect());
             Assert.False(DravoRix.PrivaraUsb_IsAvailable());

@@ -5,7 +5,7 @@ namespace GalvoNor
     /// Transaction throws TimeoutException when no complete reply comes in time,
     /// InvalidOperationException when the reply's length differs from response.Length,
     /// IOException on a device error and SI_USB.PowerOffException when the device was closed for
-    /// lack of power.
+    /// lack of power. Every caller passes flag true; the drivers read the whole reply either way.
     /// </summary>
     internal interface IUsbDriver
     {
