@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -9,8 +10,18 @@ using Xunit;
 
 namespace GalvoNor.Tests
 {
+    [Collection(ServoSimulatorFixture.Collection)]
     public class AutoGainTuningTests
     {
+        // SDA addresses of PA-02, PA-03, the servo status and PB-06 (PB-07 to PB-09 follow).
+        private const int PA02 = 0x0302, PA03 = 0x0304, SERVO_STATUS = 0x0200, PB06 = 0x0435;
+        private readonly ServoSimulatorFixture drive;
+
+        public AutoGainTuningTests(ServoSimulatorFixture drive)
+        {
+            this.drive = drive;
+        }
+
         /// <summary>Runs job on a MainForm and the form opened from its function menu, as the program does.</summary>
         internal static void WithForm(Action<MainForm, AutoGainTuningForm> job)
         {
@@ -134,26 +145,120 @@ namespace GalvoNor.Tests
         [Fact]
         public void GoingOfflineDisablesTheWriteAndDetectControls()
         {
-            bool saved = Settings.Default.Online;
-            try
+            drive.Online(0);
+            Settings.Default.Online = true;
+            WithForm((mainForm, form) =>
             {
-                WithForm((mainForm, form) =>
+                string[] names = { "ckAutoDetect", "btnWriteToDriver_Gain", "btnWriteToDriver_Notch", "btnUpload" };
+                Assert.All(names, name => Assert.True(Find<Control>(form, name).Enabled, name));
+                Menu(mainForm, "menuCommunication").DropDownItems["menuOnline"].PerformClick();
+                Assert.False(Settings.Default.Online);
+                Assert.All(names, name => Assert.False(Find<Control>(form, name).Enabled, name));
+            });
+            Settings.Default.Online = true;
+        }
+
+        /// <summary>Opens the form online against the simulator with chkActivate as given.</summary>
+        private void withDrive(bool activate, Action<AutoGainTuningForm> job)
+        {
+            drive.Online(0);
+            Settings.Default.Online = true;
+            WithForm((mainForm, form) =>
+            {
+                Find<CheckBox>(form, "chkActivate").Checked = activate;
+                job(form);
+            });
+        }
+
+        /// <summary>Lets the UI thread run (the background poll) until condition holds, or 10 s.</summary>
+        private static void pump(Func<bool> condition)
+        {
+            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 10000 && !condition();)
+                Application.DoEvents();
+        }
+
+        // PA02, the mode shown, and which of panelPbs, panelPa03 and panelPb06 are enabled.
+        [Fact]
+        public void WorkAreaShowsTheDrivesTuningModeStatusAndParameters()
+        {
+            drive.Set(SERVO_STATUS, 1);
+            for (int i = 0; i < 4; i++)
+                drive.Set(PB06 + i, 10 * (i + 1));
+            drive.Set(PA03, 0x000B);
+            withDrive(true, form =>
+            {
+                Label mode = Find<Label>(form, "labTunningMode");
+                foreach (object[] row in new[] { new object[] { 0, "手動調整", true, false, false }, new object[] { 2, "自動調整", false, true, false },
+                    new object[] { 3, "半自動調整", false, true, true } })
                 {
-                    ToolStripMenuItem menuCommunication = Menu(mainForm, "menuCommunication");
-                    string[] names = { "ckAutoDetect", "btnWriteToDriver_Gain", "btnWriteToDriver_Notch", "btnUpload" };
-                    if (!Settings.Default.Online)
-                        menuCommunication.DropDownItems["menuOnline"].PerformClick();
-                    Assert.All(names, name => Assert.True(Find<Control>(form, name).Enabled, name));
-                    menuCommunication.DropDownItems["menuOnline"].PerformClick();
-                    Assert.False(Settings.Default.Online);
-                    Assert.All(names, name => Assert.False(Find<Control>(form, name).Enabled, name));
-                });
-            }
-            finally
+                    drive.Set(PA02, (int)row[0]);
+                    pump(() => mode.Text == (string)row[1]);
+                    Assert.Equal(row[1], mode.Text);
+                    Assert.Equal(new[] { row[2], row[3], row[4] }, new[] { "panelPbs", "panelPa03", "panelPb06" }.Select(name => (object)Find<Panel>(form, name).Enabled));
+                    Assert.Equal("伺服啟動", Find<Label>(form, "labServoStatus").Text);
+                    Assert.Equal(new[] { "10", "20", "30", "40" }, new[] { "dspPb06", "dspPb07", "dspPb08", "dspPb09" }.Select(name => Find<Label>(form, name).Text));
+                    Assert.Equal("20", Find<TextBox>(form, "texPb07Input").Text);
+                    Assert.Equal("000B", Find<ComboBox>(form, "comboPa03").SelectedItem);
+                }
+            });
+        }
+
+        [Fact]
+        public void ChoosingAModeWritesPA02AndTheDisplayFollows()
+        {
+            drive.Set(PA02, 0);
+            withDrive(false, form =>
             {
-                Settings.Default.Online = saved;
-                Settings.Default.Save();
-            }
+                drive.TakeLog();
+                Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 2;
+                Assert.Equal(3, drive.Get(PA02));
+                Assert.Contains("< :010603020003F1", drive.TakeLog());
+                Assert.Equal("半自動調整", Find<Label>(form, "labTunningMode").Text);
+                Assert.True(Find<Panel>(form, "panelPb06").Enabled);
+            });
+        }
+
+        [Fact]
+        public void AFailedModeWriteShowsTheError()
+        {
+            withDrive(false, form =>
+            {
+                drive.StopSimulator();
+                try
+                {
+                    List<string> messages = ClosingMessageBoxes(() => Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 1);
+                    Assert.Equal(new[] { new TimeoutException().Message }, messages);
+                }
+                finally
+                {
+                    drive.StartSimulator();
+                }
+            });
+        }
+
+        // PA02 0 and 1 show index 0 (manual), 2 and 3 index 1 and 2; index 0, 1, 2 write 0, 2, 3.
+        [Fact]
+        public void ModeMapsToTheComboIndexAndBack()
+        {
+            withDrive(true, form =>
+            {
+                ComboBox modes = Find<ComboBox>(form, "comboAutoManualSwitch");
+                int[] indexOf = { 0, 0, 1, 2 };
+                // Each value moves the selection away from the last one.
+                foreach (int pa02 in new[] { 0, 3, 1, 2 })
+                {
+                    drive.Set(PA02, pa02);
+                    pump(() => modes.SelectedIndex == indexOf[pa02]);
+                    Assert.Equal(indexOf[pa02], modes.SelectedIndex);
+                }
+                Find<CheckBox>(form, "chkActivate").Checked = false;
+                int[] written = { 0, 2, 3 };
+                for (int index = 2; index >= 0; index--)
+                {
+                    modes.SelectedIndex = index;
+                    Assert.Equal(written[index], drive.Get(PA02));
+                }
+            });
         }
     }
 }

@@ -61,6 +61,8 @@ namespace GalvoNor
             menuServoType = new ToolStripMenuItem { Name = "menuServoType" };
             timerPoll = new Timer { Interval = 100 };
             timerPoll.Tick += timerPoll_Tick;
+            // The poll ends with the form (tests make one MainForm after another).
+            Disposed += delegate { timerPoll.Dispose(); };
 
             // Function forms: one menu item each, named as its language key.
             menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.ParameterListForm()); }) { Name = "menuParameterList" });

@@ -50,11 +50,12 @@ namespace GalvoNor.FunctionDlg
         private static readonly Color COLOR_AUTO_MANUAL_SWITCH = Color.Khaki;
         private static readonly Color COLOR_WRITE_BUTTON = Color.LightSalmon;
         private static readonly Color COLOR_DISABLE = SystemColors.Control;
-        // SDA addresses (group << 8 | command), as in "; auto gain tuning" of the configuration files.
+        // SDA addresses (group << 8 | command) of PA-02 and PA-03 (their low word), ServoStatus and
+        // PB-06 in the configuration files.
         private const short ADDRESS_PA02 = 0x0302;
-        private const short ADDRESS_PA03 = 0x0303;
+        private const short ADDRESS_PA03 = 0x0304;
         private const short ADDRESS_SERVO_STATUS = 0x0200;
-        private const short ADDRESS_PB06 = 0x0432;
+        private const short ADDRESS_PB06 = 0x0435;
 
         private enum TunningModes { Manual, Auto, SemiAuto }
         private enum ServoStatus { On, Off }
