@@ -13,7 +13,7 @@ namespace GalvoNor.Tests
     /// <summary>
     /// The parameter list form's private parts, reached as its own handlers reach them.
     /// </summary>
-    internal static class Form
+    internal static class ParameterListParts
     {
         private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -134,13 +134,13 @@ namespace GalvoNor.Tests
             using (ParameterListForm form = new ParameterListForm())
             {
                 form.Show();
-                Assert.Equal("", Form.Cell(form, 9, 5));
-                Form.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
-                ExcelTable.ExcelTableItem.ExcelTableSubItem value = Form.Get<ExcelTable>(form, "excelTable1").Items[9].SubItems[5];
+                Assert.Equal("", ParameterListParts.Cell(form, 9, 5));
+                ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+                ExcelTable.ExcelTableItem.ExcelTableSubItem value = ParameterListParts.Get<ExcelTable>(form, "excelTable1").Items[9].SubItems[5];
                 Assert.Equal("100", value.Text);
                 Assert.False(value.UseVisualStyleForeColor);
                 Assert.Equal(System.Drawing.Color.Red, value.ForeColor);
-                Assert.True(Form.Get<ToolStripButton>(form, "tbSaveParameterFile").Enabled);
+                Assert.True(ParameterListParts.Get<ToolStripButton>(form, "tbSaveParameterFile").Enabled);
             }
         }
 
@@ -150,15 +150,15 @@ namespace GalvoNor.Tests
             using (ParameterListForm form = new ParameterListForm())
             {
                 form.Show();
-                ComboBox cbGroup = Form.Get<ComboBox>(form, "cbGroup");
+                ComboBox cbGroup = ParameterListParts.Get<ComboBox>(form, "cbGroup");
                 Assert.Equal(18, cbGroup.Items.Count);
                 cbGroup.SelectedIndex = 4;
-                Form.Call(form, "cbGroup_SelectionChangeCommitted", cbGroup, EventArgs.Empty);
-                ExcelTable table = Form.Get<ExcelTable>(form, "excelTable1");
+                ParameterListParts.Call(form, "cbGroup_SelectionChangeCommitted", cbGroup, EventArgs.Empty);
+                ExcelTable table = ParameterListParts.Get<ExcelTable>(form, "excelTable1");
                 Assert.Equal(98, table.Items.Count);
                 Assert.Equal("PE-03", table.Items[2].Text);
                 cbGroup.SelectedIndex = 12;
-                Form.Call(form, "cbGroup_SelectionChangeCommitted", cbGroup, EventArgs.Empty);
+                ParameterListParts.Call(form, "cbGroup_SelectionChangeCommitted", cbGroup, EventArgs.Empty);
                 Assert.Equal(new[] { "PC-20", "PC-21", "PC-22", "PC-23" }, table.Items.Select(i => i.Text));
             }
         }
@@ -168,12 +168,12 @@ namespace GalvoNor.Tests
         {
             using (ParameterListForm form = new ParameterListForm())
             {
-                TextBox editor = Form.Get<TextBox>(form, "settingValueTextBox");
+                TextBox editor = ParameterListParts.Get<TextBox>(form, "settingValueTextBox");
                 MethodInfo validate = editor.GetType().GetMethod("ValidataSettingValue");
                 PropertyInfo parameter = editor.GetType().GetProperty("Parameter");
                 Func<int, int, string, string> check = (group, number, text) =>
                 {
-                    parameter.SetValue(editor, Form.Parameter(group, number));
+                    parameter.SetValue(editor, ParameterListParts.Parameter(group, number));
                     editor.Text = text;
                     object[] args = { null };
                     bool ok = (bool)validate.Invoke(editor, args);
@@ -256,7 +256,7 @@ namespace GalvoNor.Tests
                         }));
                         return handler.OpenParameterFile(file, out message);
                     };
-                    string strReadFailed = Form.Get<string>(handler, "strReadFailed");
+                    string strReadFailed = ParameterListParts.Get<string>(handler, "strReadFailed");
 
                     // out of range: the initial value is taken and the file still opens
                     Assert.True(open("range.txt", "PA-10", "3000"));
@@ -268,19 +268,19 @@ namespace GalvoNor.Tests
                     Assert.Equal("1999", handler.GetParameterValues("PA", 9, 1)[0]);
                     Assert.False(open("dec.txt", "PA-13", "abc"));
                     Assert.False(open("lack.txt", "PA-13", null));
-                    Assert.Equal(Form.Get<string>(handler, "strParameterLack") + Environment.NewLine + Environment.NewLine + strReadFailed, message);
+                    Assert.Equal(ParameterListParts.Get<string>(handler, "strParameterLack") + Environment.NewLine + Environment.NewLine + strReadFailed, message);
                     File.WriteAllLines(Path.Combine(directory, "header.txt"), lines.Select(l => l.Replace("806,", "807,")));
                     Assert.False(handler.OpenParameterFile(Path.Combine(directory, "header.txt"), out message));
-                    Assert.StartsWith(Form.Get<string>(handler, "strHeadetInfoNotMatch"), message);
+                    Assert.StartsWith(ParameterListParts.Get<string>(handler, "strHeadetInfoNotMatch"), message);
 
                     string foreign = Path.Combine(directory, "foreign.par");
                     using (BinaryWriter writer = new BinaryWriter(File.Create(foreign)))
                         writer.Write("Other program");
                     Assert.False(handler.OpenParameterFile(foreign, out message));
-                    Assert.StartsWith(Form.Get<string>(handler, "strNotCyvalorFile"), message);
+                    Assert.StartsWith(ParameterListParts.Get<string>(handler, "strNotCyvalorFile"), message);
                     File.WriteAllBytes(foreign, new byte[] { 0x20, 0x41 });
                     Assert.False(handler.OpenParameterFile(foreign, out message));
-                    Assert.StartsWith(Form.Get<string>(handler, "strException"), message);
+                    Assert.StartsWith(ParameterListParts.Get<string>(handler, "strException"), message);
                     Assert.False(handler.OpenParameterFile(Path.ChangeExtension(foreign, ".abc"), out message));
                     Assert.Equal("", message);
                 }
@@ -309,15 +309,15 @@ namespace GalvoNor.Tests
                 {
                     choose("en-US");
                     Assert.Equal("Parameter list", form.Text);
-                    Assert.Equal("Read all", Form.Get<Button>(form, "btnReadAllParameter").Text);
-                    Assert.Equal("Open parameter file", Form.Get<ToolStripButton>(form, "tbOpenParameterFile").ToolTipText);
-                    Assert.Equal("PA:Basic settings", Form.Get<ComboBox>(form, "cbGroup").Items[0]);
-                    ExcelTable table = Form.Get<ExcelTable>(form, "excelTable1");
+                    Assert.Equal("Read all", ParameterListParts.Get<Button>(form, "btnReadAllParameter").Text);
+                    Assert.Equal("Open parameter file", ParameterListParts.Get<ToolStripButton>(form, "tbOpenParameterFile").ToolTipText);
+                    Assert.Equal("PA:Basic settings", ParameterListParts.Get<ComboBox>(form, "cbGroup").Items[0]);
+                    ExcelTable table = ParameterListParts.Get<ExcelTable>(form, "excelTable1");
                     Assert.Equal("Value", table.Columns[6].Text);
                     Assert.Equal("Position loop gain", table.Items[9].SubItems[1].Text);
                     Assert.Equal("None", table.Items[0].SubItems[7].Text);
                     choose("zh-TW");
-                    Assert.Equal("讀取全部", Form.Get<Button>(form, "btnReadAllParameter").Text);
+                    Assert.Equal("讀取全部", ParameterListParts.Get<Button>(form, "btnReadAllParameter").Text);
                     Assert.Equal("無", table.Items[0].SubItems[7].Text);
                 }
                 finally
@@ -334,16 +334,16 @@ namespace GalvoNor.Tests
             using (ParameterListForm form = new ParameterListForm())
             {
                 form.Show();
-                Form.Get<CheckBox>(form, "ckSmallHelper").Checked = true;
-                Form.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
-                MessagePanel helper = Form.Get<MessagePanel>(form, "smallHelper");
-                Form.ClickValue(form, 3);
+                ParameterListParts.Get<CheckBox>(form, "ckSmallHelper").Checked = true;
+                ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+                MessagePanel helper = ParameterListParts.Get<MessagePanel>(form, "smallHelper");
+                ParameterListParts.ClickValue(form, 3);
                 Assert.True(helper.Visible);
                 StringBuilder line = new StringBuilder(256);
                 GlobalVariable.GetPrivateProfileString("ParameterHelper", "HelperPA-04_2", "", line, line.Capacity, GlobalVariable.LanguageFilePath);
                 Assert.StartsWith("PA-04" + Environment.NewLine, helper.Message);
                 Assert.Contains(line + Environment.NewLine, helper.Message);
-                Form.ClickValue(form, 4);
+                ParameterListParts.ClickValue(form, 4);
                 Assert.False(helper.Visible);
             }
         }
@@ -379,7 +379,7 @@ namespace GalvoNor.Tests
                 drive.Set(0x0312, 1234);
                 drive.Set(0x0430, 0x0007);
                 handler.StartReadAllParameters();
-                Form.Pump(() => events == "read;");
+                ParameterListParts.Pump(() => events == "read;");
                 Assert.Equal("1234", handler.GetParameterValues("PA", 9, 1)[0]);
                 Assert.Equal("0007", handler.GetParameterValues("PB", 0, 1)[0]);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
@@ -389,7 +389,7 @@ namespace GalvoNor.Tests
                 values[5][86] = "-2147483647";
                 drive.Set(0x08A2, 3);
                 handler.StartWriteAllParameters(values);
-                Form.Pump(() => events == "read;written;");
+                ParameterListParts.Pump(() => events == "read;written;");
                 Assert.Equal(1500, drive.Get(0x0312));
                 Assert.Equal(0, drive.Get(0x0430));
                 Assert.Equal(0x0001, drive.Get(0x08AC));
@@ -405,26 +405,26 @@ namespace GalvoNor.Tests
             using (ParameterListForm form = new ParameterListForm())
             {
                 form.Show();
-                Form.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
-                TextBox editor = Form.Get<TextBox>(form, "settingValueTextBox");
-                Form.ClickValue(form, 9);
+                ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+                TextBox editor = ParameterListParts.Get<TextBox>(form, "settingValueTextBox");
+                ParameterListParts.ClickValue(form, 9);
                 editor.Text = "1234";
-                Form.Call(form, "btnWriteSingleParameter_Click", null, EventArgs.Empty);
+                ParameterListParts.Call(form, "btnWriteSingleParameter_Click", null, EventArgs.Empty);
                 Assert.Equal(1234, drive.Get(0x0312));
-                Assert.True(Form.Get<ExcelTable>(form, "excelTable1").Items[9].SubItems[5].UseVisualStyleForeColor);
+                Assert.True(ParameterListParts.Get<ExcelTable>(form, "excelTable1").Items[9].SubItems[5].UseVisualStyleForeColor);
 
                 // after a read only the edited values count as changed
                 drive.Set(0x0310, 0);
                 drive.Set(0x0316, 0);
-                Form.Exchange(form, "ReadAllParameter");
-                Assert.Equal("1234", Form.Cell(form, 9, 5));
-                Form.ClickValue(form, 8);
+                ParameterListParts.Exchange(form, "ReadAllParameter");
+                Assert.Equal("1234", ParameterListParts.Cell(form, 9, 5));
+                ParameterListParts.ClickValue(form, 8);
                 editor.Text = "-35";
-                Form.ClickValue(form, 11);
+                ParameterListParts.ClickValue(form, 11);
                 editor.Text = "00000011";
-                Form.ClickValue(form, 0);
+                ParameterListParts.ClickValue(form, 0);
                 drive.TakeLog();
-                Form.Exchange(form, "WriteChangedParameter");
+                ParameterListParts.Exchange(form, "WriteChangedParameter");
                 string log = drive.TakeLog();
                 Assert.Equal(2, log.Split('\n').Count(l => l.Contains("< :0110")));
                 Assert.Equal(0xFFDD, drive.Get(0x0310));
@@ -439,11 +439,11 @@ namespace GalvoNor.Tests
             using (ParameterListForm form = new ParameterListForm())
             {
                 form.Show();
-                Form.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+                ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
                 drive.Set(0x0312, 1000);
                 drive.Set(0x0430, 0x0007);
-                Form.Exchange(form, "CompareParameter");
-                string text = Form.Get<TextBox>(form, "tbCompareMessage").Text;
+                ParameterListParts.Exchange(form, "CompareParameter");
+                string text = ParameterListParts.Get<TextBox>(form, "tbCompareMessage").Text;
                 Assert.Contains("PA-10:       100 <==>       1000", text);
                 Assert.Contains("PB-01:    0x0000 <==>     0x0007", text);
             }
@@ -455,13 +455,13 @@ namespace GalvoNor.Tests
             using (ParameterListForm form = new ParameterListForm())
             {
                 form.Show();
-                Form.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
-                Form.Get<string[][]>(form, "settingValues")[0][9] = "1500";
+                ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+                ParameterListParts.Get<string[][]>(form, "settingValues")[0][9] = "1500";
                 drive.Set(0x0621, 0);
-                object[] args = { Form.Enum("CommunicationType", "RefreshInitialValue"), 0 };
-                Assert.True((bool)Form.Call(form, "ParameterCommunication", args));
+                object[] args = { ParameterListParts.Enum("CommunicationType", "RefreshInitialValue"), 0 };
+                Assert.True((bool)ParameterListParts.Call(form, "ParameterCommunication", args));
                 Assert.Equal(0x1EA5, drive.Get(0x0621));
-                System.Collections.BitArray[] changed = Form.Get<System.Collections.BitArray[]>(form, "parameterChangedFlags");
+                System.Collections.BitArray[] changed = ParameterListParts.Get<System.Collections.BitArray[]>(form, "parameterChangedFlags");
                 Assert.True(changed[0][9]);
                 Assert.False(changed[0][8]);
             }
