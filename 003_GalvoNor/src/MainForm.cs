@@ -61,17 +61,17 @@ namespace GalvoNor
             menuServoType = new ToolStripMenuItem { Name = "menuServoType" };
             timerPoll = new Timer { Interval = 100 };
             timerPoll.Tick += timerPoll_Tick;
-            // The poll ends with the form (tests make one MainForm after another).
+            // The timer is no component of the form: it would poll on after the form is disposed.
             Disposed += delegate { timerPoll.Dispose(); };
 
             // Function forms: one menu item each, named as its language key.
             menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.ParameterListForm()); }) { Name = "menuParameterList" });
 
-            // menuPrMode
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.PrMode()); }) { Name = "menuPrMode" });
 
             menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.AutoGainTuningForm()); }) { Name = "menuAutoGainTuning" });
 
-            // menuMotorResponse
+            menuFunction.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { ShowFunctionForm(new FunctionDlg.MotorResponseSingleForm()); }) { Name = "menuMotorResponse" });
 
             menuCommunication.DropDownItems.Add(new ToolStripMenuItem(null, null, delegate { new CommunicationSettingsDialog().ShowDialog(this); }) { Name = "menuCommunicationSettings" });
             menuCommunication.DropDownItems.Add(menuOnline);
