@@ -104,7 +104,6 @@ namespace GalvoNor.Tests
             Assert.Equal(0x0042, drive.Get(0x0356));
 
             drive.StopSimulator();
-            int restart = drive.Log.Length;
             try
             {
                 Assert.False(DravoRix.PrivaraUsb_ReadData(0x0354, out data));
@@ -119,9 +118,6 @@ namespace GalvoNor.Tests
             finally
             {
                 drive.StartSimulator();
-                // The frames sent meanwhile waited in the line: let the simulator answer them before the next test.
-                for (int i = 0; i < 50 && !drive.Log.Substring(restart).Contains("> " + Encoding.ASCII.GetString(request).Trim()); i++)
-                    System.Threading.Thread.Sleep(100);
             }
             Assert.True(DravoRix.PrivaraUsb_Disconnect());
             Assert.False(DravoRix.PrivaraUsb_IsAvailable());

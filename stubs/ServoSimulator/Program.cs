@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace ServoSimulator
@@ -60,6 +61,9 @@ namespace ServoSimulator
             }
         }
 
+        [DllImport("libc")]
+        private static extern int tcflush(int fd, int queueSelector);
+
         /// <summary>Reads frames from the pty and answers them; reopens it when it goes away.</summary>
         private static void Serve(string port)
         {
@@ -70,6 +74,8 @@ namespace ServoSimulator
                     using (FileStream input = new FileStream(port, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     using (FileStream output = new FileStream(port, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
                     {
+                        // A drive that was off heard nothing: what waits on the line is dropped.
+                        tcflush(input.SafeFileHandle.DangerousGetHandle().ToInt32(), 0);
                         List<byte> pending = new List<byte>();
                         byte[] buffer = new byte[512];
                         DateTime last = DateTime.Now;
