@@ -81,6 +81,9 @@ namespace GalvoNor.Tests
                         ((Button)typeof(FileDialog).GetField("openSaveButton", field).GetValue(fileDialog)).PerformClick();
                     }
                 };
+                // Mono's dialog opens in ~/Desktop, and on a machine without one it answers Save with an error.
+                if (fileDialog != null)
+                    fileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(path);
                 timer.Start();
                 action();
             }
