@@ -38,33 +38,9 @@ namespace GalvoNor.Tests
             return (ToolStripMenuItem)mainForm.MainMenuStrip.Items[name];
         }
 
-        internal static T Find<T>(Form form, string name) where T : Control
+        internal static T Find<T>(Control form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
-        }
-
-        /// <summary>
-        /// Runs action, closing each message box it opens (none may wait for a click under Xvfb);
-        /// gives back their texts.
-        /// </summary>
-        internal static List<string> ClosingMessageBoxes(Action action)
-        {
-            List<string> texts = new List<string>();
-            using (Timer timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    {
-                        // Mono's MessageBoxForm keeps its text here.
-                        texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                        box.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
         }
 
         private static void leave(Control control)
@@ -93,14 +69,14 @@ namespace GalvoNor.Tests
                     foreach (string[] entry in new[] { new[] { "", "4" }, new[] { "4.50", "4.5" } })
                     {
                         inertiaRatio.Text = entry[0];
-                        Assert.Empty(ClosingMessageBoxes(() => leave(inertiaRatio)));
+                        Assert.Empty(PrModeTests.Answering(DialogResult.OK, () => leave(inertiaRatio)));
                         Assert.Equal(entry[1], inertiaRatio.Text);
                     }
 
                     // Not a number: the warning, the text stays and the box keeps the focus.
                     bandwidth.Focus();
                     inertiaRatio.Text = "abc";
-                    Assert.Equal(new[] { GlobalVariable.MessageString[58] }, ClosingMessageBoxes(() => leave(inertiaRatio)));
+                    Assert.Equal(new[] { GlobalVariable.MessageString[58] }, PrModeTests.Answering(DialogResult.OK, () => leave(inertiaRatio)));
                     Assert.Equal("abc", inertiaRatio.Text);
                     Application.DoEvents();
                     Assert.Same(inertiaRatio, form.ActiveControl);
@@ -226,7 +202,7 @@ namespace GalvoNor.Tests
                 drive.StopSimulator();
                 try
                 {
-                    List<string> messages = ClosingMessageBoxes(() => Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 1);
+                    List<string> messages = PrModeTests.Answering(DialogResult.OK, () => Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 1);
                     Assert.Equal(new[] { new TimeoutException().Message }, messages);
                 }
                 finally

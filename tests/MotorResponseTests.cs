@@ -40,14 +40,9 @@ namespace GalvoNor.Tests
             return mainForm;
         }
 
-        private static T find<T>(Control form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
         private static TabControl tabs(Control form)
         {
-            return find<TabControl>(form, "tabStrip1");
+            return AutoGainTuningTests.Find<TabControl>(form, "tabStrip1");
         }
 
         private static Figure figure(Control form, int tab)
@@ -125,10 +120,10 @@ namespace GalvoNor.Tests
         {
             using (MainForm mainForm = open(out MotorResponseSingleForm form))
             {
-                find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
-                find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
+                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
                 drive.TakeLog();
-                find<Button>(form, "btnStart").PerformClick();
+                AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
                 Assert.True(mainForm.ContinuingCommunicationFlag);
                 pump(() => tabs(form).TabCount == 1);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
@@ -142,11 +137,11 @@ namespace GalvoNor.Tests
                 assertSeries(bands.Charts[1].SeriesList.Single(), 1, 0.1, 0.9 / 4096);
 
                 form.Controls.OfType<Button>().Single(b => b.Text == "\u00AB").PerformClick();
-                find<ComboBox>(form, "cbRetrieveItem3").SelectedIndex = 3;
-                find<CheckBox>(form, "ckMergeChannel").Checked = true;
-                find<ComboBox>(form, "cbTriggerType").SelectedIndex = 1;
-                find<NumericUpDown>(form, "nudTriggerValue").Value = 500;
-                find<Button>(form, "btnStart").PerformClick();
+                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem3").SelectedIndex = 3;
+                AutoGainTuningTests.Find<CheckBox>(form, "ckMergeChannel").Checked = true;
+                AutoGainTuningTests.Find<ComboBox>(form, "cbTriggerType").SelectedIndex = 1;
+                AutoGainTuningTests.Find<NumericUpDown>(form, "nudTriggerValue").Value = 500;
+                AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
                 pump(() => tabs(form).TabCount == 2);
                 Assert.Contains("< :0106051201F4ED", drive.TakeLog());
 
@@ -169,10 +164,10 @@ namespace GalvoNor.Tests
             {
                 using (MainForm mainForm = open(out MotorResponseSingleForm form))
                 {
-                    find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
-                    find<CheckBox>(form, "ckMergeChannel").Checked = true;
-                    find<TrackBar>(form, "trackBar1").Value = 20;
-                    find<Button>(form, "btnStart").PerformClick();
+                    AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
+                    AutoGainTuningTests.Find<CheckBox>(form, "ckMergeChannel").Checked = true;
+                    AutoGainTuningTests.Find<TrackBar>(form, "trackBar1").Value = 20;
+                    AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
                     pump(() => tabs(form).TabCount == 1);
 
                     Figure merged = figure(form, 0);
@@ -193,7 +188,7 @@ namespace GalvoNor.Tests
         {
             using (MainForm mainForm = open(out MotorResponseSingleForm form))
             {
-                string text = closeMessageBox(() => find<Button>(form, "btnStart").PerformClick());
+                string text = closeMessageBox(() => AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick());
                 Assert.Equal(GlobalVariable.MessageString[(int)AppMessageBox.需至少選取一個擷取項目], text);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
             }
@@ -204,13 +199,13 @@ namespace GalvoNor.Tests
         {
             using (MainForm mainForm = open(out MotorResponseSingleForm form))
             {
-                find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
                 drive.TakeLog();
-                find<Button>(form, "btnStart").PerformClick();
+                AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
                 pump(() => drive.Log.Contains("< :010302A1"));
-                find<Button>(form, "btnStop").PerformClick();
+                AutoGainTuningTests.Find<Button>(form, "btnStop").PerformClick();
                 Assert.False(mainForm.ContinuingCommunicationFlag);
-                Assert.True(find<TrackBar>(form, "trackBar1").Enabled);
+                Assert.True(AutoGainTuningTests.Find<TrackBar>(form, "trackBar1").Enabled);
                 drive.TakeLog();
                 pump(() => false, 500);
                 Assert.DoesNotContain("< :", drive.TakeLog());
@@ -223,11 +218,11 @@ namespace GalvoNor.Tests
         {
             using (MainForm mainForm = open(out MotorResponseSingleForm form))
             {
-                find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
                 drive.StopSimulator();
                 try
                 {
-                    string text = closeMessageBox(() => find<Button>(form, "btnStart").PerformClick(), 30000);
+                    string text = closeMessageBox(() => AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick(), 30000);
                     Assert.StartsWith(GlobalVariable.MessageString[(int)AppMessageBox.命令無法完成通訊] + " ==> ", text);
                     Assert.False(mainForm.ContinuingCommunicationFlag);
                     Assert.Equal(0, tabs(form).TabCount);
@@ -244,18 +239,18 @@ namespace GalvoNor.Tests
         {
             using (MainForm mainForm = open(out MotorResponseSingleForm form))
             {
-                TrackBar trackBar = find<TrackBar>(form, "trackBar1");
-                Button decrease = find<Button>(form, "btnDecreaseSampling"), increase = find<Button>(form, "btnIncreaseSampling");
+                TrackBar trackBar = AutoGainTuningTests.Find<TrackBar>(form, "trackBar1");
+                Button decrease = AutoGainTuningTests.Find<Button>(form, "btnDecreaseSampling"), increase = AutoGainTuningTests.Find<Button>(form, "btnIncreaseSampling");
                 decrease.PerformClick();
                 Assert.Equal(1, trackBar.Value);
                 increase.PerformClick();
                 increase.PerformClick();
                 Assert.Equal(3, trackBar.Value);
-                Assert.EndsWith(" = 0.3 ms", find<Label>(form, "labSampling").Text);
+                Assert.EndsWith(" = 0.3 ms", AutoGainTuningTests.Find<Label>(form, "labSampling").Text);
                 trackBar.Value = 1000;
                 increase.PerformClick();
                 Assert.Equal(1000, trackBar.Value);
-                Assert.EndsWith(" = 100.0 ms", find<Label>(form, "labSampling").Text);
+                Assert.EndsWith(" = 100.0 ms", AutoGainTuningTests.Find<Label>(form, "labSampling").Text);
             }
         }
 
@@ -264,7 +259,7 @@ namespace GalvoNor.Tests
         {
             using (MainForm mainForm = open(out MotorResponseSingleForm form))
             {
-                ComboBox items = find<ComboBox>(form, "cbRetrieveItem1");
+                ComboBox items = AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1");
                 MethodInfo onDropDown = typeof(ComboBox).GetMethod("OnDropDown", BindingFlags.NonPublic | BindingFlags.Instance);
                 try
                 {
@@ -292,10 +287,10 @@ namespace GalvoNor.Tests
                     ToolStripMenuItem menuLanguage = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuLanguage"];
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
                     Assert.Equal("Motor response (single capture)", form.Text);
-                    Assert.Equal("Capture item:", find<Label>(form, "labItem3").Text);
-                    Assert.Equal("Rising edge", find<ComboBox>(form, "cbTriggerType").Items[1]);
-                    Assert.Equal("Phase U current (A)", find<ComboBox>(form, "cbRetrieveItem4").Items[9]);
-                    Assert.StartsWith("Sampling = ", find<Label>(form, "labSampling").Text);
+                    Assert.Equal("Capture item:", AutoGainTuningTests.Find<Label>(form, "labItem3").Text);
+                    Assert.Equal("Rising edge", AutoGainTuningTests.Find<ComboBox>(form, "cbTriggerType").Items[1]);
+                    Assert.Equal("Phase U current (A)", AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem4").Items[9]);
+                    Assert.StartsWith("Sampling = ", AutoGainTuningTests.Find<Label>(form, "labSampling").Text);
                     Assert.Equal("Motor response", ((ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"]).DropDownItems["menuMotorResponse"].Text);
                 }
             }
