@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -22,27 +21,6 @@ namespace GalvoNor.Tests
             this.drive = drive;
         }
 
-        /// <summary>Runs job on a MainForm and the form opened from its function menu, as the program does.</summary>
-        internal static void WithForm(Action<MainForm, AutoGainTuningForm> job)
-        {
-            using (MainForm mainForm = new MainForm())
-            {
-                mainForm.Show();
-                Menu(mainForm, "menuFunction").DropDownItems["menuAutoGainTuning"].PerformClick();
-                job(mainForm, mainForm.MdiChildren.OfType<AutoGainTuningForm>().Single());
-            }
-        }
-
-        internal static ToolStripMenuItem Menu(MainForm mainForm, string name)
-        {
-            return (ToolStripMenuItem)mainForm.MainMenuStrip.Items[name];
-        }
-
-        internal static T Find<T>(Control form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
         private static void leave(Control control)
         {
             typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
@@ -56,10 +34,11 @@ namespace GalvoNor.Tests
             GlobalVariable.ServoType = ServoTypes.SDA;
             try
             {
-                WithForm((mainForm, form) =>
+                using (MainForm mainForm = new MainForm())
                 {
-                    TextBox bandwidth = Find<TextBox>(form, "ntbBandwidth");
-                    TextBox inertiaRatio = Find<TextBox>(form, "ftbInertiaRatio");
+                    AutoGainTuningForm form = Ui.Open<AutoGainTuningForm>(mainForm, "menuAutoGainTuning");
+                    TextBox bandwidth = Ui.Find<TextBox>(form, "ntbBandwidth");
+                    TextBox inertiaRatio = Ui.Find<TextBox>(form, "ftbInertiaRatio");
                     foreach (string[] entry in new[] { new[] { "", "100" }, new[] { "007", "7" } })
                     {
                         bandwidth.Text = entry[0];
@@ -69,18 +48,18 @@ namespace GalvoNor.Tests
                     foreach (string[] entry in new[] { new[] { "", "4" }, new[] { "4.50", "4.5" } })
                     {
                         inertiaRatio.Text = entry[0];
-                        Assert.Empty(PrModeTests.Answering(DialogResult.OK, () => leave(inertiaRatio)));
+                        Assert.Empty(Ui.Answering(DialogResult.OK, () => leave(inertiaRatio)));
                         Assert.Equal(entry[1], inertiaRatio.Text);
                     }
 
                     // Not a number: the warning, the text stays and the box keeps the focus.
                     bandwidth.Focus();
                     inertiaRatio.Text = "abc";
-                    Assert.Equal(new[] { GlobalVariable.MessageString[58] }, PrModeTests.Answering(DialogResult.OK, () => leave(inertiaRatio)));
+                    Assert.Equal(new[] { GlobalVariable.MessageString[58] }, Ui.Answering(DialogResult.OK, () => leave(inertiaRatio)));
                     Assert.Equal("abc", inertiaRatio.Text);
                     Application.DoEvents();
                     Assert.Same(inertiaRatio, form.ActiveControl);
-                });
+                }
             }
             finally
             {
@@ -94,22 +73,23 @@ namespace GalvoNor.Tests
             string saved = Settings.Default.CurrentLanguage;
             try
             {
-                WithForm((mainForm, form) =>
+                using (MainForm mainForm = new MainForm())
                 {
-                    ToolStripMenuItem menuLanguage = Menu(mainForm, "menuLanguage");
+                    AutoGainTuningForm form = Ui.Open<AutoGainTuningForm>(mainForm, "menuAutoGainTuning");
+                    ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
                     Assert.Equal("Auto gain tuning", form.Text);
-                    Assert.Equal("Auto notch", Find<Label>(form, "lab_AutonotchTitle").Text);
-                    Assert.Equal("PB01 notch frequency 1", Find<Label>(form, "lab_notchPB01").Text);
-                    Assert.Equal("Servo on", Find<Button>(form, "btnServoOn").Text);
-                    Assert.Equal("&Start", Find<Button>(form, "btnStartPosition").Text);
-                    Assert.Equal(new[] { "manual", "auto", "semi-auto" }, Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());
+                    Assert.Equal("Auto notch", Ui.Find<Label>(form, "lab_AutonotchTitle").Text);
+                    Assert.Equal("PB01 notch frequency 1", Ui.Find<Label>(form, "lab_notchPB01").Text);
+                    Assert.Equal("Servo on", Ui.Find<Button>(form, "btnServoOn").Text);
+                    Assert.Equal("&Start", Ui.Find<Button>(form, "btnStartPosition").Text);
+                    Assert.Equal(new[] { "manual", "auto", "semi-auto" }, Ui.Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());
 
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "zh-TW").PerformClick();
                     Assert.Equal("自動增益調整", form.Text);
-                    Assert.Equal("啟動伺服", Find<Button>(form, "btnServoOn").Text);
-                    Assert.Equal(new[] { "手動", "自動", "半自動" }, Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());
-                });
+                    Assert.Equal("啟動伺服", Ui.Find<Button>(form, "btnServoOn").Text);
+                    Assert.Equal(new[] { "手動", "自動", "半自動" }, Ui.Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());
+                }
             }
             finally
             {
@@ -123,14 +103,15 @@ namespace GalvoNor.Tests
         {
             drive.Online(0);
             Settings.Default.Online = true;
-            WithForm((mainForm, form) =>
+            using (MainForm mainForm = new MainForm())
             {
+                AutoGainTuningForm form = Ui.Open<AutoGainTuningForm>(mainForm, "menuAutoGainTuning");
                 string[] names = { "ckAutoDetect", "btnWriteToDriver_Gain", "btnWriteToDriver_Notch", "btnUpload" };
-                Assert.All(names, name => Assert.True(Find<Control>(form, name).Enabled, name));
-                Menu(mainForm, "menuCommunication").DropDownItems["menuOnline"].PerformClick();
+                Assert.All(names, name => Assert.True(Ui.Find<Control>(form, name).Enabled, name));
+                Ui.Menu(mainForm, "menuCommunication").DropDownItems["menuOnline"].PerformClick();
                 Assert.False(Settings.Default.Online);
-                Assert.All(names, name => Assert.False(Find<Control>(form, name).Enabled, name));
-            });
+                Assert.All(names, name => Assert.False(Ui.Find<Control>(form, name).Enabled, name));
+            }
             Settings.Default.Online = true;
         }
 
@@ -139,18 +120,12 @@ namespace GalvoNor.Tests
         {
             drive.Online(0);
             Settings.Default.Online = true;
-            WithForm((mainForm, form) =>
+            using (MainForm mainForm = new MainForm())
             {
-                Find<CheckBox>(form, "chkActivate").Checked = activate;
+                AutoGainTuningForm form = Ui.Open<AutoGainTuningForm>(mainForm, "menuAutoGainTuning");
+                Ui.Find<CheckBox>(form, "chkActivate").Checked = activate;
                 job(form);
-            });
-        }
-
-        /// <summary>Lets the UI thread run (the background poll) until condition holds, or 10 s.</summary>
-        private static void pump(Func<bool> condition)
-        {
-            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 10000 && !condition();)
-                Application.DoEvents();
+            }
         }
 
         // PA02, the mode shown, and which of panelPbs, panelPa03 and panelPb06 are enabled.
@@ -163,18 +138,18 @@ namespace GalvoNor.Tests
             drive.Set(PA03, 0x000B);
             withDrive(true, form =>
             {
-                Label mode = Find<Label>(form, "labTunningMode");
+                Label mode = Ui.Find<Label>(form, "labTunningMode");
                 foreach (object[] row in new[] { new object[] { 0, "手動調整", true, false, false }, new object[] { 2, "自動調整", false, true, false },
                     new object[] { 3, "半自動調整", false, true, true } })
                 {
                     drive.Set(PA02, (int)row[0]);
-                    pump(() => mode.Text == (string)row[1]);
+                    Ui.Pump(() => mode.Text == (string)row[1]);
                     Assert.Equal(row[1], mode.Text);
-                    Assert.Equal(new[] { row[2], row[3], row[4] }, new[] { "panelPbs", "panelPa03", "panelPb06" }.Select(name => (object)Find<Panel>(form, name).Enabled));
-                    Assert.Equal("伺服啟動", Find<Label>(form, "labServoStatus").Text);
-                    Assert.Equal(new[] { "10", "20", "30", "40" }, new[] { "dspPb06", "dspPb07", "dspPb08", "dspPb09" }.Select(name => Find<Label>(form, name).Text));
-                    Assert.Equal("20", Find<TextBox>(form, "texPb07Input").Text);
-                    Assert.Equal("000B", Find<ComboBox>(form, "comboPa03").SelectedItem);
+                    Assert.Equal(new[] { row[2], row[3], row[4] }, new[] { "panelPbs", "panelPa03", "panelPb06" }.Select(name => (object)Ui.Find<Panel>(form, name).Enabled));
+                    Assert.Equal("伺服啟動", Ui.Find<Label>(form, "labServoStatus").Text);
+                    Assert.Equal(new[] { "10", "20", "30", "40" }, new[] { "dspPb06", "dspPb07", "dspPb08", "dspPb09" }.Select(name => Ui.Find<Label>(form, name).Text));
+                    Assert.Equal("20", Ui.Find<TextBox>(form, "texPb07Input").Text);
+                    Assert.Equal("000B", Ui.Find<ComboBox>(form, "comboPa03").SelectedItem);
                 }
             });
         }
@@ -186,11 +161,11 @@ namespace GalvoNor.Tests
             withDrive(false, form =>
             {
                 drive.TakeLog();
-                Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 2;
+                Ui.Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 2;
                 Assert.Equal(3, drive.Get(PA02));
                 Assert.Contains("< :010603020003F1", drive.TakeLog());
-                Assert.Equal("半自動調整", Find<Label>(form, "labTunningMode").Text);
-                Assert.True(Find<Panel>(form, "panelPb06").Enabled);
+                Assert.Equal("半自動調整", Ui.Find<Label>(form, "labTunningMode").Text);
+                Assert.True(Ui.Find<Panel>(form, "panelPb06").Enabled);
             });
         }
 
@@ -202,7 +177,7 @@ namespace GalvoNor.Tests
                 drive.StopSimulator();
                 try
                 {
-                    List<string> messages = PrModeTests.Answering(DialogResult.OK, () => Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 1);
+                    List<string> messages = Ui.Answering(DialogResult.OK, () => Ui.Find<ComboBox>(form, "comboAutoManualSwitch").SelectedIndex = 1);
                     Assert.Equal(new[] { new TimeoutException().Message }, messages);
                 }
                 finally
@@ -218,16 +193,16 @@ namespace GalvoNor.Tests
         {
             withDrive(true, form =>
             {
-                ComboBox modes = Find<ComboBox>(form, "comboAutoManualSwitch");
+                ComboBox modes = Ui.Find<ComboBox>(form, "comboAutoManualSwitch");
                 int[] indexOf = { 0, 0, 1, 2 };
                 // Each value moves the selection away from the last one.
                 foreach (int pa02 in new[] { 0, 3, 1, 2 })
                 {
                     drive.Set(PA02, pa02);
-                    pump(() => modes.SelectedIndex == indexOf[pa02]);
+                    Ui.Pump(() => modes.SelectedIndex == indexOf[pa02]);
                     Assert.Equal(indexOf[pa02], modes.SelectedIndex);
                 }
-                Find<CheckBox>(form, "chkActivate").Checked = false;
+                Ui.Find<CheckBox>(form, "chkActivate").Checked = false;
                 int[] written = { 0, 2, 3 };
                 for (int index = 2; index >= 0; index--)
                 {

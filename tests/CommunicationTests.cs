@@ -121,28 +121,19 @@ namespace GalvoNor.Tests
                     endThread = Thread.CurrentThread.ManagedThreadId;
                     ended = Encoding.ASCII.GetString(data);
                 });
-                pump(() => ended != null);
+                Ui.Pump(() => ended != null);
                 Assert.Equal("0001", ended);
                 Assert.NotEqual(uiThread, startThread);
                 Assert.Equal(uiThread, endThread);
 
                 mainForm.ContinuingCommunicationFlag = true;
-                pump(() => false, 300);
+                Ui.Pump(() => false, 300);
                 int startsWhileSet = starts;
-                pump(() => false, 500);
+                Ui.Pump(() => false, 500);
                 Assert.Equal(startsWhileSet, starts);
                 mainForm.ContinuingCommunicationFlag = false;
-                pump(() => starts > startsWhileSet);
+                Ui.Pump(() => starts > startsWhileSet);
                 Assert.True(starts > startsWhileSet);
-            }
-        }
-
-        private static void pump(Func<bool> condition, int milliseconds = 5000)
-        {
-            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds && !condition();)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
             }
         }
 

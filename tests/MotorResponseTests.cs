@@ -1,14 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using GalvoNor.FunctionDlg;
 using GalvoNor.Properties;
-using SDAClass;
 using SDAPlotForm;
 using SDAPlotForm.Component;
 using Xunit;
@@ -30,57 +27,14 @@ namespace GalvoNor.Tests
             GlobalVariable.LoadLanguage();
         }
 
-        /// <summary>The main window with the form opened from its menu, as the program does.</summary>
-        private static MainForm open(out MotorResponseSingleForm form)
-        {
-            MainForm mainForm = new MainForm();
-            mainForm.Show();
-            ((ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"]).DropDownItems["menuMotorResponse"].PerformClick();
-            form = mainForm.MdiChildren.OfType<MotorResponseSingleForm>().Single();
-            return mainForm;
-        }
-
         private static TabControl tabs(Control form)
         {
-            return AutoGainTuningTests.Find<TabControl>(form, "tabStrip1");
+            return Ui.Find<TabControl>(form, "tabStrip1");
         }
 
         private static Figure figure(Control form, int tab)
         {
             return ((PlotPanel)tabs(form).TabPages[tab].Tag).Figure;
-        }
-
-        private static void pump(Func<bool> condition, int milliseconds = 20000)
-        {
-            for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds && !condition();)
-            {
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-        }
-
-        /// <summary>
-        /// Runs action and pumps until a message box shows; closes it and returns its text (null:
-        /// none within milliseconds).
-        /// </summary>
-        private static string closeMessageBox(Action action, int milliseconds = 1000)
-        {
-            string text = null;
-            using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 })
-            {
-                closer.Tick += delegate
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
-                    {
-                        text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-                        box.Close();
-                    }
-                };
-                closer.Start();
-                action();
-                pump(() => text != null, milliseconds);
-            }
-            return text;
         }
 
         /// <summary>The samples the drive serves for a channel, read as the form reads them.</summary>
@@ -118,14 +72,15 @@ namespace GalvoNor.Tests
         [Fact]
         public void EachCaptureAddsATabWithTheScaledSamplesTheDriveServed()
         {
-            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            using (MainForm mainForm = new MainForm())
             {
-                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
-                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
+                MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                Ui.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                Ui.Find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
                 drive.TakeLog();
-                AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
+                Ui.Find<Button>(form, "btnStart").PerformClick();
                 Assert.True(mainForm.ContinuingCommunicationFlag);
-                pump(() => tabs(form).TabCount == 1);
+                Ui.Pump(() => tabs(form).TabCount == 1);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
                 Assert.Contains("< :010605090000EB", drive.TakeLog());
 
@@ -137,12 +92,12 @@ namespace GalvoNor.Tests
                 assertSeries(bands.Charts[1].SeriesList.Single(), 1, 0.1, 0.9 / 4096);
 
                 form.Controls.OfType<Button>().Single(b => b.Text == "\u00AB").PerformClick();
-                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem3").SelectedIndex = 3;
-                AutoGainTuningTests.Find<CheckBox>(form, "ckMergeChannel").Checked = true;
-                AutoGainTuningTests.Find<ComboBox>(form, "cbTriggerType").SelectedIndex = 1;
-                AutoGainTuningTests.Find<NumericUpDown>(form, "nudTriggerValue").Value = 500;
-                AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
-                pump(() => tabs(form).TabCount == 2);
+                Ui.Find<ComboBox>(form, "cbRetrieveItem3").SelectedIndex = 3;
+                Ui.Find<CheckBox>(form, "ckMergeChannel").Checked = true;
+                Ui.Find<ComboBox>(form, "cbTriggerType").SelectedIndex = 1;
+                Ui.Find<NumericUpDown>(form, "nudTriggerValue").Value = 500;
+                Ui.Find<Button>(form, "btnStart").PerformClick();
+                Ui.Pump(() => tabs(form).TabCount == 2);
                 Assert.Contains("< :0106051201F4ED", drive.TakeLog());
 
                 Chart merged = figure(form, 1).Charts.Single();
@@ -162,13 +117,14 @@ namespace GalvoNor.Tests
             drive.Set(0x0251, 3);
             try
             {
-                using (MainForm mainForm = open(out MotorResponseSingleForm form))
+                using (MainForm mainForm = new MainForm())
                 {
-                    AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
-                    AutoGainTuningTests.Find<CheckBox>(form, "ckMergeChannel").Checked = true;
-                    AutoGainTuningTests.Find<TrackBar>(form, "trackBar1").Value = 20;
-                    AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
-                    pump(() => tabs(form).TabCount == 1);
+                    MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                    Ui.Find<ComboBox>(form, "cbRetrieveItem2").SelectedIndex = 9;
+                    Ui.Find<CheckBox>(form, "ckMergeChannel").Checked = true;
+                    Ui.Find<TrackBar>(form, "trackBar1").Value = 20;
+                    Ui.Find<Button>(form, "btnStart").PerformClick();
+                    Ui.Pump(() => tabs(form).TabCount == 1);
 
                     Figure merged = figure(form, 0);
                     Assert.EndsWith("(sec)", merged.Text);
@@ -186,9 +142,10 @@ namespace GalvoNor.Tests
         [Fact]
         public void StartWithNoItemShowsItsMessage()
         {
-            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            using (MainForm mainForm = new MainForm())
             {
-                string text = closeMessageBox(() => AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick());
+                MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                string text = Ui.Answering(DialogResult.OK, () => Ui.Find<Button>(form, "btnStart").PerformClick(), wait: 1000).Single();
                 Assert.Equal(GlobalVariable.MessageString[(int)AppMessageBox.需至少選取一個擷取項目], text);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
             }
@@ -197,17 +154,18 @@ namespace GalvoNor.Tests
         [Fact]
         public void StopDuringACaptureEndsItAndFreesTheFlag()
         {
-            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            using (MainForm mainForm = new MainForm())
             {
-                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                Ui.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
                 drive.TakeLog();
-                AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick();
-                pump(() => drive.Log.Contains("< :010302A1"));
-                AutoGainTuningTests.Find<Button>(form, "btnStop").PerformClick();
+                Ui.Find<Button>(form, "btnStart").PerformClick();
+                Ui.Pump(() => drive.Log.Contains("< :010302A1"));
+                Ui.Find<Button>(form, "btnStop").PerformClick();
                 Assert.False(mainForm.ContinuingCommunicationFlag);
-                Assert.True(AutoGainTuningTests.Find<TrackBar>(form, "trackBar1").Enabled);
+                Assert.True(Ui.Find<TrackBar>(form, "trackBar1").Enabled);
                 drive.TakeLog();
-                pump(() => false, 500);
+                Ui.Pump(() => false, 500);
                 Assert.DoesNotContain("< :", drive.TakeLog());
                 Assert.Equal(0, tabs(form).TabCount);
             }
@@ -216,13 +174,14 @@ namespace GalvoNor.Tests
         [Fact]
         public void CaptureWithTheDriveStoppedEndsWithItsMessage()
         {
-            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            using (MainForm mainForm = new MainForm())
             {
-                AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
+                MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                Ui.Find<ComboBox>(form, "cbRetrieveItem1").SelectedIndex = 1;
                 drive.StopSimulator();
                 try
                 {
-                    string text = closeMessageBox(() => AutoGainTuningTests.Find<Button>(form, "btnStart").PerformClick(), 30000);
+                    string text = Ui.Answering(DialogResult.OK, () => Ui.Find<Button>(form, "btnStart").PerformClick(), wait: 30000).Single();
                     Assert.StartsWith(GlobalVariable.MessageString[(int)AppMessageBox.命令無法完成通訊] + " ==> ", text);
                     Assert.False(mainForm.ContinuingCommunicationFlag);
                     Assert.Equal(0, tabs(form).TabCount);
@@ -237,29 +196,31 @@ namespace GalvoNor.Tests
         [Fact]
         public void SamplingTimeStaysWithinOneToAThousand()
         {
-            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            using (MainForm mainForm = new MainForm())
             {
-                TrackBar trackBar = AutoGainTuningTests.Find<TrackBar>(form, "trackBar1");
-                Button decrease = AutoGainTuningTests.Find<Button>(form, "btnDecreaseSampling"), increase = AutoGainTuningTests.Find<Button>(form, "btnIncreaseSampling");
+                MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                TrackBar trackBar = Ui.Find<TrackBar>(form, "trackBar1");
+                Button decrease = Ui.Find<Button>(form, "btnDecreaseSampling"), increase = Ui.Find<Button>(form, "btnIncreaseSampling");
                 decrease.PerformClick();
                 Assert.Equal(1, trackBar.Value);
                 increase.PerformClick();
                 increase.PerformClick();
                 Assert.Equal(3, trackBar.Value);
-                Assert.EndsWith(" = 0.3 ms", AutoGainTuningTests.Find<Label>(form, "labSampling").Text);
+                Assert.EndsWith(" = 0.3 ms", Ui.Find<Label>(form, "labSampling").Text);
                 trackBar.Value = 1000;
                 increase.PerformClick();
                 Assert.Equal(1000, trackBar.Value);
-                Assert.EndsWith(" = 100.0 ms", AutoGainTuningTests.Find<Label>(form, "labSampling").Text);
+                Assert.EndsWith(" = 100.0 ms", Ui.Find<Label>(form, "labSampling").Text);
             }
         }
 
         [Fact]
         public void ShiftWhileOpeningTheItemListShowsTheFullList()
         {
-            using (MainForm mainForm = open(out MotorResponseSingleForm form))
+            using (MainForm mainForm = new MainForm())
             {
-                ComboBox items = AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem1");
+                MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                ComboBox items = Ui.Find<ComboBox>(form, "cbRetrieveItem1");
                 MethodInfo onDropDown = typeof(ComboBox).GetMethod("OnDropDown", BindingFlags.NonPublic | BindingFlags.Instance);
                 try
                 {
@@ -282,16 +243,17 @@ namespace GalvoNor.Tests
         {
             try
             {
-                using (MainForm mainForm = open(out MotorResponseSingleForm form))
+                using (MainForm mainForm = new MainForm())
                 {
-                    ToolStripMenuItem menuLanguage = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuLanguage"];
+                    MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
+                    ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
                     Assert.Equal("Motor response (single capture)", form.Text);
-                    Assert.Equal("Capture item:", AutoGainTuningTests.Find<Label>(form, "labItem3").Text);
-                    Assert.Equal("Rising edge", AutoGainTuningTests.Find<ComboBox>(form, "cbTriggerType").Items[1]);
-                    Assert.Equal("Phase U current (A)", AutoGainTuningTests.Find<ComboBox>(form, "cbRetrieveItem4").Items[9]);
-                    Assert.StartsWith("Sampling = ", AutoGainTuningTests.Find<Label>(form, "labSampling").Text);
-                    Assert.Equal("Motor response", ((ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"]).DropDownItems["menuMotorResponse"].Text);
+                    Assert.Equal("Capture item:", Ui.Find<Label>(form, "labItem3").Text);
+                    Assert.Equal("Rising edge", Ui.Find<ComboBox>(form, "cbTriggerType").Items[1]);
+                    Assert.Equal("Phase U current (A)", Ui.Find<ComboBox>(form, "cbRetrieveItem4").Items[9]);
+                    Assert.StartsWith("Sampling = ", Ui.Find<Label>(form, "labSampling").Text);
+                    Assert.Equal("Motor response", Ui.Menu(mainForm, "menuFunction").DropDownItems["menuMotorResponse"].Text);
                 }
             }
             finally
@@ -299,15 +261,6 @@ namespace GalvoNor.Tests
                 Settings.Default.CurrentLanguage = "zh-TW";
                 GlobalVariable.LoadLanguage();
             }
-        }
-
-        [Fact]
-        public void SeriesKeepsACopyOfItsPoints()
-        {
-            PointD[] points = { new PointD(0, 1), new PointD(1, 2) };
-            Series series = new Series(points);
-            points[1] = new PointD(1, 5);
-            Assert.Equal(2, series.Points[1].Y);
         }
     }
 }

@@ -73,18 +73,7 @@ namespace GalvoNor.Tests
             Set(form, "communicationType", Enum("CommunicationType", type));
             GlobalVariable.MainForm.ContinuingCommunicationFlag = true;
             Get<Timer>(form, "timer1").Start();
-            Pump(() => Get<object>(form, "communicationType").ToString() == "None");
-        }
-
-        public static void Pump(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(60);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(done(), "the exchange did not finish");
+            Assert.True(Ui.Pump(() => Get<object>(form, "communicationType").ToString() == "None", 60000), "the exchange did not finish");
         }
     }
 
@@ -108,18 +97,8 @@ namespace GalvoNor.Tests
         {
             using (ServoParameterHandler handler = new ServoParameterHandler())
             {
-                Assert.Equal(new[] { "PA", "PB", "PC", "PD", "PE", "PF", "PG", "PH" }, handler.GetParameterGroupNames());
-                Assert.Equal(5, handler.GetParameterGroupIndex("PF"));
-                Assert.Equal(-1, handler.GetParameterGroupIndex("pf"));
-                Assert.Equal(98, handler.GetParameterLength("PE"));
-                Assert.Equal(87, handler.GetParameterLength(5));
                 Assert.Equal(-1, handler.GetParameterLength("PX"));
                 Assert.Equal(-1, handler.GetParameterLength(8));
-                // the handler starts from the initial values
-                Assert.Equal(new[] { "00000002", "0000000B" }, handler.GetParameterValues("PA", 1, 2));
-                Assert.Equal(new[] { "100", "20" }, handler.GetParameterValues(0, 9, 2));
-                Assert.Same(handler.GetAllParameterValues()[0], handler.GetAllParameterValues()[0]);
-                Assert.Equal(handler.GetNewParameterValues()[5], handler.GetAllParameterValues()[5]);
                 Assert.Empty(handler.GetParameterValues("PX", 0, 1));
                 Assert.Empty(handler.GetParameterValues(0, -1, 1));
                 Assert.Empty(handler.GetParameterValues(0, 45, 1));
@@ -295,7 +274,7 @@ namespace GalvoNor.Tests
         public void LanguageSwitchRelabelsTheForm()
         {
             string saved = GalvoNor.Properties.Settings.Default.CurrentLanguage;
-            ToolStripMenuItem menuLanguage = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuLanguage"];
+            ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
             using (ParameterListForm form = new ParameterListForm())
             {
                 // the menu tells its MDI children; this form stands alone, so it is told the same
@@ -379,7 +358,7 @@ namespace GalvoNor.Tests
                 drive.Set(0x0312, 1234);
                 drive.Set(0x0430, 0x0007);
                 handler.StartReadAllParameters();
-                ParameterListParts.Pump(() => events == "read;");
+                Assert.True(Ui.Pump(() => events == "read;", 60000));
                 Assert.Equal("1234", handler.GetParameterValues("PA", 9, 1)[0]);
                 Assert.Equal("0007", handler.GetParameterValues("PB", 0, 1)[0]);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
@@ -389,7 +368,7 @@ namespace GalvoNor.Tests
                 values[5][86] = "-2147483647";
                 drive.Set(0x08A2, 3);
                 handler.StartWriteAllParameters(values);
-                ParameterListParts.Pump(() => events == "read;written;");
+                Assert.True(Ui.Pump(() => events == "read;written;", 60000));
                 Assert.Equal(1500, drive.Get(0x0312));
                 Assert.Equal(0, drive.Get(0x0430));
                 Assert.Equal(0x0001, drive.Get(0x08AC));

@@ -15,18 +15,6 @@ namespace GalvoNor.Tests
     /// </summary>
     public class PrModeTests
     {
-        /// <summary>Opens the form through MainForm's menu item, on its PR path page.</summary>
-        internal static PrMode Open(MainForm mainForm, bool pathPage = true)
-        {
-            mainForm.Show();
-            ToolStripMenuItem menuFunction = (ToolStripMenuItem)mainForm.MainMenuStrip.Items["menuFunction"];
-            menuFunction.DropDownItems["menuPrMode"].PerformClick();
-            PrMode form = (PrMode)mainForm.MdiChildren.Single(child => child is PrMode);
-            if (pathPage)
-                form.btn_Pr64.PerformClick();
-            return form;
-        }
-
         /// <summary>
         /// MainForm with the form open. Closing the form ends its entry in MainForm's poll (under
         /// Mono neither disposing nor closing MainForm closes its children, and its poll goes on).
@@ -39,7 +27,9 @@ namespace GalvoNor.Tests
             public Session(bool pathPage = true)
             {
                 Settings.Default.Online = false;
-                Form = Open(MainForm, pathPage);
+                Form = Ui.Open<PrMode>(MainForm, "menuPrMode");
+                if (pathPage)
+                    Form.btn_Pr64.PerformClick();
             }
 
             public void Dispose()
@@ -52,42 +42,6 @@ namespace GalvoNor.Tests
         internal static void Click(PrMode form, int entry)
         {
             ((Button)form.panel4.Controls[entry - 1]).PerformClick();
-        }
-
-        /// <summary>
-        /// Runs action while a timer answers each message box with result (and picks path in a
-        /// file dialog); returns the texts of the message boxes.
-        /// </summary>
-        internal static List<string> Answering(DialogResult result, Action action, FileDialog fileDialog = null, string path = null)
-        {
-            List<string> texts = new List<string>();
-            const BindingFlags field = BindingFlags.NonPublic | BindingFlags.Instance;
-            using (Timer timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-                    {
-                        if (open.GetType().Name == "MessageBoxForm" && open.Visible)
-                        {
-                            texts.Add((string)open.GetType().GetField("msgbox_text", field).GetValue(open));
-                            open.DialogResult = result;
-                        }
-                    }
-                    // Mono's file dialog: its file name box and its open / save button.
-                    if (fileDialog != null && ((Form)typeof(FileDialog).GetField("form", field).GetValue(fileDialog)).Visible)
-                    {
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", field).GetValue(fileDialog)).Text = path;
-                        ((Button)typeof(FileDialog).GetField("openSaveButton", field).GetValue(fileDialog)).PerformClick();
-                    }
-                };
-                // Mono's dialog opens in ~/Desktop, and on a machine without one it answers Save with an error.
-                if (fileDialog != null)
-                    fileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(path);
-                timer.Start();
-                action();
-            }
-            return texts;
         }
 
         [Fact]
@@ -184,7 +138,7 @@ namespace GalvoNor.Tests
                     PrMode form = session.Form;
                     form.cb_typechoose.SelectedIndex = 6;
                     Click(form, 2);
-                    ToolStripMenuItem menuLanguage = (ToolStripMenuItem)session.MainForm.MainMenuStrip.Items["menuLanguage"];
+                    ToolStripMenuItem menuLanguage = Ui.Menu(session.MainForm, "menuLanguage");
                     menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
 
                     Assert.Equal("PR mode", form.Text);
@@ -284,7 +238,7 @@ namespace GalvoNor.Tests
                 form.PR64WriteData[1][9] = "00000050";
                 form.PR64WriteData[0][10] = "00770108";
                 form.PR64WriteData[0][11] = "000000F2";
-                List<string> messages = Answering(DialogResult.OK, delegate
+                List<string> messages = Ui.Answering(DialogResult.OK, delegate
                 {
                     form.PR64_Matrix2Control("10");
                     Assert.Equal(0, form.cb7_bigdata.SelectedIndex);
@@ -309,14 +263,14 @@ namespace GalvoNor.Tests
                     form.cb_typechoose.SelectedIndex = 1;
                     form.tb1_bigdata.Text = "500";
                     Click(form, 11);
-                    Answering(DialogResult.OK, form.tbSaveParameterFile.PerformClick, form.saveFileDialog, file);
+                    Ui.Answering(DialogResult.OK, form.tbSaveParameterFile.PerformClick, form.saveFileDialog, file);
                     Assert.True(System.IO.File.Exists(file));
 
-                    Answering(DialogResult.No, form.tbNewParameterFile.PerformClick);
+                    Ui.Answering(DialogResult.No, form.tbNewParameterFile.PerformClick);
                     Assert.Equal("00000000", form.PR64WriteData[0][9]);
                     Assert.Equal("[PR#10] T:0", form.panel4.Controls[9].Text);
 
-                    Answering(DialogResult.OK, form.tbOpenParameterFile.PerformClick, form.openFileDialog, file);
+                    Ui.Answering(DialogResult.OK, form.tbOpenParameterFile.PerformClick, form.openFileDialog, file);
                     Assert.Equal("00000001", form.PR64WriteData[0][9]);
                     Assert.Equal("000001f4", form.PR64WriteData[1][9]);
                     Assert.StartsWith("[PR#10] T:1", form.panel4.Controls[9].Text);
@@ -374,7 +328,7 @@ namespace GalvoNor.Tests
 
         private static void run(Action action)
         {
-            Assert.Empty(PrModeTests.Answering(DialogResult.OK, action));
+            Assert.Empty(Ui.Answering(DialogResult.OK, action));
         }
 
         /// <summary>A 32-bit value as the drive holds it: low word at address, high word above.</summary>
@@ -552,14 +506,7 @@ namespace GalvoNor.Tests
 
                     drive.Set(0x08A2, 23);
                     form.ck_showPATH.Checked = true;
-                    run(delegate
-                    {
-                        for (int i = 0; i < 100 && form.lab_showPATH.Text != "23"; i++)
-                        {
-                            Application.DoEvents();
-                            System.Threading.Thread.Sleep(30);
-                        }
-                    });
+                    run(() => Ui.Pump(() => form.lab_showPATH.Text == "23", 3000));
                     Assert.Equal("23", form.lab_showPATH.Text);
                 }
                 finally
@@ -581,11 +528,7 @@ namespace GalvoNor.Tests
                 run(delegate
                 {
                     form.tbReadAllParameter.PerformClick();
-                    for (int i = 0; i < 1200 && session.MainForm.ContinuingCommunicationFlag; i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(20);
-                    }
+                    Ui.Pump(() => !session.MainForm.ContinuingCommunicationFlag, 24000);
                 });
                 Assert.False(session.MainForm.ContinuingCommunicationFlag);
                 Assert.Equal("00000351", form.PR64WriteData[0][9]);
@@ -609,7 +552,7 @@ namespace GalvoNor.Tests
                 form.tb1_bigdata.Text = "-5";
                 set32(0x0860, 0);
                 drive.TakeLog();
-                List<string> messages = PrModeTests.Answering(DialogResult.OK, form.tbWriteParameters.PerformClick);
+                List<string> messages = Ui.Answering(DialogResult.OK, form.tbWriteParameters.PerformClick);
                 Assert.Equal(new[] { GlobalVariable.MessageString[108] }, messages);
                 Assert.Equal(200, get32(0x0860));
                 Assert.Equal(100, get32(0x030E));

@@ -51,7 +51,7 @@ namespace SDAPlotForm
     }
 
     /// <summary>
-    /// One line of a chart. The constructor copies the points, so the caller may refill its array.
+    /// One line of a chart.
     /// </summary>
     public class Series
     {
@@ -59,7 +59,7 @@ namespace SDAPlotForm
 
         public Series(PointD[] data)
         {
-            points = (PointD[])data.Clone();
+            points = data;
         }
 
         public PointD[] Points

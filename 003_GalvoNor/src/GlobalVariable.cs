@@ -40,7 +40,6 @@ namespace GalvoNor
 
         public static string PA43 = "0000";
         public static bool bShowHide32bitState;
-        public static int CurrentFocus;
 
         public static event EventHandler ShiftKeyDownChanged;
         private static bool isShiftKeyDown;

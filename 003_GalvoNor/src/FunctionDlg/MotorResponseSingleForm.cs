@@ -1109,10 +1109,9 @@ namespace GalvoNor.FunctionDlg
                                         Math.Pow(2, -DSPDefine.ChannelQFormats[((int)GlobalVariable.ServoType) / 2][indexChannelRetrieveItem])
                                         * DSPDefine.ChannelUserScales[indexDriverType, indexChannelRetrieveItem];
 
+                                xydata = new SDAClass.PointD[xydata.Length];
                                 for (int i = 0; i < xydata.Length; i++)
                                 {
-                                    // A new xydata array is not made for each channel, so every
-                                    // series is built from the same array.
                                     xydata[i] = new SDAClass.PointD(i * time_scale, CH_data_matrix[Di][i] * scale);
                                 }
 

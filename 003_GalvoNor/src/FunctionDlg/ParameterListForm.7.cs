@@ -1513,6 +1513,11 @@ namespace GalvoNor.FunctionDlg
 
 			return false;
 		}
+
+		private void tbSaveParameterFile_Click(object sender, EventArgs e)
+		{
+			SaveParameterFile();
+		}
 		#endregion
 	}
 }

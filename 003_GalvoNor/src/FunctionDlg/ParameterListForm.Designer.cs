@@ -219,10 +219,5 @@ namespace GalvoNor.FunctionDlg
             this.ResumeLayout(false);
             this.PerformLayout();
         }
-
-        private void tbSaveParameterFile_Click(object sender, EventArgs e)
-        {
-            SaveParameterFile();
-        }
     }
 }
