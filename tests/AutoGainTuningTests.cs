@@ -76,8 +76,7 @@ namespace GalvoNor.Tests
                 using (MainForm mainForm = new MainForm())
                 {
                     AutoGainTuningForm form = Ui.Open<AutoGainTuningForm>(mainForm, "menuAutoGainTuning");
-                    ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
+                    Ui.ChooseLanguage(mainForm, "en-US");
                     Assert.Equal("Auto gain tuning", form.Text);
                     Assert.Equal("Auto notch", Ui.Find<Label>(form, "lab_AutonotchTitle").Text);
                     Assert.Equal("PB01 notch frequency 1", Ui.Find<Label>(form, "lab_notchPB01").Text);
@@ -85,7 +84,7 @@ namespace GalvoNor.Tests
                     Assert.Equal("&Start", Ui.Find<Button>(form, "btnStartPosition").Text);
                     Assert.Equal(new[] { "manual", "auto", "semi-auto" }, Ui.Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());
 
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "zh-TW").PerformClick();
+                    Ui.ChooseLanguage(mainForm, "zh-TW");
                     Assert.Equal("自動增益調整", form.Text);
                     Assert.Equal("啟動伺服", Ui.Find<Button>(form, "btnServoOn").Text);
                     Assert.Equal(new[] { "手動", "自動", "半自動" }, Ui.Find<ComboBox>(form, "comboAutoManualSwitch").Items.Cast<string>());

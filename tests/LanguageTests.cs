@@ -17,12 +17,12 @@ namespace GalvoNor.Tests
                 using (MainForm mainForm = new MainForm())
                 {
                     ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
+                    Ui.ChooseLanguage(mainForm, "en-US");
                     Assert.Equal("Servo drive configuration", mainForm.Text);
                     Assert.Equal("Language", menuLanguage.Text);
                     Assert.Equal("The communication port is not open", GlobalVariable.MessageString[2]);
 
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "zh-TW").PerformClick();
+                    Ui.ChooseLanguage(mainForm, "zh-TW");
                     Assert.Equal("語言", menuLanguage.Text);
                     Assert.Equal("通訊埠尚未開啟", GlobalVariable.MessageString[2]);
                 }

@@ -246,8 +246,7 @@ namespace GalvoNor.Tests
                 using (MainForm mainForm = new MainForm())
                 {
                     MotorResponseSingleForm form = Ui.Open<MotorResponseSingleForm>(mainForm, "menuMotorResponse");
-                    ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
+                    Ui.ChooseLanguage(mainForm, "en-US");
                     Assert.Equal("Motor response (single capture)", form.Text);
                     Assert.Equal("Capture item:", Ui.Find<Label>(form, "labItem3").Text);
                     Assert.Equal("Rising edge", Ui.Find<ComboBox>(form, "cbTriggerType").Items[1]);

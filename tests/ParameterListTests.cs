@@ -274,13 +274,12 @@ namespace GalvoNor.Tests
         public void LanguageSwitchRelabelsTheForm()
         {
             string saved = GalvoNor.Properties.Settings.Default.CurrentLanguage;
-            ToolStripMenuItem menuLanguage = Ui.Menu(mainForm, "menuLanguage");
             using (ParameterListForm form = new ParameterListForm())
             {
                 // the menu tells its MDI children; this form stands alone, so it is told the same
                 Action<string> choose = tag =>
                 {
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == tag).PerformClick();
+                    Ui.ChooseLanguage(mainForm, tag);
                     form.LanguageChanged(GlobalVariable.LanguageFilePath);
                 };
                 form.Show();

@@ -138,8 +138,7 @@ namespace GalvoNor.Tests
                     PrMode form = session.Form;
                     form.cb_typechoose.SelectedIndex = 6;
                     Click(form, 2);
-                    ToolStripMenuItem menuLanguage = Ui.Menu(session.MainForm, "menuLanguage");
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "en-US").PerformClick();
+                    Ui.ChooseLanguage(session.MainForm, "en-US");
 
                     Assert.Equal("PR mode", form.Text);
                     Assert.Equal("Home settings", form.btn_homeSet.Text);
@@ -150,7 +149,7 @@ namespace GalvoNor.Tests
                     Assert.Equal("10 Incremental", form.Radbtn2_10.Text);
                     Assert.Equal("0000000A", form.PR64WriteData[0][0]);
 
-                    menuLanguage.DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == "zh-TW").PerformClick();
+                    Ui.ChooseLanguage(session.MainForm, "zh-TW");
                     Assert.Equal("原點復歸設定", form.btn_homeSet.Text);
                     Assert.Equal("PR#02  TYPE路徑型式", form.btn_typemode.Text);
                     Assert.Equal("0000000A", form.PR64WriteData[0][0]);

@@ -16,6 +16,12 @@ namespace GalvoNor.Tests
             return (ToolStripMenuItem)mainForm.MainMenuStrip.Items[name];
         }
 
+        /// <summary>Chooses the language of tag (en-US, zh-TW, ...) from MainForm's language menu.</summary>
+        internal static void ChooseLanguage(MainForm mainForm, string tag)
+        {
+            Menu(mainForm, "menuLanguage").DropDownItems.Cast<ToolStripItem>().First(i => (string)i.Tag == tag).PerformClick();
+        }
+
         /// <summary>Shows mainForm and opens a form from its function menu, as the program does.</summary>
         internal static T Open<T>(MainForm mainForm, string menuItem) where T : Form
         {
