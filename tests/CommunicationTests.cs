@@ -56,8 +56,9 @@ namespace GalvoNor.Tests
         /// <summary>Writes 1234 to 4/0x11 and 0x00095678 to 3/0x54 through Communication and reads them back.</summary>
         internal static void WriteAWordAndATwoWordValueAndReadThemBack(ServoSimulatorFixture drive)
         {
-            byte[] word = Encoding.ASCII.GetBytes("1234");
-            Assert.True(Communication.PCtoDSP(4, 0x11, ref word, 0, 4, out string errMsg), errMsg);
+            // The word from offset 2 of a longer buffer.
+            byte[] word = Encoding.ASCII.GetBytes("001234");
+            Assert.True(Communication.PCtoDSP(4, 0x11, ref word, 2, 4, out string errMsg), errMsg);
             // Two words as the forms send them: "000204", low word, high word.
             byte[] twoWords = Encoding.ASCII.GetBytes("00020456780009");
             Assert.True(Communication.PCtoDSP(3, 0x54, ref twoWords, 0, 8, out errMsg), errMsg);

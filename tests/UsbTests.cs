@@ -34,9 +34,9 @@ namespace GalvoNor.Tests
 
         // Servo type, the driver going online gives, and the frames the simulator must log: the
         // one-word write (echoed) and the two-word write with its reply (SDH: the adapter's
-        // ModbusDataBuilder frames, echoed; SDA: CommunicationActivator's block write).
+        // ModbusDataBuilder frames; SDA: CommunicationActivator's block write).
         [Theory]
-        [InlineData("SDH", typeof(TRC_USB), ":0106041112349E", ":0106035456780009CB", ":0106035456780009CB")]
+        [InlineData("SDH", typeof(TRC_USB), ":0106041112349E", ":0110035400020456780009BB", ":01100354000296")]
         [InlineData("SDA", typeof(SI_USB), ":0106041112349E", ":0110035400020456780009BB", ":01100354000296")]
         public void OnlineOverUsbWritesAWordAndATwoWordValueAndReadsThemBack(string servoType, Type driver, params string[] frames)
         {
@@ -53,11 +53,17 @@ namespace GalvoNor.Tests
                 foreach (string frame in new[] { "< " + frames[0], "> " + frames[0], "< " + frames[1], "> " + frames[2], "< :010303540002A3" })
                     Assert.True(log.Contains(drive.DrivePortNames[1] + " " + frame), frame + " not in\n" + log);
 
+                // A read the drive leaves unanswered fails and ends the manual communication.
+                byte[] read = new byte[4];
+                drive.StopSimulator();
+                Assert.False(Communication.DSPtoPC(4, 0x11, ref read, 0, 4, out string errMsg));
+                Assert.Equal(0, GlobalVariable.ReadyCommunicationFlag);
+                drive.StartSimulator();
+
                 // Offline closes the device; a call then says it was closed.
                 Assert.True(mainForm.SetOnline(false));
                 Assert.False(GlobalVariable.USB.IsOpen);
-                byte[] read = new byte[4];
-                Assert.False(Communication.DSPtoPC(4, 0x11, ref read, 0, 4, out string errMsg));
+                Assert.False(Communication.DSPtoPC(4, 0x11, ref read, 0, 4, out errMsg));
                 Assert.Equal(GlobalVariable.MessageString[67], errMsg);
             }
         }
@@ -84,15 +90,21 @@ namespace GalvoNor.Tests
             Assert.True(DravoRix.PrivaraUsb_Initialize());
             Assert.True(DravoRix.PrivaraUsb_Connect());
             Assert.True(DravoRix.PrivaraUsb_IsAvailable());
-            // Every value goes out in the two-word frame, low word first.
+            // A 16-bit value goes out as one word and leaves the next register alone; a larger one
+            // in the two-word write (function 10), low word first, and reads back whole.
+            drive.Set(0x0412, 0x0055);
+            drive.TakeLog();
             Assert.True(DravoRix.PrivaraUsb_WriteData(0x0411, 0x1234));
-            Assert.True(DravoRix.PrivaraUsb_WriteData(0x0354, 0x00095678));
+            Assert.True(DravoRix.PrivaraUsb_WriteData(0x0354, 0x0009F678));
             Assert.Equal(0x1234, drive.Get(0x0411));
-            Assert.Equal(0x0000, drive.Get(0x0412));
-            Assert.Equal(0x5678, drive.Get(0x0354));
+            Assert.Equal(0x0055, drive.Get(0x0412));
+            Assert.Equal(0xF678, drive.Get(0x0354));
             Assert.Equal(0x0009, drive.Get(0x0355));
+            Assert.Contains("< :011003540002" + "04F67800091B", drive.TakeLog());
+            DravoRix.WordsCount = 2;
             Assert.True(DravoRix.PrivaraUsb_ReadData(0x0354, out ulong data));
-            Assert.Equal(0x5678UL, data);
+            DravoRix.WordsCount = 1;
+            Assert.Equal(0x0009F678UL, data);
 
             byte[] response = new byte[15];
             Assert.Equal(15, DravoRix.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), response));

@@ -230,8 +230,8 @@ namespace System.IO.USB
             package.Add((byte)MODBUS_ADR[0]);
             package.Add((byte)MODBUS_ADR[1]);
 
-            package.Add((byte)MODBUS_CMD_WRITE_1_WORD[0]);
-            package.Add((byte)MODBUS_CMD_WRITE_1_WORD[1]);
+            package.Add((byte)MODBUS_CMD_WRITE_N_WORD[0]);
+            package.Add((byte)MODBUS_CMD_WRITE_N_WORD[1]);
 
             byte[] data = Encoding.ASCII.GetBytes(address.ToString("X4").ToCharArray(), 0, SERVO_LENGTH_ADDRESS);
             package.AddRange(data);
@@ -239,6 +239,11 @@ namespace System.IO.USB
             // The frame always carries exactly two data words. A shorter array is padded with
             // zeros and a longer one loses its extra words.
             if(words.Length != 2) Array.Resize(ref words, 2);
+            // Write N words names the word count and then the byte count: "0002" "04".
+            data = Encoding.ASCII.GetBytes(words.Length.ToString("X4").ToCharArray(), 0, SERVO_LENGTH_DATA_COUNT_WORDS);
+            package.AddRange(data);
+            data = Encoding.ASCII.GetBytes((words.Length * SERVO_LENGTH_WORD_BYTES).ToString("X2").ToCharArray(), 0, SERVO_LENGTH_DATA_COUNT_BYTES);
+            package.AddRange(data);
             for (int i = 0; i < words.Length; i++)
             {
                 data = Encoding.ASCII.GetBytes(words[i].ToString("X4").ToCharArray(), 0, SERVO_LENGTH_ADDRESS);
@@ -510,8 +515,8 @@ namespace System.IO.USB
         {
             data = 0;
 
-            // The request asks for WordsCount words, but only the first returned word is given
-            // back.
+            // The request asks for WordsCount words; the first word read is the lowest 16 bits of
+            // data, as the two-word write sends it.
             byte[] requestData = getModbusReadNWordsPackage(address, wordsCount);
             if (requestData == null || requestData.Length == 0) return false;
             try
@@ -522,9 +527,8 @@ namespace System.IO.USB
                 short[] words = getModbusReadNWordsResponseData(responseData);
                 if (words == null || words.Length == 0) return false;
                 
-                // Converting the short sign-extends, so a register value of 0xFFFF comes back as
-                // 0xFFFFFFFFFFFFFFFF.
-                data = (ulong)words[0];
+                for (int i = words.Length - 1; i >= 0; i--)
+                    data = data << 16 | (ushort)words[i];
                 return true;
             }
             catch (Exception e)
@@ -545,7 +549,7 @@ namespace System.IO.USB
             byte[] requestData = null;
             short[] words = toWords(data);
             
-            if (words.Length > 1)
+            if (data > ushort.MaxValue)
                 requestData = getModbusWrite2WordPackage(address, words);
             else
                 requestData = getModbusWrite1WordPackage(address, words[0]);

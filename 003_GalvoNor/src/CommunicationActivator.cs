@@ -90,7 +90,7 @@ namespace GalvoNor
             }
 
             // generate LRC and modify checksum
-            LRC(outpacket, 9 + write_data.Length);
+            LRC(outpacket, 9 + count);
 
             // footer
             outpacket[outpacket.Length - 2] = CR;
@@ -184,7 +184,7 @@ namespace GalvoNor
                             tmppacket[tmppacket.Length - 2] = CR;
                             tmppacket[tmppacket.Length - 1] = LF;
 
-                            for (long i = inpacket.Length - 4; i < inpacket.Length - 4; i++)
+                            for (long i = inpacket.Length - 4; i < inpacket.Length - 2; i++)
                             {
                                 // check whether the response as same as origin packet
                                 if (tmppacket[i] != inpacket[i])
@@ -514,7 +514,7 @@ namespace GalvoNor
             }
 
             // 加總值及反相，呼叫LRC function
-            LRC(outpacket, 9 + write_data.Length);
+            LRC(outpacket, 9 + count);
 
             // footer package長度減兩個是0D 0A
             outpacket[outpacket.Length - 2] = CR;
@@ -1037,6 +1037,8 @@ namespace GalvoNor
             {
                 errMsg = ex.Message;
             }
+            //告訴輔助執行緒，停止通訊
+            Interlocked.Exchange(ref GlobalVariable.ReadyCommunicationFlag, 0);
             return false;
         }
         #endregion

@@ -79,7 +79,7 @@ namespace GalvoNor
                 request = ModbusDataBuilder.ToWrite2WordPackage(address, toWords(write_data, offset + 6, 2));
             else
                 request = ModbusDataBuilder.ToWriteNWordPackage(address, toWords(write_data, offset, count / 4));
-            // Single and two-word writes are echoed; a block write answers in 17 bytes.
+            // A single write is echoed; the two-word and block writes answer in 17 bytes.
             byte[] response = new byte[request[4] == '6' ? request.Length : 17];
             if (!usbTransaction(request, response, 70, "寫", out errMsg))
                 return false;

@@ -84,7 +84,7 @@ namespace GalvoNor
 
             sectionName = string.IsNullOrEmpty(sectionName) ? string.Empty : new StringBuilder(MARK_CONFIG_SECTION_LEFT).Append(sectionName).Append(MARK_CONFIG_SECTION_RIGHT).ToString();
             string[] settingsLines = File.ReadAllLines(filePath);
-            bool isStartCount = false;
+            bool isStartCount = string.IsNullOrEmpty(sectionName);
             string tempString = string.Empty;
             for (int c = 0; c < settingsLines.Length; c++)
             {
@@ -134,7 +134,7 @@ namespace GalvoNor
 
                     sectionName = string.IsNullOrEmpty(sectionName) ? string.Empty : new StringBuilder(MARK_CONFIG_SECTION_LEFT).Append(sectionName).Append(MARK_CONFIG_SECTION_RIGHT).ToString();
                     string[] settingsLines = File.ReadAllLines(filePath);
-                    bool isStartCount = false;
+                    bool isStartCount = string.IsNullOrEmpty(sectionName);
                     string tempString = string.Empty;
                     string[] resultTokens;
                     for (int c = 0; c < settingsLines.Length; c++)

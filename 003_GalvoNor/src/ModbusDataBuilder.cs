@@ -53,8 +53,8 @@ namespace GalvoNor
         }
 
         /// <summary>
-        /// The start offset comes from whether the frame begins with ':'. Hex pairs are summed as
-        /// bytes and then negated in two's complement. Pairs that are not hex are skipped. A frame
+        /// Hex pairs from statrIndex up to length are summed as bytes and then negated in two's
+        /// complement. Pairs that are not hex are skipped. A frame
         /// of 2 bytes or less gives two zero bytes. Example: ":010301000002" sums to 07 and gives
         /// "F9".
         /// </summary>
@@ -64,7 +64,7 @@ namespace GalvoNor
             if (package != null && package.Length > LENGTH_LRC)
             {
                 #region Declaration variables
-                int startIndex = package[0] == STX ? 1 : 0;
+                int startIndex = statrIndex;
                 byte num = 0;
                 byte cur = 0;
                 #endregion
@@ -138,8 +138,8 @@ namespace GalvoNor
         }
 
         /// <summary>
-        /// Sends two data words with function 06. The word array is resized to exactly 2: a shorter
-        /// array is padded with zeros, and a longer one is cut.
+        /// Sends two data words with function 10, word count "0002" and byte count "04". The word
+        /// array is resized to exactly 2: a shorter array is padded with zeros, and a longer one is cut.
         /// </summary>
         public static byte[] ToWrite2WordPackage(int address, Int16[] words)
         {
@@ -148,12 +148,16 @@ namespace GalvoNor
             package.Add(STX);
             package.Add((byte)ADR[0]);
             package.Add((byte)ADR[1]);
-            package.Add((byte)CMD_WRITE_1_WORD[0]);
-            package.Add((byte)CMD_WRITE_1_WORD[1]);
+            package.Add((byte)CMD_WRITE_N_WORD[0]);
+            package.Add((byte)CMD_WRITE_N_WORD[1]);
             byte[] temp = Encoding.ASCII.GetBytes(address.ToString($"X{LENGTH_ADDRESS}").ToCharArray(), 0, LENGTH_DATA_COUNT);
             package.AddRange(temp);
             if (words.Length != 2)
                 Array.Resize(ref words, 2);
+            temp = Encoding.ASCII.GetBytes(words.Length.ToString($"X{LENGTH_DATA_COUNT}").ToCharArray(), 0, LENGTH_DATA_COUNT);
+            package.AddRange(temp);
+            temp = Encoding.ASCII.GetBytes((words.Length * LENGTH_DATA_COUNT_BYTES).ToString($"X{LENGTH_DATA_COUNT_BYTES}").ToCharArray(), 0, LENGTH_DATA_COUNT_BYTES);
+            package.AddRange(temp);
             for (int i = 0; i < words.Length; i++)
             {
                 temp = Encoding.ASCII.GetBytes(words[i].ToString($"X{LENGTH_DATA_COUNT}").ToCharArray(), 0, LENGTH_DATA_COUNT);

@@ -132,8 +132,10 @@ namespace ServoSimulator
                     }
                     return reply;
                 case 0x06:
-                    // One word, or the two-word form (low word, high word) of the USB frames.
-                    drive.Write(address, Words(pdu, 3, (pdu.Length - 3) / 2));
+                    // One word; a frame carrying more is not answered.
+                    if (pdu.Length != 5)
+                        return null;
+                    drive.Write(address, Words(pdu, 3, 1));
                     return pdu;
                 case 0x10:
                     if (pdu.Length < 6 + 2 * count)
