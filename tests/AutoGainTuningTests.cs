@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using GalvoNor.FunctionDlg;
 using GalvoNor.Properties;
@@ -151,6 +153,48 @@ namespace GalvoNor.Tests
                     Assert.Equal("000B", Ui.Find<ComboBox>(form, "comboPa03").SelectedItem);
                 }
             });
+        }
+
+        // In place of the simulator, a drive that answers every read with 3, every other time with a
+        // space for a digit ("0 03", its checksum still right): each read is repeated and shows 3.
+        [Fact]
+        public void AReplyThatIsNotHexIsReadAgain()
+        {
+            drive.StopSimulator();
+            bool done = false;
+            Thread answering = new Thread(() =>
+            {
+                using (SerialPort line = new SerialPort(drive.DrivePortNames[0]) { ReadTimeout = 100 })
+                {
+                    line.Open();
+                    for (int replies = 0; !done;)
+                    {
+                        try
+                        {
+                            line.ReadLine();
+                            line.Write(replies++ % 2 == 0 ? ":0103020 03F7\r\n" : ":0103020003F7\r\n");
+                        }
+                        catch (TimeoutException)
+                        {
+                        }
+                    }
+                }
+            });
+            answering.Start();
+            try
+            {
+                withDrive(true, form =>
+                {
+                    Assert.True(Ui.Pump(() => Ui.Find<Label>(form, "labTunningMode").Text == "半自動調整"));
+                    Assert.Equal("3", Ui.Find<Label>(form, "dspPb09").Text);
+                });
+            }
+            finally
+            {
+                done = true;
+                answering.Join();
+                drive.StartSimulator();
+            }
         }
 
         [Fact]

@@ -702,7 +702,7 @@ namespace GalvoNor.FunctionDlg
             }
         }
 
-        private short getServoParameter(short address)
+        private short getServoParameter(short address, int retry = 0)
         {
             this.errMsg = string.Empty;
 
@@ -719,11 +719,11 @@ namespace GalvoNor.FunctionDlg
                     for (int i = 0; i < buf.Length; i++)
                     {
                         // The reply must be exactly four uppercase hex digits, '0'-'9' or 'A'-'F'.
-                        // Lowercase letters or any other byte fail this check.
+                        // Lowercase letters or any other byte fail this check, and the parameter
+                        // is read again, at most twice more; then the read fails.
                         if ((buf[i] < (int)'0' || buf[i] > (int)'9') && (buf[i] < (int)'A' || buf[i] > (int)'F'))
                         {
-                            getServoParameter(address);
-                            break;
+                            return retry < 2 ? getServoParameter(address, retry + 1) : (short)-1;
                         }
                     }
                     // The four ASCII hex digits are read as a 16-bit value, e.g. "012C" gives 300.
