@@ -82,7 +82,8 @@ namespace GalvoNor.Tests
                 Assert.True(mainForm.ContinuingCommunicationFlag);
                 Ui.Pump(() => tabs(form).TabCount == 1);
                 Assert.False(mainForm.ContinuingCommunicationFlag);
-                Assert.Contains("< :010605090000EB", drive.TakeLog());
+                // All four items go out: channels 3 and 4 (0000) in the low word, 1 and 2 in the high.
+                Assert.Contains("< :0110050900020400000109D1", drive.TakeLog());
 
                 Figure bands = figure(form, 0);
                 Assert.Equal(2, bands.Charts.Count);

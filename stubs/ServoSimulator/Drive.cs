@@ -61,14 +61,15 @@ namespace ServoSimulator
 
         #region Motor response capture
         // Writing 1 to 5/0x13 captures from what 5/0x09 to 5/0x12 hold: 5/0x09 two item codes (high
-        // byte, low byte; channels 1 and 2, on SDH the word sent holds those of channels 3 and 4),
-        // 5/0x10 "00T1" or "00T0" (T: 0 immediate, 1 rising edge, 2 falling edge; a last digit 1
-        // gives 1024 samples a channel, else 512), 5/0x11 the sampling time Ts (0.1 ms), 5/0x12 the
-        // trigger level (signed). Channel c (0 to 3) is a sine of amplitude 1000 (c + 1) + 100 x its
-        // item code and frequency (c + 1) / (256 Ts); an edge trigger starts channel 1 where it
-        // crosses the level in that direction, the others in step with it. 2/0x30 then reads 1, and
-        // 2/(0xA1 + block) serves samples 14 block on of the channel 5/0x14 names (its last digit),
-        // each as its low word and then its high word.
+        // byte, low byte; channels 1 and 2, on SDH those of channels 3 and 4, and 5/0x0A those of 1
+        // and 2), 5/0x10 "00T1" or "00T0" (T: 0 immediate, 1 rising edge, 2 falling edge; a last
+        // digit 1 gives 1024 samples a channel, else 512), 5/0x11 the sampling time Ts (0.1 ms),
+        // 5/0x12 the trigger level (signed). Channel c (0 to 3) is a sine of amplitude 1000 (c + 1) +
+        // 100 x the code in 5/0x09 (high byte for even c, low for odd) and frequency (c + 1) /
+        // (256 Ts); an edge trigger starts channel 1 where it crosses the level in that direction,
+        // the others in step with it. 2/0x30 then reads 1, and 2/(0xA1 + block) serves samples 14
+        // block on of the channel 5/0x14 names (its last digit), each as its low word and then its
+        // high word.
         private int[][] capture;
 
         private void StartCapture()

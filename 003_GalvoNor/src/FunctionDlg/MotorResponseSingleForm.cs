@@ -1216,7 +1216,8 @@ namespace GalvoNor.FunctionDlg
 
 				case 1:
 					// On SDH and SDAP the second pair of slots is placed in the first four bytes
-					// and the first pair after them. Only the first 4 bytes are passed to PCtoDSP.
+					// and the first pair after them, and the eight go out as a two-word block write
+					// (low word, high word) behind its "000204".
 					sendData = new byte[item.Length];
 
 					if (GlobalVariable.ServoType == ServoTypes.SDA || GlobalVariable.ServoType == ServoTypes.SDB)
@@ -1237,11 +1238,12 @@ namespace GalvoNor.FunctionDlg
 						sendData[1] = (byte)item[5];
 						sendData[2] = (byte)item[6];
 						sendData[3] = (byte)item[7];
+						sendData = Encoding.ASCII.GetBytes("000204" + Encoding.ASCII.GetString(sendData));
 					}
 
 					process = 2;
 
-					return Communication.PCtoDSP(5, 0x09, ref sendData, 0, 4, out errMsg);
+					return Communication.PCtoDSP(5, 0x09, ref sendData, 0, item.Length, out errMsg);
 
 				// 設定觸發模式, cmd = 5, subCmd = 0x10
 
