@@ -760,8 +760,7 @@ namespace GalvoNor.FunctionDlg
                 byte[] buf = Encoding.ASCII.GetBytes(value.ToString("X4"));
                 if (!Communication.PCtoDSP(h, l, ref buf, 0, buf.Length, out this.errMsg))
                 {
-                    // Report a failed write here. An exception instead ends in the catch below
-                    // without this report.
+                    // Report a failed write here. An exception is reported in the catch below.
                     ConnectingFailed(this.errMsg);
                     return;
                 }
@@ -769,7 +768,7 @@ namespace GalvoNor.FunctionDlg
             }
             catch (Exception e)
             {
-                e.ToString();
+                ConnectingFailed(e.Message);
             }
         }              
         
