@@ -1467,8 +1467,10 @@ namespace GalvoNor.FunctionDlg
 							}
 						}
 					}
-					catch
+					catch (Exception ex)
 					{
+						errMsg = ex.Message;
+						return false;
 					}
 
 					return true;
