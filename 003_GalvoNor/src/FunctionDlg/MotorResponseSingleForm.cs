@@ -1502,6 +1502,8 @@ namespace GalvoNor.FunctionDlg
 		protected override void OnFormClosed (FormClosedEventArgs e)
 		{
 			base.OnFormClosed (e);
+
+			GlobalVariable.ShiftKeyDownChanged -= new EventHandler(GlobalVariable_ShiftKeyDownChanged);
 			
 			// 終止命令對話直
 			
