@@ -880,7 +880,8 @@ namespace GalvoNor.FunctionDlg
 			trackBar1.Enabled = true;
 			panelCh1.Enabled = panelCh2.Enabled = panelCh3.Enabled = panelCh4.Enabled = true;
 
-			cbTriggerType.Enabled = nudTriggerValue.Enabled = true;
+			cbTriggerType.Enabled = true;
+			nudTriggerValue.Enabled = cbTriggerType.SelectedIndex != 0;
 
 			bBtnStartPush = false;
 			btnStart.Image = bmpStartPop;
