@@ -411,6 +411,28 @@ namespace GalvoNor.Tests
             }
         }
 
+        /// <summary>Writes the changed values of a new file with the servo on; returns the warning.</summary>
+        private string writeNewFileWithTheServoOn(ParameterListForm form)
+        {
+            form.Show();
+            ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+            drive.Set(0x0200, 1);
+            object[] args = { ParameterListParts.Enum("CommunicationType", "WriteChangedParameter"), 0 };
+            return Ui.Answering(DialogResult.OK, () => Assert.True((bool)ParameterListParts.Call(form, "ParameterCommunication", args))).Single();
+        }
+
+        [Fact]
+        public void WriteWithTheServoOnNamesEverySkippedParameter()
+        {
+            using (ParameterListForm form = new ParameterListForm())
+            {
+                // PA-01 and PD-01 to PD-15 cannot be written while the servo is on
+                string message = writeNewFileWithTheServoOn(form);
+                Assert.StartsWith("PA1 ", message);
+                Assert.Contains("PD15 ", message);
+            }
+        }
+
         [Fact]
         public void CompareWithTheDriveListsTheDifferences()
         {

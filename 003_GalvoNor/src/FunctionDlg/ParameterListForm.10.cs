@@ -2,6 +2,7 @@ namespace GalvoNor.FunctionDlg
 {
     using System;
     using System.Drawing;
+    using System.Linq;
     using System.Text;
     using System.Threading;
     using System.Windows.Forms;
@@ -24,8 +25,8 @@ namespace GalvoNor.FunctionDlg
             int iIndex;
             byte[] bWriteData;
             int iParameterCount = 0;
-            string[] strCmds = new string[4];
-            string[] strCmdNos = new string[4];
+            string[] strCmds = new string[this.ParameterNumbers.Sum()];
+            string[] strCmdNos = new string[this.ParameterNumbers.Sum()];
             string strBoxValue = "";
             string strMessage = "";
 
@@ -253,7 +254,8 @@ namespace GalvoNor.FunctionDlg
                                         settingValues[i_m][j_m] = tempSettingValues[i_m][j_m];
 
                                         // Groups 0–2 map to PA, PB and PC, and every later group
-                                        // is reported as PD. The name arrays hold four entries.
+                                        // is reported as PD. The name arrays hold one entry per
+                                        // parameter, so every skipped one fits.
                                         switch (i_m)
                                         {
                                             case 0:
