@@ -434,6 +434,16 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
+        public void WriteWithTheServoOnResetsOnlyTheRowsOfTheSkippedParameters()
+        {
+            using (ParameterListForm form = new ParameterListForm())
+            {
+                writeNewFileWithTheServoOn(form);
+                Assert.Equal("00000002", ParameterListParts.Cell(form, 1, 5));
+            }
+        }
+
+        [Fact]
         public void CompareWithTheDriveListsTheDifferences()
         {
             using (ParameterListForm form = new ParameterListForm())

@@ -246,11 +246,17 @@ namespace GalvoNor.FunctionDlg
                                     {
                                         parameterChangedFlags[i_m][j_m] = false;
 
-                                        // Row j_m of the table is assumed to be parameter j_m of
-                                        // the group on screen.
-                                        SDAControl.ExcelTable.ExcelTableItem.ExcelTableSubItem subItem = excelTable1.Items[j_m].SubItems[5];
-                                        subItem.UseVisualStyleForeColor = true;
-                                        subItem.Text = tempSettingValues[i_m][j_m];
+                                        // Only the row that shows this parameter, if the group or
+                                        // category on screen lists it, is reset.
+                                        foreach (SDAControl.ExcelTable.ExcelTableItem row in excelTable1.Items)
+                                        {
+                                            if (row.Text == ParameterGroupSymbols[i_m] + "-" + (j_m + 1).ToString("D2"))
+                                            {
+                                                SDAControl.ExcelTable.ExcelTableItem.ExcelTableSubItem subItem = row.SubItems[5];
+                                                subItem.UseVisualStyleForeColor = true;
+                                                subItem.Text = tempSettingValues[i_m][j_m];
+                                            }
+                                        }
                                         settingValues[i_m][j_m] = tempSettingValues[i_m][j_m];
 
                                         // Groups 0–2 map to PA, PB and PC, and every later group
