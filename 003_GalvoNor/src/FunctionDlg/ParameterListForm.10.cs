@@ -180,12 +180,12 @@ namespace GalvoNor.FunctionDlg
                                 {
                                     bool flag = false;
                                     // Only the first four bytes are checked, and they must be
-                                    // uppercase hex digits '0'–'9' or 'A'–'F'.
+                                    // uppercase hex digits '0'–'9' or 'A'–'F'. Otherwise the
+                                    // parameter keeps its last value and the read goes on.
                                     for (int k_m = 0; k_m < 4; k_m++)
                                     {
                                         if ((bReadData[k_m] < '0' || bReadData[k_m] > '9') && (bReadData[k_m] < 'A' || bReadData[k_m] > 'F'))
                                         {
-                                            i_m--;
                                             flag = true;
                                             break;
                                         }
