@@ -271,6 +271,35 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
+        public void OpenTakesATextFileWithTheHiddenGroups()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), "galvonor-par-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
+            {
+                // the handler writes every group, the hidden PG and PH included
+                string file = Path.Combine(directory, "all.txt");
+                using (ServoParameterHandler handler = new ServoParameterHandler())
+                {
+                    string[][] values = handler.GetNewParameterValues();
+                    values[0][9] = "1500";
+                    Assert.True(handler.SaveParameterFile(file, values, out string message), message);
+                }
+                using (ParameterListForm form = new ParameterListForm())
+                {
+                    form.Show();
+                    GalvoNor.Properties.Settings.Default.OpenParameterFileDirectory = directory;
+                    Ui.Answering(DialogResult.OK, () => ParameterListParts.Call(form, "tbOpenParameterFile_Click", null, EventArgs.Empty), null, file);
+                    Assert.Equal("1500", ParameterListParts.Cell(form, 9, 5));
+                }
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
+        [Fact]
         public void LanguageSwitchRelabelsTheForm()
         {
             string saved = GalvoNor.Properties.Settings.Default.CurrentLanguage;

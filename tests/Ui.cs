@@ -48,7 +48,7 @@ namespace GalvoNor.Tests
 
         /// <summary>
         /// Runs action while a timer answers each message box with result (and picks path in a
-        /// file dialog); then waits up to wait ms for a box that the poll opens later. Returns the
+        /// file dialog, fileDialog or one the action opens); then waits up to wait ms for a box that the poll opens later. Returns the
         /// texts of the message boxes.
         /// </summary>
         internal static List<string> Answering(DialogResult result, Action action, FileDialog fileDialog = null, string path = null, int wait = 0)
@@ -66,6 +66,9 @@ namespace GalvoNor.Tests
                             texts.Add((string)open.GetType().GetField("msgbox_text", field).GetValue(open));
                             open.DialogResult = result;
                         }
+                        // A file dialog that the action makes itself is found by its form.
+                        if (path != null && open.Visible && open.GetType().GetField("owner", field)?.GetValue(open) is FileDialog shown)
+                            fileDialog = shown;
                     }
                     // Mono's file dialog: its file name box and its open / save button.
                     if (fileDialog != null && ((Form)typeof(FileDialog).GetField("form", field).GetValue(fileDialog)).Visible)

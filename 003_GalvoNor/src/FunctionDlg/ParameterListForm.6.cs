@@ -217,10 +217,10 @@ namespace GalvoNor.FunctionDlg
 
                                     #region 找资料内容
 
-                                    // Only the first NormalParaGroNum_m[ServoType] groups get a
-                                    // flag array. The entries past that count stay null.
+                                    // Every group a line may name gets a flag array, hidden groups
+                                    // included.
                                     BitArray[] settingIsCheckeds = new BitArray[NormalParameterGroupNumber];
-                                    for (int i = 0; i < NormalParaGroNum_m[(int)GlobalVariable.ServoType]; i++)
+                                    for (int i = 0; i < NormalParameterGroupNumber; i++)
                                     {
                                         settingIsCheckeds[i] = new BitArray(ParameterNumbers[i]);
                                     }
