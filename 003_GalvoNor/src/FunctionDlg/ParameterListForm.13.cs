@@ -684,9 +684,9 @@ namespace GalvoNor.FunctionDlg
                         // on exit.
                         template = document.GetType().InvokeMember("AttachedTemplate", BindingFlags.GetProperty, null, document, null);
                         template.GetType().InvokeMember("Saved", BindingFlags.SetProperty, null, template, new object[] { true });
-                        // For an existing file SaveAs overwrites it, and if that throws a plain
-                        // Save is tried instead. Either way, the final Save at the end writes the
-                        // finished content.
+                        // For an existing file SaveAs overwrites it; if that throws (the file is
+                        // locked or read-only), the export fails with its message. The final Save
+                        // at the end writes the finished content.
                         if (File.Exists(filename))
                         {
                             try
@@ -697,7 +697,7 @@ namespace GalvoNor.FunctionDlg
                             }
                             catch
                             {
-                                document.GetType().InvokeMember("Save", BindingFlags.InvokeMethod, null, document, null);
+                                throw;
                             }
                         }
                         else

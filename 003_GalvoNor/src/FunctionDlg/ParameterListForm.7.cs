@@ -831,8 +831,8 @@ namespace GalvoNor.FunctionDlg
 
 								// The document is saved to the chosen path before any content is
 								// added, so the final Save writes to that file. For an existing
-								// file, SaveAs overwrites it; if that throws, Save is tried
-								// instead.
+								// file, SaveAs overwrites it; if that throws (the file is locked
+								// or read-only), the save fails with its message.
 								if (File.Exists(fileDialog.FileName) == true)
 								{
 									try
@@ -844,7 +844,7 @@ namespace GalvoNor.FunctionDlg
 									}
 									catch
 									{
-										wordDocument.GetType().InvokeMember("Save",BindingFlags.InvokeMethod,null,wordDocument,null);
+										throw;
 									}
 								}
 								else
