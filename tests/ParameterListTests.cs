@@ -481,10 +481,13 @@ namespace GalvoNor.Tests
                 ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
                 drive.Set(0x0312, 1000);
                 drive.Set(0x0430, 0x0007);
+                // pa42 1 keeps the 87 parameters of PF from being read; the last line counts them
+                drive.Set(0x0411, 1);
                 ParameterListParts.Exchange(form, "CompareParameter");
                 string text = ParameterListParts.Get<TextBox>(form, "tbCompareMessage").Text;
                 Assert.Contains("PA-10:       100 <==>       1000", text);
                 Assert.Contains("PB-01:    0x0000 <==>     0x0007", text);
+                Assert.EndsWith(" 87" + Environment.NewLine, text);
             }
         }
 

@@ -219,10 +219,11 @@ namespace GalvoNor.FunctionDlg
 
                                 if (compareFailedNumber != 0)
                                 {
-                                    // msgText is empty at this point, so indentChars has length 1
-                                    // and indent is a single '\0' character.
-                                    char[] indentChars = new char[msgText.Length + 1];
-                                    String indent = new String(indentChars);
+                                    // The count lines up under the one above: the indent is as
+                                    // wide as the finished text and its space.
+                                    GlobalVariable.GetPrivateProfileString("ParameterListForm", "CompareFinished", "", msgText, msgText.Capacity, GlobalVariable.LanguageFilePath);
+                                    String indent = new String(' ', msgText.Length + 1);
+                                    msgText.Remove(0, msgText.Length);
 
                                     GlobalVariable.GetPrivateProfileString("ParameterListForm", "CompareFailedNumber", "", msgText, msgText.Capacity, GlobalVariable.LanguageFilePath);
                                     this.tbCompareMessage.AppendText(indent + msgText.ToString() + " " + compareFailedNumber.ToString() + Environment.NewLine);
