@@ -379,8 +379,7 @@ namespace GalvoNor.FunctionDlg
                     {
                         string temp;
                         GlobalVariable.GetPrivateProfileString("ParameterListForm", "CompareFinished", "", strBuilder, strBuilder.Capacity, GlobalVariable.LanguageFilePath);
-                        char[] ch = new char[strBuilder.Length + 1];
-                        temp = new string(ch);
+                        temp = new string(' ', strBuilder.Length + 1);
                         strBuilder.Remove(0, strBuilder.Length);
                         GlobalVariable.GetPrivateProfileString("ParameterListForm", "CompareFailedNumber", "", strBuilder, strBuilder.Capacity, GlobalVariable.LanguageFilePath);
                         tbCompareMessage.AppendText(temp + strBuilder.ToString());
