@@ -87,15 +87,14 @@ namespace GalvoNor.FunctionDlg
             Point scrollPosition = this.excelTable1.ScrollPosition;
             if (this.settingValuePanel.Visible)
             {
-                // The panel is clipped, so the row is partly under the header. The panel is
-                // restored to full height before the scroll is adjusted.
+                // The panel is clipped, so the row is partly under the header. The clipped part
+                // is measured, the panel restored to full height, and the table scrolled back by
+                // that part so the whole row shows under the header.
                 if (this.settingValuePanel.Height < this.settingValueTextBox.Height)
                 {
+                    num = this.settingValueTextBox.Height - this.settingValuePanel.Height;
                     this.settingValuePanel.Height = this.settingValueTextBox.Height;
                     this.settingValueTextBox.Location = Point.Empty;
-                    // The panel height was just set equal to the box height, so num is always zero
-                    // here and the scroll position is only re-applied, not moved.
-                    num = this.settingValueTextBox.Height - this.settingValuePanel.Height;
                     // ScrollPosition reads back as negative offsets but is set with positive ones,
                     // hence the sign changes.
                     this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y - num));
