@@ -324,13 +324,17 @@ namespace GalvoNor.FunctionDlg
                             return false;
                         }
                         // For this one SDH parameter, only digit 5 and the decimal pair at digits
-                        // 6-7 are checked against the limits. Digits 0-4 are left unchecked. The
-                        // pair must be two decimal digits to parse. Otherwise TryParse leaves 0.
+                        // 6-7 are checked against the limits. Digits 0-4 are left unchecked. A
+                        // pair that is not two decimal digits is out of range.
                         if (parameter.Group == 2 && parameter.Number == 23 && GlobalVariable.ServoType == ServoTypes.SDH)
                         {
                             this.Text = this.Text.ToUpperInvariant();
                             char changeChar = this.Text[6];
-                            long.TryParse(changeChar.ToString() + this.Text[7].ToString(), out Text67);
+                            if (!long.TryParse(changeChar.ToString() + this.Text[7].ToString(), out Text67))
+                            {
+                                errorMsg = GlobalVariable.MessageString[18];
+                                return false;
+                            }
                             long.TryParse(chMinValues[6].ToString() + chMinValues[7].ToString(), out chMinValues67);
                             long.TryParse(chMaxValues[6].ToString() + chMaxValues[7].ToString(), out chMaxValues67);
                             if (Text67 < chMinValues67 || Text67 > chMaxValues67)
