@@ -271,6 +271,35 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
+        public void OpenTakesATextFileWithTheHiddenGroups()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), "galvonor-par-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
+            {
+                // the handler writes every group, the hidden PG and PH included
+                string file = Path.Combine(directory, "all.txt");
+                using (ServoParameterHandler handler = new ServoParameterHandler())
+                {
+                    string[][] values = handler.GetNewParameterValues();
+                    values[0][9] = "1500";
+                    Assert.True(handler.SaveParameterFile(file, values, out string message), message);
+                }
+                using (ParameterListForm form = new ParameterListForm())
+                {
+                    form.Show();
+                    GalvoNor.Properties.Settings.Default.OpenParameterFileDirectory = directory;
+                    Ui.Answering(DialogResult.OK, () => ParameterListParts.Call(form, "tbOpenParameterFile_Click", null, EventArgs.Empty), null, file);
+                    Assert.Equal("1500", ParameterListParts.Cell(form, 9, 5));
+                }
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
+        [Fact]
         public void LanguageSwitchRelabelsTheForm()
         {
             string saved = GalvoNor.Properties.Settings.Default.CurrentLanguage;
@@ -411,6 +440,38 @@ namespace GalvoNor.Tests
             }
         }
 
+        /// <summary>Writes the changed values of a new file with the servo on; returns the warning.</summary>
+        private string writeNewFileWithTheServoOn(ParameterListForm form)
+        {
+            form.Show();
+            ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
+            drive.Set(0x0200, 1);
+            object[] args = { ParameterListParts.Enum("CommunicationType", "WriteChangedParameter"), 0 };
+            return Ui.Answering(DialogResult.OK, () => Assert.True((bool)ParameterListParts.Call(form, "ParameterCommunication", args))).Single();
+        }
+
+        [Fact]
+        public void WriteWithTheServoOnNamesEverySkippedParameter()
+        {
+            using (ParameterListForm form = new ParameterListForm())
+            {
+                // PA-01 and PD-01 to PD-15 cannot be written while the servo is on
+                string message = writeNewFileWithTheServoOn(form);
+                Assert.StartsWith("PA1 ", message);
+                Assert.Contains("PD15 ", message);
+            }
+        }
+
+        [Fact]
+        public void WriteWithTheServoOnResetsOnlyTheRowsOfTheSkippedParameters()
+        {
+            using (ParameterListForm form = new ParameterListForm())
+            {
+                writeNewFileWithTheServoOn(form);
+                Assert.Equal("00000002", ParameterListParts.Cell(form, 1, 5));
+            }
+        }
+
         [Fact]
         public void CompareWithTheDriveListsTheDifferences()
         {
@@ -420,10 +481,13 @@ namespace GalvoNor.Tests
                 ParameterListParts.Call(form, "tbNewParameterFile_Click", null, EventArgs.Empty);
                 drive.Set(0x0312, 1000);
                 drive.Set(0x0430, 0x0007);
+                // pa42 1 keeps the 87 parameters of PF from being read; the last line counts them
+                drive.Set(0x0411, 1);
                 ParameterListParts.Exchange(form, "CompareParameter");
                 string text = ParameterListParts.Get<TextBox>(form, "tbCompareMessage").Text;
                 Assert.Contains("PA-10:       100 <==>       1000", text);
                 Assert.Contains("PB-01:    0x0000 <==>     0x0007", text);
+                Assert.EndsWith(" 87" + Environment.NewLine, text);
             }
         }
 

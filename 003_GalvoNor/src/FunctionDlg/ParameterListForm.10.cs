@@ -2,6 +2,7 @@ namespace GalvoNor.FunctionDlg
 {
     using System;
     using System.Drawing;
+    using System.Linq;
     using System.Text;
     using System.Threading;
     using System.Windows.Forms;
@@ -24,8 +25,8 @@ namespace GalvoNor.FunctionDlg
             int iIndex;
             byte[] bWriteData;
             int iParameterCount = 0;
-            string[] strCmds = new string[4];
-            string[] strCmdNos = new string[4];
+            string[] strCmds = new string[this.ParameterNumbers.Sum()];
+            string[] strCmdNos = new string[this.ParameterNumbers.Sum()];
             string strBoxValue = "";
             string strMessage = "";
 
@@ -179,12 +180,12 @@ namespace GalvoNor.FunctionDlg
                                 {
                                     bool flag = false;
                                     // Only the first four bytes are checked, and they must be
-                                    // uppercase hex digits '0'–'9' or 'A'–'F'.
+                                    // uppercase hex digits '0'–'9' or 'A'–'F'. Otherwise the
+                                    // parameter keeps its last value and the read goes on.
                                     for (int k_m = 0; k_m < 4; k_m++)
                                     {
                                         if ((bReadData[k_m] < '0' || bReadData[k_m] > '9') && (bReadData[k_m] < 'A' || bReadData[k_m] > 'F'))
                                         {
-                                            i_m--;
                                             flag = true;
                                             break;
                                         }
@@ -245,15 +246,22 @@ namespace GalvoNor.FunctionDlg
                                     {
                                         parameterChangedFlags[i_m][j_m] = false;
 
-                                        // Row j_m of the table is assumed to be parameter j_m of
-                                        // the group on screen.
-                                        SDAControl.ExcelTable.ExcelTableItem.ExcelTableSubItem subItem = excelTable1.Items[j_m].SubItems[5];
-                                        subItem.UseVisualStyleForeColor = true;
-                                        subItem.Text = tempSettingValues[i_m][j_m];
+                                        // Only the row that shows this parameter, if the group or
+                                        // category on screen lists it, is reset.
+                                        foreach (SDAControl.ExcelTable.ExcelTableItem row in excelTable1.Items)
+                                        {
+                                            if (row.Text == ParameterGroupSymbols[i_m] + "-" + (j_m + 1).ToString("D2"))
+                                            {
+                                                SDAControl.ExcelTable.ExcelTableItem.ExcelTableSubItem subItem = row.SubItems[5];
+                                                subItem.UseVisualStyleForeColor = true;
+                                                subItem.Text = tempSettingValues[i_m][j_m];
+                                            }
+                                        }
                                         settingValues[i_m][j_m] = tempSettingValues[i_m][j_m];
 
                                         // Groups 0–2 map to PA, PB and PC, and every later group
-                                        // is reported as PD. The name arrays hold four entries.
+                                        // is reported as PD. The name arrays hold one entry per
+                                        // parameter, so every skipped one fits.
                                         switch (i_m)
                                         {
                                             case 0:
