@@ -564,5 +564,36 @@ namespace GalvoNor.Tests
                 Assert.Equal(186, count(logUntil(":0110", 186), ":0110"));
             }
         }
+
+        [Fact]
+        public void ToolbarWritesAFileWhosePathWordLacksLeadingZeros()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prmode-" + Guid.NewGuid().ToString("N") + ".par");
+            try
+            {
+                using (PrModeTests.Session session = new PrModeTests.Session())
+                {
+                    PrMode form = session.Form;
+                    form.PR64WriteData[0][48] = "00205351";
+                    Ui.Answering(DialogResult.OK, form.tbSaveParameterFile.PerformClick, form.saveFileDialog, file);
+                    // the file with entry 49's word as "205351"
+                    List<string> values = new List<string>();
+                    using (System.IO.BinaryReader reader = new System.IO.BinaryReader(System.IO.File.OpenRead(file)))
+                        while (reader.BaseStream.Position < reader.BaseStream.Length)
+                            values.Add(reader.ReadString());
+                    using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(System.IO.File.Create(file)))
+                        foreach (string value in values)
+                            writer.Write(value == "00205351" ? "205351" : value);
+
+                    Ui.Answering(DialogResult.OK, form.tbOpenParameterFile.PerformClick, form.openFileDialog, file);
+                    Assert.Equal(new[] { GlobalVariable.MessageString[108] }, Ui.Answering(DialogResult.OK, form.tbWriteParameters.PerformClick));
+                    Assert.Equal(0x00205351, get32(0x0800));
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }

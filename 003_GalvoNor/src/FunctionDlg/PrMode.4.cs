@@ -456,7 +456,7 @@ namespace GalvoNor.FunctionDlg
             for (i = 0; i < 15; i++)
             {
                 PR64WriteData[0][48 + i] =
-                       allParameterValues[5][(2 * i)];
+                       allParameterValues[5][(2 * i)].PadLeft(8, '0');
                 PR64WriteData[1][48 + i] =
                        Convert.ToString(int.Parse(allParameterValues[5][(2 * i) + 1]), 16).PadLeft(8, '0');
             }
