@@ -250,6 +250,24 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
+        public void Type8EntryOfAnotherGroupKeepsItsNumber()
+        {
+            using (Session session = new Session())
+            {
+                PrMode form = session.Form;
+                form.cb_typechoose.SelectedIndex = 5;
+                form.cb_type8_group.SelectedIndex = 4;
+                form.cb_type8_number.SelectedItem = "50";
+                Click(form, 2);
+                form.cb_typechoose.SelectedIndex = 5;
+                form.cb_type8_group.SelectedIndex = 0;
+                Assert.Empty(Ui.Answering(DialogResult.OK, () => Click(form, 1)));
+                Assert.Equal(4, form.cb_type8_group.SelectedIndex);
+                Assert.Equal("50", form.cb_type8_number.Text);
+            }
+        }
+
+        [Fact]
         public void ToolbarSavesStartsNewAndOpensAParameterFile()
         {
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prmode-" + Guid.NewGuid().ToString("N") + ".par");

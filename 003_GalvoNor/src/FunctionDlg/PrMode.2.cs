@@ -686,21 +686,6 @@ namespace GalvoNor.FunctionDlg
                         rad8ps[intOPT8 % 4 / 2 + 2].Checked = true;
                         rad8ps[intOPT8 / 4 + 4].Checked = true;
 
-                        // Digits 4-5 hold the two-digit item number, matched as text against the
-                        // entries built by the group handler.
-                        string strGROUP = strDATA.Substring(4, 2);
-                        if (cb_type8_number.Items.Contains(strGROUP))
-                        {
-                            cb_type8_number.SelectedItem = strGROUP;
-                        }
-                        else
-                        {
-                            GlobalVariable.IsStopTickEvent = true;
-                            MessageBox.Show(GlobalVariable.MessageString[101], GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                            cb_type8_number.SelectedIndex = 0;
-                            GlobalVariable.IsStopTickEvent = false;
-                        }
-                        
                         int int81 = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
                         // Group digits 1-6 map to combo positions 0-5; 0 would give -1 and 7 or
                         // more is rejected with a warning.
@@ -713,6 +698,21 @@ namespace GalvoNor.FunctionDlg
                             GlobalVariable.IsStopTickEvent = true; 
                             MessageBox.Show(GlobalVariable.MessageString[101], GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             cb_type8_group.SelectedIndex = 0;
+                            GlobalVariable.IsStopTickEvent = false;
+                        }
+                        
+                        // Digits 4-5 hold the two-digit item number, matched as text against the
+                        // entries built by the group handler.
+                        string strGROUP = strDATA.Substring(4, 2);
+                        if (cb_type8_number.Items.Contains(strGROUP))
+                        {
+                            cb_type8_number.SelectedItem = strGROUP;
+                        }
+                        else
+                        {
+                            GlobalVariable.IsStopTickEvent = true;
+                            MessageBox.Show(GlobalVariable.MessageString[101], GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            cb_type8_number.SelectedIndex = 0;
                             GlobalVariable.IsStopTickEvent = false;
                         }
                         
