@@ -223,6 +223,12 @@ namespace GalvoNor.Tests
                 Assert.True(form.RadbtnA_2.Checked && form.RadbtnA_opt1YES.Checked && form.RadbtnA_opt2No.Checked && form.RadbtnA_opt5YES.Checked && form.RadbtnA_opt4_1.Checked);
                 Assert.Equal(10, form.cbA_16PenSPD.SelectedIndex);
                 Assert.Equal("4194303", form.tbA_bigdata.Text);
+                // type 8 data-mode digits 0 to 3 all mean a plain value
+                form.PR64WriteData[0][5] = "01010108";
+                form.PR64WriteData[1][5] = "000001f4";
+                Click(form, 6);
+                Assert.Equal(0, form.cb8_bigdata.SelectedIndex);
+                Assert.Equal("500", form.tb8_bigdata_panelADD.Text);
             }
         }
 

@@ -724,7 +724,7 @@ namespace GalvoNor.FunctionDlg
                         // 4-7 give group/number.
                         cb8_bigdata.SelectedIndex = int83 / 4;
 
-                        if(int83 == 0)
+                        if(int83 / 4 == 0)
                         {
                             tb8_bigdata_panelADD.Text = (int.Parse(PR64WriteData[1][int.Parse(PR64_index) - 1], System.Globalization.NumberStyles.HexNumber)).ToString();
                         }
