@@ -306,6 +306,18 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
+        public void ASaveThatFailsIsReported()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prmode-" + Guid.NewGuid().ToString("N"), "United.par");
+            using (Session session = new Session())
+            {
+                List<string> messages = Ui.Answering(DialogResult.OK, session.Form.tbSaveParameterFile.PerformClick, session.Form.saveFileDialog, file);
+                Assert.Single(messages);
+                Assert.False(System.IO.File.Exists(file));
+            }
+        }
+
+        [Fact]
         public void ValuesOutsideTheirRangeAreRefused()
         {
             using (Session session = new Session(false))

@@ -262,7 +262,8 @@ namespace GalvoNor.FunctionDlg
                 // before saving.
                 allParameterValues = servoParameterHandler.GetAllParameterValues();
                 PrModelist2Parameterlist();
-                servoParameterHandler.SaveParameterFile(saveFileDialog.FileName, allParameterValues, out message);
+                if (!servoParameterHandler.SaveParameterFile(saveFileDialog.FileName, allParameterValues, out message))
+                    MessageBox.Show(message, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
