@@ -389,7 +389,13 @@ namespace GalvoNor.FunctionDlg
                 for (index = 0; index < 4; index++)
                     saveBuf[10 + index] = (byte)bigdata[index];
                 // Big data goes two address units after the data word of the same path.
-                Communication.PCtoDSP(7 + add1, 4 * add2 + 2, ref saveBuf, 0, 8, out errMsg, false);
+                if (Communication.PCtoDSP(7 + add1, 4 * add2 + 2, ref saveBuf, 0, 8, out errMsg, false) == false)
+                {
+                    GlobalVariable.IsStopTickEvent = true;
+                    MessageBox.Show(GlobalVariable.MessageString[105] + j.ToString() + errMsg, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    GlobalVariable.IsStopTickEvent = false;
+                    return;
+                }
             }
             #endregion
             #region 將所有書籤圖示移除           
