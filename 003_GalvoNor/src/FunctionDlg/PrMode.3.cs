@@ -646,6 +646,9 @@ namespace GalvoNor.FunctionDlg
             else
             {
                 GlobalVariable.IsStopTickEvent = true;
+                MessageBox.Show(GlobalVariable.MessageString[105] + pr64int.ToString() + strECMessage,
+                                GlobalVariable.MessageBoxTitle,
+                                MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 GlobalVariable.IsStopTickEvent = false;
             }
             #endregion
