@@ -623,6 +623,7 @@ namespace GalvoNor.FunctionDlg
                                 GlobalVariable.MessageBoxTitle,
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 GlobalVariable.IsStopTickEvent = false;
+                return;
             }
 
             // The same buffer is reused for the position word, so the prefix and both halves are
