@@ -168,7 +168,7 @@ namespace GalvoNor.FunctionDlg
 
                     // The type 8 layout has no ACC, DEC or speed digits. Instead it carries the
                     // input number text and group+1, then the delay and mark mode below the top
-                    // "0". cb_type8_number.Text must be a single character, or the word grows past
+                    // "0". cb_type8_number.Text is the two-digit item number, so the word has
                     // eight digits.
                     strToAlarm = "0" + strToMarkMode + strToDLY + strToGroupStatus + strToInput1Type + strToProbeType + typecho;
                     #region 位置指令交換設定
