@@ -223,6 +223,12 @@ namespace GalvoNor.Tests
                 Assert.True(form.RadbtnA_2.Checked && form.RadbtnA_opt1YES.Checked && form.RadbtnA_opt2No.Checked && form.RadbtnA_opt5YES.Checked && form.RadbtnA_opt4_1.Checked);
                 Assert.Equal(10, form.cbA_16PenSPD.SelectedIndex);
                 Assert.Equal("4194303", form.tbA_bigdata.Text);
+                // type 8 data-mode digits 0 to 3 all mean a plain value
+                form.PR64WriteData[0][5] = "01010108";
+                form.PR64WriteData[1][5] = "000001f4";
+                Click(form, 6);
+                Assert.Equal(0, form.cb8_bigdata.SelectedIndex);
+                Assert.Equal("500", form.tb8_bigdata_panelADD.Text);
             }
         }
 
@@ -246,6 +252,24 @@ namespace GalvoNor.Tests
                     form.PR64_Matrix2Control("12");
                 });
                 Assert.Equal(new[] { GlobalVariable.MessageString[100], GlobalVariable.MessageString[101], GlobalVariable.MessageString[102] }, messages);
+            }
+        }
+
+        [Fact]
+        public void Type8EntryOfAnotherGroupKeepsItsNumber()
+        {
+            using (Session session = new Session())
+            {
+                PrMode form = session.Form;
+                form.cb_typechoose.SelectedIndex = 5;
+                form.cb_type8_group.SelectedIndex = 4;
+                form.cb_type8_number.SelectedItem = "50";
+                Click(form, 2);
+                form.cb_typechoose.SelectedIndex = 5;
+                form.cb_type8_group.SelectedIndex = 0;
+                Assert.Empty(Ui.Answering(DialogResult.OK, () => Click(form, 1)));
+                Assert.Equal(4, form.cb_type8_group.SelectedIndex);
+                Assert.Equal("50", form.cb_type8_number.Text);
             }
         }
 
@@ -278,6 +302,18 @@ namespace GalvoNor.Tests
             finally
             {
                 System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ASaveThatFailsIsReported()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prmode-" + Guid.NewGuid().ToString("N"), "United.par");
+            using (Session session = new Session())
+            {
+                List<string> messages = Ui.Answering(DialogResult.OK, session.Form.tbSaveParameterFile.PerformClick, session.Form.saveFileDialog, file);
+                Assert.Single(messages);
+                Assert.False(System.IO.File.Exists(file));
             }
         }
 
@@ -562,6 +598,37 @@ namespace GalvoNor.Tests
                 Assert.Equal(-5, get32(0x0836));
                 // 48 table entries, 5 other parameters (the limits unchecked), 5 home, the current entry twice, 63 entries twice
                 Assert.Equal(186, count(logUntil(":0110", 186), ":0110"));
+            }
+        }
+
+        [Fact]
+        public void ToolbarWritesAFileWhosePathWordLacksLeadingZeros()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prmode-" + Guid.NewGuid().ToString("N") + ".par");
+            try
+            {
+                using (PrModeTests.Session session = new PrModeTests.Session())
+                {
+                    PrMode form = session.Form;
+                    form.PR64WriteData[0][48] = "00205351";
+                    Ui.Answering(DialogResult.OK, form.tbSaveParameterFile.PerformClick, form.saveFileDialog, file);
+                    // the file with entry 49's word as "205351"
+                    List<string> values = new List<string>();
+                    using (System.IO.BinaryReader reader = new System.IO.BinaryReader(System.IO.File.OpenRead(file)))
+                        while (reader.BaseStream.Position < reader.BaseStream.Length)
+                            values.Add(reader.ReadString());
+                    using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(System.IO.File.Create(file)))
+                        foreach (string value in values)
+                            writer.Write(value == "00205351" ? "205351" : value);
+
+                    Ui.Answering(DialogResult.OK, form.tbOpenParameterFile.PerformClick, form.openFileDialog, file);
+                    Assert.Equal(new[] { GlobalVariable.MessageString[108] }, Ui.Answering(DialogResult.OK, form.tbWriteParameters.PerformClick));
+                    Assert.Equal(0x00205351, get32(0x0800));
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
             }
         }
     }

@@ -262,7 +262,8 @@ namespace GalvoNor.FunctionDlg
                 // before saving.
                 allParameterValues = servoParameterHandler.GetAllParameterValues();
                 PrModelist2Parameterlist();
-                servoParameterHandler.SaveParameterFile(saveFileDialog.FileName, allParameterValues, out message);
+                if (!servoParameterHandler.SaveParameterFile(saveFileDialog.FileName, allParameterValues, out message))
+                    MessageBox.Show(message, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
@@ -388,7 +389,13 @@ namespace GalvoNor.FunctionDlg
                 for (index = 0; index < 4; index++)
                     saveBuf[10 + index] = (byte)bigdata[index];
                 // Big data goes two address units after the data word of the same path.
-                Communication.PCtoDSP(7 + add1, 4 * add2 + 2, ref saveBuf, 0, 8, out errMsg, false);
+                if (Communication.PCtoDSP(7 + add1, 4 * add2 + 2, ref saveBuf, 0, 8, out errMsg, false) == false)
+                {
+                    GlobalVariable.IsStopTickEvent = true;
+                    MessageBox.Show(GlobalVariable.MessageString[105] + j.ToString() + errMsg, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    GlobalVariable.IsStopTickEvent = false;
+                    return;
+                }
             }
             #endregion
             #region 將所有書籤圖示移除           
@@ -456,7 +463,7 @@ namespace GalvoNor.FunctionDlg
             for (i = 0; i < 15; i++)
             {
                 PR64WriteData[0][48 + i] =
-                       allParameterValues[5][(2 * i)];
+                       allParameterValues[5][(2 * i)].PadLeft(8, '0');
                 PR64WriteData[1][48 + i] =
                        Convert.ToString(int.Parse(allParameterValues[5][(2 * i) + 1]), 16).PadLeft(8, '0');
             }
