@@ -48,8 +48,8 @@ namespace GalvoNor.Tests
 
         /// <summary>
         /// Runs action while a timer answers each message box with result (and picks path in a
-        /// file dialog, fileDialog or one the action opens); then waits up to wait ms for a box that the poll opens later. Returns the
-        /// texts of the message boxes.
+        /// file dialog, fileDialog or one the action opens); then waits up to wait ms for a box
+        /// that the poll opens later. Returns the texts of the message boxes.
         /// </summary>
         internal static List<string> Answering(DialogResult result, Action action, FileDialog fileDialog = null, string path = null, int wait = 0)
         {
