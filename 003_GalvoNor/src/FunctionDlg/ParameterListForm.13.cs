@@ -684,28 +684,12 @@ namespace GalvoNor.FunctionDlg
                         // on exit.
                         template = document.GetType().InvokeMember("AttachedTemplate", BindingFlags.GetProperty, null, document, null);
                         template.GetType().InvokeMember("Saved", BindingFlags.SetProperty, null, template, new object[] { true });
-                        // For an existing file SaveAs overwrites it; if that throws (the file is
-                        // locked or read-only), the export fails with its message. The final Save
-                        // at the end writes the finished content.
-                        if (File.Exists(filename))
-                        {
-                            try
-                            {
-                                values = new object[] { filename, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing };
-                                parameters = values;
-                                document.GetType().InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, document, parameters);
-                            }
-                            catch
-                            {
-                                throw;
-                            }
-                        }
-                        else
-                        {
-                            values = new object[] { filename, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing };
-                            parameters = values;
-                            document.GetType().InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, document, parameters);
-                        }
+                        // SaveAs overwrites an existing file; if that throws (the file is locked or
+                        // read-only), the export fails with its message. The final Save at the end
+                        // writes the finished content.
+                        values = new object[] { filename, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing };
+                        parameters = values;
+                        document.GetType().InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, document, parameters);
                         document.GetType().InvokeMember("Saved", BindingFlags.SetProperty, null, document, new object[] { true });
                         content = document.GetType().InvokeMember("Content", BindingFlags.GetProperty, null, document, null);
                         paragraphs = content.GetType().InvokeMember("Paragraphs", BindingFlags.GetProperty, null, content, null);

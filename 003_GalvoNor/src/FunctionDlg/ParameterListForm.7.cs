@@ -830,30 +830,13 @@ namespace GalvoNor.FunctionDlg
 								wordTemplates.GetType().InvokeMember("Saved",BindingFlags.SetProperty,null,wordTemplates,new Object[] { true });
 
 								// The document is saved to the chosen path before any content is
-								// added, so the final Save writes to that file. For an existing
-								// file, SaveAs overwrites it; if that throws (the file is locked
-								// or read-only), the save fails with its message.
-								if (File.Exists(fileDialog.FileName) == true)
-								{
-									try
-									{
-										wordDocument.GetType().InvokeMember("SaveAs",BindingFlags.InvokeMethod,null,wordDocument,
-											new Object[] { fileDialog.FileName,missing2,missing2,missing2,missing2,
-							missing2,missing2,missing2,missing2,missing2,missing2,
-							missing2,missing2,missing2,missing2,missing2 });
-									}
-									catch
-									{
-										throw;
-									}
-								}
-								else
-								{
-									wordDocument.GetType().InvokeMember("SaveAs",BindingFlags.InvokeMethod,null,wordDocument,
-										new Object[] { fileDialog.FileName,missing2,missing2,missing2,missing2,
-						missing2,missing2,missing2,missing2,missing2,missing2,
-						missing2,missing2,missing2,missing2,missing2 });
-								}
+								// added, so the final Save writes to that file. SaveAs overwrites
+								// an existing file; if that throws (the file is locked or
+								// read-only), the save fails with its message.
+								wordDocument.GetType().InvokeMember("SaveAs",BindingFlags.InvokeMethod,null,wordDocument,
+									new Object[] { fileDialog.FileName,missing2,missing2,missing2,missing2,
+					missing2,missing2,missing2,missing2,missing2,missing2,
+					missing2,missing2,missing2,missing2,missing2 });
 								wordDocument.GetType().InvokeMember("Saved",BindingFlags.SetProperty,null,wordDocument,new Object[] { true });
 
 								wordContent = wordDocument.GetType().InvokeMember("Content",BindingFlags.GetProperty,null,wordDocument,null);
