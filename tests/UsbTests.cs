@@ -85,59 +85,59 @@ namespace GalvoNor.Tests
         }
 
         [Fact]
-        public void DravoRixCallsReachTheDriveAndReportFalseWithTheCauseWhenItIsStopped()
+        public void PrivaraUsbCallsReachTheDriveAndReportFalseWithTheCauseWhenItIsStopped()
         {
-            Assert.True(DravoRix.PrivaraUsb_Initialize());
-            Assert.True(DravoRix.PrivaraUsb_Connect());
-            Assert.True(DravoRix.PrivaraUsb_IsAvailable());
+            Assert.True(PrivaraUsb.PrivaraUsb_Initialize());
+            Assert.True(PrivaraUsb.PrivaraUsb_Connect());
+            Assert.True(PrivaraUsb.PrivaraUsb_IsAvailable());
             // A 16-bit value goes out as one word and leaves the next register alone; a larger one
             // in the two-word write (function 10), low word first, and reads back whole.
             drive.Set(0x0412, 0x0055);
             drive.TakeLog();
-            Assert.True(DravoRix.PrivaraUsb_WriteData(0x0411, 0x1234));
-            Assert.True(DravoRix.PrivaraUsb_WriteData(0x0354, 0x0009F678));
+            Assert.True(PrivaraUsb.PrivaraUsb_WriteData(0x0411, 0x1234));
+            Assert.True(PrivaraUsb.PrivaraUsb_WriteData(0x0354, 0x0009F678));
             Assert.Equal(0x1234, drive.Get(0x0411));
             Assert.Equal(0x0055, drive.Get(0x0412));
             Assert.Equal(0xF678, drive.Get(0x0354));
             Assert.Equal(0x0009, drive.Get(0x0355));
             Assert.Contains("< :011003540002" + "04F67800091B", drive.TakeLog());
-            DravoRix.WordsCount = 2;
-            Assert.True(DravoRix.PrivaraUsb_ReadData(0x0354, out ulong data));
-            DravoRix.WordsCount = 1;
+            PrivaraUsb.WordsCount = 2;
+            Assert.True(PrivaraUsb.PrivaraUsb_ReadData(0x0354, out ulong data));
+            PrivaraUsb.WordsCount = 1;
             Assert.Equal(0x0009F678UL, data);
 
             byte[] response = new byte[15];
-            Assert.Equal(15, DravoRix.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), response));
+            Assert.Equal(15, PrivaraUsb.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), response));
             Assert.Equal(":01030200 09F1\r\n".Replace(" ", ""), Encoding.ASCII.GetString(response));
             byte[] request = ModbusDataBuilder.ToWrite1WordPackage(0x0356, 0x0042);
             response = new byte[request.Length];
-            Assert.Equal(request.Length, DravoRix.PrivaraUsb_WriteFrame(request, response));
+            Assert.Equal(request.Length, PrivaraUsb.PrivaraUsb_WriteFrame(request, response));
             Assert.Equal(request, response);
             Assert.Equal(0x0042, drive.Get(0x0356));
 
             drive.StopSimulator();
             try
             {
-                Assert.False(DravoRix.PrivaraUsb_ReadData(0x0354, out data));
-                Exception cause = DravoRix.Exception;
+                Assert.False(PrivaraUsb.PrivaraUsb_ReadData(0x0354, out data));
+                Exception cause = PrivaraUsb.Exception;
                 Assert.IsType<TimeoutException>(cause);
-                Assert.False(DravoRix.PrivaraUsb_WriteData(0x0354, 1));
-                Assert.NotSame(cause, DravoRix.Exception);
-                Assert.IsType<TimeoutException>(DravoRix.Exception);
-                Assert.Equal(0, DravoRix.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), new byte[15]));
-                Assert.Equal(0, DravoRix.PrivaraUsb_WriteFrame(request, response));
+                Assert.False(PrivaraUsb.PrivaraUsb_WriteData(0x0354, 1));
+                Assert.NotSame(cause, PrivaraUsb.Exception);
+                Assert.IsType<TimeoutException>(PrivaraUsb.Exception);
+                Assert.Equal(0, PrivaraUsb.PrivaraUsb_ReadFrame(ModbusDataBuilder.ToReadNWordPackage(0x0355, 1), new byte[15]));
+                Assert.Equal(0, PrivaraUsb.PrivaraUsb_WriteFrame(request, response));
             }
             finally
             {
                 drive.StartSimulator();
             }
-            Assert.True(DravoRix.PrivaraUsb_Disconnect());
-            Assert.False(DravoRix.PrivaraUsb_IsAvailable());
-            Assert.True(DravoRix.PrivaraUsb_Disposed());
-            Assert.False(DravoRix.IsInitialized);
+            Assert.True(PrivaraUsb.PrivaraUsb_Disconnect());
+            Assert.False(PrivaraUsb.PrivaraUsb_IsAvailable());
+            Assert.True(PrivaraUsb.PrivaraUsb_Disposed());
+            Assert.False(PrivaraUsb.IsInitialized);
             // Disposed drops the handle: a call now fails and keeps its cause.
-            Assert.False(DravoRix.PrivaraUsb_Disconnect());
-            Assert.IsType<NullReferenceException>(DravoRix.Exception);
+            Assert.False(PrivaraUsb.PrivaraUsb_Disconnect());
+            Assert.IsType<NullReferenceException>(PrivaraUsb.Exception);
         }
 
         // A reply longer or shorter than response is refused; a drive that stays silent (bad LRC)

@@ -5,7 +5,7 @@ using System.IO.USB;
 namespace GalvoNor
 {
     /// <summary>
-    /// The TRC servo's USB device (SDH) over DravoRix: one Modbus ASCII frame out and its reply
+    /// The TRC servo's USB device (SDH) over PrivaraUsb: one Modbus ASCII frame out and its reply
     /// frame back per Transaction.
     /// </summary>
     internal class TRC_USB : IUsbDriver
@@ -15,7 +15,7 @@ namespace GalvoNor
 
         public bool IsOpen
         {
-            get { return DravoRix.IsInitialized && (forceAvailable || DravoRix.PrivaraUsb_IsAvailable()); }
+            get { return PrivaraUsb.IsInitialized && (forceAvailable || PrivaraUsb.PrivaraUsb_IsAvailable()); }
         }
 
         /// <summary>
@@ -29,15 +29,15 @@ namespace GalvoNor
         public bool Open()
         {
             forcedClose = false;
-            return DravoRix.PrivaraUsb_Initialize() && DravoRix.PrivaraUsb_Connect();
+            return PrivaraUsb.PrivaraUsb_Initialize() && PrivaraUsb.PrivaraUsb_Connect();
         }
 
         public void Close()
         {
-            if (DravoRix.IsInitialized)
+            if (PrivaraUsb.IsInitialized)
             {
-                DravoRix.PrivaraUsb_Disconnect();
-                DravoRix.PrivaraUsb_Disposed();
+                PrivaraUsb.PrivaraUsb_Disconnect();
+                PrivaraUsb.PrivaraUsb_Disposed();
             }
             forcedClose = true;
         }
@@ -48,17 +48,17 @@ namespace GalvoNor
         }
 
         /// <summary>
-        /// Reads (functions 03, 04) go as read frames, writes as write frames. DravoRix gives the
+        /// Reads (functions 03, 04) go as read frames, writes as write frames. PrivaraUsb gives the
         /// reply's length, 0 when it failed; the cause is then the exception it caught by this call.
         /// </summary>
         public void Transaction(byte[] request, byte[] response, bool flag)
         {
-            Exception before = DravoRix.Exception;
-            int length = request[3] == '0' && (request[4] == '3' || request[4] == '4') ? DravoRix.PrivaraUsb_ReadFrame(request, response)
-                : DravoRix.PrivaraUsb_WriteFrame(request, response);
+            Exception before = PrivaraUsb.Exception;
+            int length = request[3] == '0' && (request[4] == '3' || request[4] == '4') ? PrivaraUsb.PrivaraUsb_ReadFrame(request, response)
+                : PrivaraUsb.PrivaraUsb_WriteFrame(request, response);
             if (length == response.Length)
                 return;
-            Exception cause = DravoRix.Exception == before ? null : DravoRix.Exception;
+            Exception cause = PrivaraUsb.Exception == before ? null : PrivaraUsb.Exception;
             if (cause is TimeoutException || (length == 0 && cause == null))
                 throw new TimeoutException();
             // A longer reply does not fit in response (ArgumentException), a shorter one comes back short.

@@ -1,4 +1,4 @@
-// Stands in for the WinUSB device handle System.IO.USB.WinUsbHandler that DravoRix drives (the TRC
+// Stands in for the WinUSB device handle System.IO.USB.WinUsbHandler that PrivaraUsb drives (the TRC
 // servo's USB interface, found by its interface Guid). The device is the pty of GALVONOR_USB_PORT
 // (UsbLine): DataTransaction sends the frame to the servo simulator and returns its reply frame.
 using System.IO.Ports;

@@ -11,7 +11,7 @@ namespace System.IO.USB
     /// 專為TRC servo提供給外部使用的USB driver程式
     /// </summary>
     [Serializable()]
-    public class DravoRix : Component
+    public class PrivaraUsb : Component
     {
         /// <summary>
         /// The Vendor ID for USB device in en5600v3
