@@ -1012,7 +1012,7 @@ namespace GalvoNor.FunctionDlg
 					if (bRetrieveFinished == true)
 					{
 						// 將資料轉換為圖表資料
-                        int useChannelNumber = 0;
+                        int unusedChannelNumber = 0;
 
                         // This counts slots equal to "00", the same way RetrieveData does, so the
                         // plot length matches the buffers allocated in step 6.
@@ -1020,7 +1020,7 @@ namespace GalvoNor.FunctionDlg
                         {
                             if(ChannelItem.Substring(i*2, 2).Contains("00"))
                             {
-                                useChannelNumber++;
+                                unusedChannelNumber++;
                             }
                         }
 
@@ -1038,7 +1038,7 @@ namespace GalvoNor.FunctionDlg
                         {
                             if (GlobalVariable.ServoType == ServoTypes.SDH || GlobalVariable.ServoType == ServoTypes.SDAP)
                             {
-                                if (useChannelNumber >= 2)
+                                if (unusedChannelNumber >= 2)
                                 {
                                     xydata = new SDAClass.PointD[2 * BUF_SIZE_SDA];
                                 }
