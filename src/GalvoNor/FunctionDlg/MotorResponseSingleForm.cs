@@ -92,7 +92,7 @@ namespace GalvoNor.FunctionDlg
 
 		private int indexDriverType;
 
-		private int Ch1_Display_Size = 28;
+		private int RetrieveItem_Display_Size = 28;
 
 		private string strSampling = "取樣時間";
 		private string strTime = "時間";
@@ -915,11 +915,11 @@ namespace GalvoNor.FunctionDlg
 			{
 				// Holding Shift shows the full item list. Otherwise the drop-down shows only the
 				// first 28 items.
-				Ch1_Display_Size = DSPDefine.ChannelRetrieveItems[((int)GlobalVariable.ServoType) / 2].Length;
+				RetrieveItem_Display_Size = DSPDefine.ChannelRetrieveItems[((int)GlobalVariable.ServoType) / 2].Length;
 			}
 			else
 			{
-				Ch1_Display_Size = 28;
+				RetrieveItem_Display_Size = 28;
 			}
 		}
 
@@ -943,22 +943,22 @@ namespace GalvoNor.FunctionDlg
 			if (DSPDefine.ChannelRetrieveItems == null)
 				return;
 
-			if (Ch1_Display_Size <= 0)
+			if (RetrieveItem_Display_Size <= 0)
 				return;
 
 			// 讀取通道擷取項目
 
 			string[] tempRetrieveItems = DSPDefine.ChannelRetrieveItems[((int)GlobalVariable.ServoType) / 2];
 
-			// Ch1_Display_Size must not be larger than the table length, or Array.Copy throws.
-			object[] channelRetrieveItems = new object[Ch1_Display_Size];
+			// RetrieveItem_Display_Size must not be larger than the table length, or Array.Copy throws.
+			object[] channelRetrieveItems = new object[RetrieveItem_Display_Size];
 
 			System.Array.Copy (
 				tempRetrieveItems,
 				0,
 				channelRetrieveItems,
 				0,
-				Ch1_Display_Size
+				RetrieveItem_Display_Size
 				);
 
 			// 替換文字以擷取語系檔
@@ -1604,8 +1604,8 @@ namespace GalvoNor.FunctionDlg
 			int intIndex;
 
 			// Replaces item text in place. It stops at the first missing key or at
-			// Ch1_Display_Size, whichever comes first.
-			for (intIndex = 0; GlobalVariable.GetPrivateProfileString("ChannelRetrieveItem", "RetrieveItem" + intIndex, "", sb, sb.Capacity, filePath) && intIndex < Ch1_Display_Size; intIndex++)
+			// RetrieveItem_Display_Size, whichever comes first.
+			for (intIndex = 0; GlobalVariable.GetPrivateProfileString("ChannelRetrieveItem", "RetrieveItem" + intIndex, "", sb, sb.Capacity, filePath) && intIndex < RetrieveItem_Display_Size; intIndex++)
 			{
 				cbRetrieveItem1.Items[intIndex] = sb.ToString();
 				cbRetrieveItem2.Items[intIndex] = sb.ToString();
