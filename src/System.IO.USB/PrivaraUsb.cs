@@ -267,14 +267,14 @@ namespace System.IO.USB
         /// </summary>
         static byte[] getLrcBytes(byte[] package)
         {
-            byte[] lrc = new byte[2];
+            byte[] lrc = new byte[MODBUS_LENGTH_LRC];
 
             // A null package, or one of two bytes or fewer, returns two zero bytes rather than
             // digits.
             if (package != null && package.Length > 2)
             {
                 byte checkSum = 0, data = 0;
-                int startIndex = package[0] == MODBUS_STX ? 1 : 0;
+                int startIndex = package[MODBUS_INDEX_STX] == MODBUS_STX ? MODBUS_LENGTH_STX : 0;
                 // 每兩碼解析為一個byte並加總
                 for (int i = startIndex; i < package.Length; i += SERVO_LENGTH_WORD_BYTES)
                 {
@@ -307,7 +307,7 @@ namespace System.IO.USB
             // Thirteen is the size of the smallest reply: STX 1 + address 2 + command 2 + byte
             // count 2 + one word 4 + LRC 2.
             if (package.Length < 13) return new short[0];
-            if (package[0] != MODBUS_STX) return new short[0];
+            if (package[MODBUS_INDEX_STX] != MODBUS_STX) return new short[0];
 
             int dataBytes = 0;
             if (!int.TryParse(Encoding.ASCII.GetString(package, MODBUS_INDEX_DATA, SERVO_LENGTH_DATA_COUNT_BYTES), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out dataBytes))
@@ -343,7 +343,7 @@ namespace System.IO.USB
         {
             if (package == null) return 0;
             if (package.Length < 13) return 0;
-            if (package[0] != MODBUS_STX) return 0;
+            if (package[MODBUS_INDEX_STX] != MODBUS_STX) return 0;
 
             int index = MODBUS_INDEX_DATA + SERVO_LENGTH_ADDRESS;
             string word = Encoding.ASCII.GetString(package, index, SERVO_LENGTH_ADDRESS);
@@ -363,7 +363,7 @@ namespace System.IO.USB
         {
             if (package == null) return 0;
             if (package.Length < 13) return 0;
-            if (package[0] != MODBUS_STX) return 0;
+            if (package[MODBUS_INDEX_STX] != MODBUS_STX) return 0;
 
             int index = MODBUS_INDEX_DATA + SERVO_LENGTH_ADDRESS;
             string word = Encoding.ASCII.GetString(package, index, SERVO_LENGTH_DATA_BYTES * 2);
