@@ -383,11 +383,11 @@ namespace System.IO.USB
         static short[] toWords(ulong data)
         {
             byte[] bytes = BitConverter.GetBytes(data);
-            if (bytes.Length % 2 != 0)
+            if (bytes.Length % SERVO_LENGTH_WORD_BYTES != 0)
                 return new short[0];
 
             List<short> words = new List<short>();
-            for (int startIndex = 0; startIndex < bytes.Length; startIndex += 2)
+            for (int startIndex = 0; startIndex < bytes.Length; startIndex += SERVO_LENGTH_WORD_BYTES)
             {
                 words.Add(BitConverter.ToInt16(bytes, startIndex));
             }
