@@ -288,9 +288,8 @@ namespace System.IO.USB
                 // The byte addition wraps, so a sum of 0 yields an LRC of 0 ("00").
                 checkSum++;
 
-                string format = "X" + SERVO_LENGTH_WORD_BYTES;
                 // 兩碼為一個byte的hex string
-                lrc = Encoding.ASCII.GetBytes((((byte)(checkSum & 0XFF)).ToString(format)).ToCharArray(), 0, SERVO_LENGTH_WORD_BYTES);
+                lrc = Encoding.ASCII.GetBytes((((byte)(checkSum & 0XFF)).ToString("X" + SERVO_LENGTH_WORD_BYTES)).ToCharArray(), 0, SERVO_LENGTH_WORD_BYTES);
             }
 
             return lrc;
