@@ -50,8 +50,7 @@ namespace ServoSimulator
         }
 
         /// <summary>
-        /// What the drive does when the program writes registers. Device behaviour a job needs
-        /// (computed from what was written) goes here.
+        /// What the drive does when the program writes registers.
         /// </summary>
         private void Written(int address, int count)
         {
