@@ -225,7 +225,7 @@ namespace GalvoNor.FunctionDlg
                     // reports failure.
                     object[] sheets = values;
                     object range = null;
-                    object interior = null;
+                    object cell = null;
                     object font = null;
                     object cellInterior = null;
                     object[] parameters = null;
@@ -302,21 +302,21 @@ namespace GalvoNor.FunctionDlg
                             {
                                 values = new object[] { 1, j + 1 };
                                 parameters = values;
-                                interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                 values = new object[] { true };
                                 parameters = values;
-                                font = interior.GetType().InvokeMember("Font", BindingFlags.GetProperty, null, interior, null);
+                                font = cell.GetType().InvokeMember("Font", BindingFlags.GetProperty, null, cell, null);
                                 font.GetType().InvokeMember("Bold", BindingFlags.SetProperty, null, font, parameters);
                                 values = new object[] { 3 };
                                 parameters = values;
-                                interior.GetType().InvokeMember("HorizontalAlignment", BindingFlags.SetProperty, null, interior, parameters);
-                                cellInterior = interior.GetType().InvokeMember("Interior", BindingFlags.GetProperty, null, interior, null);
+                                cell.GetType().InvokeMember("HorizontalAlignment", BindingFlags.SetProperty, null, cell, parameters);
+                                cellInterior = cell.GetType().InvokeMember("Interior", BindingFlags.GetProperty, null, cell, null);
                                 values = new object[] { ColorTranslator.ToOle(Color.Yellow) };
                                 parameters = values;
                                 cellInterior.GetType().InvokeMember("Color", BindingFlags.SetProperty, null, cellInterior, parameters);
                                 values = new object[] { columnHeaders[j] };
                                 parameters = values;
-                                interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
+                                cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
                                 // Font, Interior and the cell wrapper are released right after
                                 // use, children first; otherwise each pass leaves live references
                                 // that keep Excel running.
@@ -324,30 +324,30 @@ namespace GalvoNor.FunctionDlg
                                 cellInterior = null;
                                 Marshal.ReleaseComObject(font);
                                 font = null;
-                                Marshal.ReleaseComObject(interior);
-                                interior = null;
+                                Marshal.ReleaseComObject(cell);
+                                cell = null;
                             }
                             // Setting the width on a row-1 cell changes the whole column. The
                             // description column becomes six times its width and the range column
                             // twice.
                             values = new object[] { 1, 7 };
                             parameters = values;
-                            interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
-                            double columnWidth = (double) interior.GetType().InvokeMember("ColumnWidth", BindingFlags.GetProperty, null, interior, null);
+                            cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                            double columnWidth = (double) cell.GetType().InvokeMember("ColumnWidth", BindingFlags.GetProperty, null, cell, null);
                             values = new object[] { columnWidth * 6.0 };
                             parameters = values;
-                            interior.GetType().InvokeMember("ColumnWidth", BindingFlags.SetProperty, null, interior, parameters);
-                            Marshal.ReleaseComObject(interior);
-                            interior = null;
+                            cell.GetType().InvokeMember("ColumnWidth", BindingFlags.SetProperty, null, cell, parameters);
+                            Marshal.ReleaseComObject(cell);
+                            cell = null;
                             values = new object[] { 1, 6 };
                             parameters = values;
-                            interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
-                            columnWidth = (double) interior.GetType().InvokeMember("ColumnWidth", BindingFlags.GetProperty, null, interior, null);
+                            cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                            columnWidth = (double) cell.GetType().InvokeMember("ColumnWidth", BindingFlags.GetProperty, null, cell, null);
                             values = new object[] { columnWidth * 2.0 };
                             parameters = values;
-                            interior.GetType().InvokeMember("ColumnWidth", BindingFlags.SetProperty, null, interior, parameters);
-                            Marshal.ReleaseComObject(interior);
-                            interior = null;
+                            cell.GetType().InvokeMember("ColumnWidth", BindingFlags.SetProperty, null, cell, parameters);
+                            Marshal.ReleaseComObject(cell);
+                            cell = null;
                             for (int k = 0; k < this.ParameterNumbers[i]; k++)
                             {
                                 // For SDB, some group 0 and group 2 numbers are reserved. Their
@@ -372,29 +372,29 @@ namespace GalvoNor.FunctionDlg
                                 int row = k + 2;
                                 values = new object[] { row, 1 };
                                 parameters = values;
-                                interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                 values = new object[] { this.ParameterGroupSymbols[i] + "-" + (k + 1).ToString("D2") };
                                 parameters = values;
-                                interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                Marshal.ReleaseComObject(interior);
-                                interior = null;
+                                cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                Marshal.ReleaseComObject(cell);
+                                cell = null;
                                 if (!reserved)
                                 {
                                     values = new object[] { row, 2 };
                                     parameters = values;
-                                    interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                    cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                     values = new object[] { 3 };
                                     parameters = values;
-                                    interior.GetType().InvokeMember("HorizontalAlignment", BindingFlags.SetProperty, null, interior, parameters);
+                                    cell.GetType().InvokeMember("HorizontalAlignment", BindingFlags.SetProperty, null, cell, parameters);
                                     values = new object[] { this.Symbols[i][k] };
                                     parameters = values;
-                                    interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                    Marshal.ReleaseComObject(interior);
-                                    interior = null;
+                                    cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                    Marshal.ReleaseComObject(cell);
+                                    cell = null;
                                     string rangeText = this.Ranges[i][k];
                                     values = new object[] { row, 3 };
                                     parameters = values;
-                                    interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                    cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                     values = new object[1];
                                     // Value and default follow the same rule as the text report:
                                     // an empty range gives an empty cell, and a trailing 'h' gives
@@ -415,12 +415,12 @@ namespace GalvoNor.FunctionDlg
                                         values[0] = Convert.ToInt32(this.settingValues[i][k]);
                                     }
                                     parameters = values;
-                                    interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                    Marshal.ReleaseComObject(interior);
-                                    interior = null;
+                                    cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                    Marshal.ReleaseComObject(cell);
+                                    cell = null;
                                     values = new object[] { row, 4 };
                                     parameters = values;
-                                    interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                    cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                     values = new object[1];
                                     if (rangeText == "")
                                     {
@@ -435,34 +435,34 @@ namespace GalvoNor.FunctionDlg
                                         values[0] = Convert.ToInt32(this.InitialValues[i][k]);
                                     }
                                     parameters = values;
-                                    interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                    Marshal.ReleaseComObject(interior);
-                                    interior = null;
+                                    cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                    Marshal.ReleaseComObject(cell);
+                                    cell = null;
                                     values = new object[] { row, 5 };
                                     parameters = values;
-                                    interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                    cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                     values = new object[] { this.Units[i][k] };
                                     parameters = values;
-                                    interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                    Marshal.ReleaseComObject(interior);
-                                    interior = null;
+                                    cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                    Marshal.ReleaseComObject(cell);
+                                    cell = null;
                                     values = new object[] { row, 6 };
                                     parameters = values;
-                                    interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                    cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                     values = new object[] { this.Ranges[i][k] };
                                     parameters = values;
-                                    interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters, new System.Globalization.CultureInfo("zh-TW"));
-                                    Marshal.ReleaseComObject(interior);
-                                    interior = null;
+                                    cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters, new System.Globalization.CultureInfo("zh-TW"));
+                                    Marshal.ReleaseComObject(cell);
+                                    cell = null;
                                 }
                                 values = new object[] { row, 7 };
                                 parameters = values;
-                                interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                 values = new object[] { reserved ? "預備" : this.Descriptions[i][k] };
                                 parameters = values;
-                                interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                Marshal.ReleaseComObject(interior);
-                                interior = null;
+                                cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                Marshal.ReleaseComObject(cell);
+                                cell = null;
                             }
                             Marshal.ReleaseComObject(range);
                             range = null;
@@ -495,12 +495,12 @@ namespace GalvoNor.FunctionDlg
                             {
                                 values = new object[] { l + 1, col + 1 };
                                 parameters = values;
-                                interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                                cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                                 values = new object[] { this.infoHeader[l][col] };
                                 parameters = values;
-                                interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                                Marshal.ReleaseComObject(interior);
-                                interior = null;
+                                cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                                Marshal.ReleaseComObject(cell);
+                                cell = null;
                             }
                         }
                         // These three cells in column 6 (notice, localized prompt, title) are
@@ -508,33 +508,33 @@ namespace GalvoNor.FunctionDlg
                         // rows 1 to 3 of that column.
                         values = new object[] { 1, 6 };
                         parameters = values;
-                        interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                        cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                         values = new object[] { "This is the Header Information of this file, Don't change this sheet!" };
                         parameters = values;
-                        interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                        Marshal.ReleaseComObject(interior);
-                        interior = null;
+                        cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                        Marshal.ReleaseComObject(cell);
+                        cell = null;
                         StringBuilder promptValue = new StringBuilder(0x100);
                         GlobalVariable.GetPrivateProfileString("ParameterListForm", "HeaderInformationPrompt", "", promptValue, promptValue.Capacity, GlobalVariable.LanguageFilePath);
                         values = new object[] { 2, 6 };
                         parameters = values;
-                        interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                        cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                         values = new object[] { promptValue.ToString() };
                         parameters = values;
-                        interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                        Marshal.ReleaseComObject(interior);
-                        interior = null;
+                        cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                        Marshal.ReleaseComObject(cell);
+                        cell = null;
                         values = new object[] { 3, 6 };
                         parameters = values;
-                        interior = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
+                        cell = range.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, range, parameters);
                         StringBuilder titleBuilder = new StringBuilder(GalvoNor.Properties.Settings.Default.CurrentServoSeries);
                         titleBuilder.Append(" Parameter");
                         titleBuilder.Append(" ").Append(Assembly.GetExecutingAssembly().GetName().Version.ToString(3));
                         values = new object[] { titleBuilder.ToString() };
                         parameters = values;
-                        interior.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, interior, parameters);
-                        Marshal.ReleaseComObject(interior);
-                        interior = null;
+                        cell.GetType().InvokeMember("Value2", BindingFlags.SetProperty, null, cell, parameters);
+                        Marshal.ReleaseComObject(cell);
+                        cell = null;
                         Marshal.ReleaseComObject(range);
                         range = null;
                         // Activating the first group sheet makes it the one shown when the file
@@ -570,10 +570,10 @@ namespace GalvoNor.FunctionDlg
                             Marshal.ReleaseComObject(font);
                             font = null;
                         }
-                        if (interior != null)
+                        if (cell != null)
                         {
-                            Marshal.ReleaseComObject(interior);
-                            interior = null;
+                            Marshal.ReleaseComObject(cell);
+                            cell = null;
                         }
                         if (range != null)
                         {
