@@ -276,9 +276,9 @@ namespace GalvoNor.FunctionDlg
 					object objectInfoSheet = null;
 					object objectSheet = null;
 					object objectCells = null;
-					object objectRow = null;
-					object objectColumn = null;
 					object objectRange = null;
+					object objectColumn = null;
+					object objectRows = null;
 					object value = null;
 					object[] paraOpen = null;
 					try
@@ -320,10 +320,10 @@ namespace GalvoNor.FunctionDlg
 							{
 								paraOpen[0] = (i + 1);
 								paraOpen[1] = (j + 1);
-								objectRow = objectCells.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, objectCells, paraOpen);
-								value = objectRow.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRow, null);
-								Marshal.ReleaseComObject(objectRow);
-								objectRow = null;
+								objectRange = objectCells.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, objectCells, paraOpen);
+								value = objectRange.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRange, null);
+								Marshal.ReleaseComObject(objectRange);
+								objectRange = null;
 								// Value2 is compared through ToString, so a numeric header cell
 								// must format exactly like the expected text.
 								if (((value == null) || (value.ToString() != this.infoHeader[i][j])))
@@ -343,17 +343,17 @@ namespace GalvoNor.FunctionDlg
 						{
 							paraOpen = new object[] {(group + 1)};
 							objectSheet = objectSheets.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, objectSheets, paraOpen);
-							objectRow = objectSheet.GetType().InvokeMember("UsedRange", BindingFlags.GetProperty, null, objectSheet, null);
-							objectRange = objectRow.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, objectRow, null);
-							int numOfRow = ((int) objectRange.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, objectRange, null));
-							Marshal.ReleaseComObject(objectRange);
-							objectRange = null;
-							objectColumn = objectRow.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, objectRow, null);
+							objectRange = objectSheet.GetType().InvokeMember("UsedRange", BindingFlags.GetProperty, null, objectSheet, null);
+							objectRows = objectRange.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, objectRange, null);
+							int numOfRow = ((int) objectRows.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, objectRows, null));
+							Marshal.ReleaseComObject(objectRows);
+							objectRows = null;
+							objectColumn = objectRange.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, objectRange, null);
 							int numOfColumn = ((int) objectColumn.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, objectColumn, null));
 							Marshal.ReleaseComObject(objectColumn);
 							objectColumn = null;
-							Marshal.ReleaseComObject(objectRow);
-							objectRow = null;
+							Marshal.ReleaseComObject(objectRange);
+							objectRange = null;
 							int groupParaNum = this.ParameterNumbers[group];
 							// Each group sheet needs one title row plus one row per parameter, and
 							// at least 7 used columns.
@@ -367,10 +367,10 @@ namespace GalvoNor.FunctionDlg
 							// parameters give "C2":"C21". The lower bounds of the returned array
 							// are taken from the array, not assumed.
 							paraOpen = new object[] {"C2", ("C" + (groupParaNum + 1))};
-							objectRow = objectSheet.GetType().InvokeMember("Range", BindingFlags.GetProperty, null, objectSheet, paraOpen);
-							object[,] arrayRange = ((object[,]) objectRow.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRow, null));
-							Marshal.ReleaseComObject(objectRow);
-							objectRow = null;
+							objectRange = objectSheet.GetType().InvokeMember("Range", BindingFlags.GetProperty, null, objectSheet, paraOpen);
+							object[,] arrayRange = ((object[,]) objectRange.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRange, null));
+							Marshal.ReleaseComObject(objectRange);
+							objectRange = null;
 							int iStartColumn = arrayRange.GetLowerBound(1);
 							int i = 0;
 							int startRow = arrayRange.GetLowerBound(0);
@@ -463,15 +463,15 @@ namespace GalvoNor.FunctionDlg
 							Marshal.ReleaseComObject(objectColumn);
 							objectColumn = null;
 						}
+						if (objectRows != null)
+						{
+							Marshal.ReleaseComObject(objectRows);
+							objectRows = null;
+						}
 						if (objectRange != null)
 						{
 							Marshal.ReleaseComObject(objectRange);
 							objectRange = null;
-						}
-						if (objectRow != null)
-						{
-							Marshal.ReleaseComObject(objectRow);
-							objectRow = null;
 						}
 						if (objectCells != null)
 						{
