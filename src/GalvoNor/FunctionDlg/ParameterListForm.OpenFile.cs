@@ -536,7 +536,7 @@ namespace GalvoNor.FunctionDlg
                                         int k = 0;
                                         for (int j = 0; j < settingNumber; j++)
                                         {
-                                            bool isNM = false;
+                                            bool isReserved = false;
                                             // For the SDB servo type, the listed Group/Number
                                             // pairs of Parameter(i, k) are treated as if their
                                             // range were blank. Their value is cleared and their
@@ -548,20 +548,20 @@ namespace GalvoNor.FunctionDlg
                                                 {
                                                     if ((p.Number == 3) || (p.Number >= 7 && p.Number <= 10) || (p.Number >= 14 && p.Number <= 37))
                                                     {
-                                                        isNM = true;
+                                                        isReserved = true;
                                                     }
                                                 }
                                                 if (p.Group == 2)
                                                 {
                                                     if (p.Number == 13 || (p.Number >= 27 && p.Number <= 30))
                                                     {
-                                                        isNM = true;
+                                                        isReserved = true;
                                                     }
                                                 }
                                             }
                                             // A blank range marks a parameter that is not loaded.
                                             // Its value is cleared, whatever the cell holds.
-                                            string range = isNM == false ? Ranges[i][k] : "";
+                                            string range = isReserved == false ? Ranges[i][k] : "";
                                             if (range == "")
                                             {
                                                 tempSettingValues[i][k] = "";     

@@ -377,7 +377,7 @@ namespace GalvoNor.FunctionDlg
 							for (int j = 0; (j < this.ParameterNumbers[group]); j++)
 							{
 								ParameterListForm.Parameter parameter;
-								bool bTText = false;
+								bool bReserved = false;
 								parameter=new Parameter(group,i);
 								// For SDB, the listed group 0 and group 2 numbers are treated as
 								// having a blank range. They are stored as "" and their cells are
@@ -388,18 +388,18 @@ namespace GalvoNor.FunctionDlg
 									{
 										if (((parameter.Number == 3) || (((parameter.Number >= 7) && (parameter.Number <= 10)) || ((parameter.Number >= 14) && (parameter.Number <= 37)))))
 										{
-											bTText = true;
+											bReserved = true;
 										}
 									}
 									if ((parameter.Group == 2))
 									{
 										if (((parameter.Number == 13) || ((parameter.Number >= 27) && (parameter.Number <= 30))))
 										{
-											bTText = true;
+											bReserved = true;
 										}
 									}
 								}
-								string range = (bTText ? "" : this.Ranges[group][i]);
+								string range = (bReserved ? "" : this.Ranges[group][i]);
 								if ((range == ""))
 								{
 									this.tempSettingValues[group][i] = "";

@@ -433,10 +433,10 @@ namespace GalvoNor.FunctionDlg
 									#region Build excel sheet
 									for (int itemIndex = 0; itemIndex < ParameterNumbers[groupIndex]; itemIndex++)
 									{
-										// item3 marks reserved SDB items. Their row keeps only the
+										// reserved marks the reserved SDB items. Their row keeps only the
 										// Pr. cell and gets fixed placeholder text as its
 										// description.
-										bool item3 = false;
+										bool reserved = false;
 										Parameter parameter = new Parameter(groupIndex,itemIndex);
 										if (GlobalVariable.ServoType == ServoTypes.SDB)
 										{
@@ -445,14 +445,14 @@ namespace GalvoNor.FunctionDlg
 												if (parameter.Number == 3 || (parameter.Number >= 7 && parameter.Number <= 10) ||
 													(parameter.Number >= 14 && parameter.Number <= 37))
 												{
-													item3 = true;
+													reserved = true;
 												}
 											}
 											if (parameter.Group == 2)
 											{
 												if (parameter.Number == 13 || (parameter.Number >= 27 && parameter.Number <= 30))
 												{
-													item3 = true;
+													reserved = true;
 												}
 											}
 										}
@@ -469,7 +469,7 @@ namespace GalvoNor.FunctionDlg
 										Marshal.ReleaseComObject(cell);
 										cell = null;
 
-										if (item3 == false)
+										if (reserved == false)
 										{
 											dicResult = new object[2];
 											dicResult[0] = excelCurrentRow;
@@ -562,7 +562,7 @@ namespace GalvoNor.FunctionDlg
 										dicResult = new object[1];
 										// Reserved items get the fixed placeholder text instead of
 										// their description.
-										dicResult[0] = (item3 == true) ? "預備" : Descriptions[groupIndex][itemIndex];
+										dicResult[0] = (reserved == true) ? "預備" : Descriptions[groupIndex][itemIndex];
 										cell.GetType().InvokeMember("Value2",BindingFlags.SetProperty,null,cell,dicResult);
 										Marshal.ReleaseComObject(cell);
 										cell = null;
