@@ -226,7 +226,7 @@ namespace GalvoNor.FunctionDlg
                                     }
 
                                     string str;
-                                    int settingGroupIndex = 0;
+                                    int groupParameterCount = 0;
                                     bool isSettingNotOK = false;
                                     int pm = 0;
                                     int pg = 0;
@@ -270,7 +270,7 @@ namespace GalvoNor.FunctionDlg
                                                         if (pgStr == ParameterGroupSymbols[j])
                                                         {
                                                             pg = j;
-                                                            settingGroupIndex = ParameterNumbers[j];
+                                                            groupParameterCount = ParameterNumbers[j];
                                                             break;
                                                         }
                                                     }
@@ -298,7 +298,7 @@ namespace GalvoNor.FunctionDlg
                                                     // Ranges[pg][pm] from being indexed out of range. An
                                                     // out-of-range or blank-range entry drops the rest
                                                     // of the line with no message.
-                                                    if (pm < 0 || pm >= settingGroupIndex || Ranges[pg][pm] == "")
+                                                    if (pm < 0 || pm >= groupParameterCount || Ranges[pg][pm] == "")
                                                     {
                                                         break;
                                                     }
