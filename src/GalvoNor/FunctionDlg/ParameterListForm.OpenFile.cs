@@ -392,8 +392,8 @@ namespace GalvoNor.FunctionDlg
                                 Excel.Workbook xlBook = null;
                                 Excel.Sheets xlSheets = null;
                                 Excel.Worksheet xlSheet = null;
-                                Excel.Range xlRange1 = null;
-                                Excel.Range xlRange2 = null;
+                                Excel.Range xlRows = null;
+                                Excel.Range xlColumns = null;
                                 Excel.Worksheet xlInfoSheet = null;
                                 Excel.Range xlCells = null;
                                 Excel.Range xlrange = null;
@@ -493,14 +493,14 @@ namespace GalvoNor.FunctionDlg
                                         args = new object[1] { i + 1 };//Sheet
                                         xlSheet = (Excel.Worksheet)xlSheets.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, xlSheets, args);
                                         xlrange = (Excel.Range)xlSheet.GetType().InvokeMember("UsedRange", BindingFlags.GetProperty, null, xlSheet, null);
-                                        xlRange1 = (Excel.Range)xlrange.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, xlrange, null);
-                                        int rowsCount = (int)xlRange1.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlRange1, null);
-                                        Marshal.ReleaseComObject(xlRange1);
-                                        xlRange1 = null;
-                                        xlRange2 = (Excel.Range)xlrange.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, xlrange, null);
-                                        int columnsCount = (int)xlRange2.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlRange2, null);
-                                        Marshal.ReleaseComObject(xlRange2);
-                                        xlRange2 = null;
+                                        xlRows = (Excel.Range)xlrange.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, xlrange, null);
+                                        int rowsCount = (int)xlRows.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlRows, null);
+                                        Marshal.ReleaseComObject(xlRows);
+                                        xlRows = null;
+                                        xlColumns = (Excel.Range)xlrange.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, xlrange, null);
+                                        int columnsCount = (int)xlColumns.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlColumns, null);
+                                        Marshal.ReleaseComObject(xlColumns);
+                                        xlColumns = null;
                                         Marshal.ReleaseComObject(xlrange);
                                         xlrange = null;
 
@@ -615,15 +615,15 @@ namespace GalvoNor.FunctionDlg
                                     // Objects are released children first and the application
                                     // last. Each variable is nulled after release, so no object is
                                     // released twice.
-                                    if (xlRange1 != null)
+                                    if (xlRows != null)
                                     {
-                                        Marshal.ReleaseComObject(xlRange1);
-                                        xlRange1 = null;
+                                        Marshal.ReleaseComObject(xlRows);
+                                        xlRows = null;
                                     }
-                                    if (xlRange2 != null)
+                                    if (xlColumns != null)
                                     {
-                                        Marshal.ReleaseComObject(xlRange2);
-                                        xlRange2 = null;
+                                        Marshal.ReleaseComObject(xlColumns);
+                                        xlColumns = null;
                                     }
                                     if (xlrange != null)
                                     {
