@@ -956,16 +956,16 @@ namespace GalvoNor.FunctionDlg
 								Marshal.ReleaseComObject(wordColumns);
 								wordColumns = null;
 
-								// rowIndex is the title row of the current group and itemIndex is
+								// rowIndex is the title row of the current group and currentRow is
 								// the last row written. Each title row takes one row, and each
 								// non-reserved item takes the next one.
 								int rowIndex = 1;
-								int itemIndex = 0;
+								int currentRow = 0;
 								for (int k = 0; k < NormalParameterGroupNumber; k++)
 								{
-									// Moves itemIndex onto this group's title row, so the group's
+									// Moves currentRow onto this group's title row, so the group's
 									// first item lands on the row after it.
-									itemIndex++;
+									currentRow++;
 									for (int index1 = 1; index1 <= colCount; index1++)
 									{
 										wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
@@ -1000,7 +1000,7 @@ namespace GalvoNor.FunctionDlg
 									wordCell = null;
 									int index3 = 0;
 									// index2 only counts ParameterNumbers[k] passes. The row
-									// actually written is itemIndex, which does not advance for
+									// actually written is currentRow, which does not advance for
 									// reserved items. index3 is the item's position within the
 									// group.
 									for (int rowMax = rowIndex + ParameterNumbers[k],index2 = rowIndex + 1;index2<=rowMax;index2++)
@@ -1030,9 +1030,9 @@ namespace GalvoNor.FunctionDlg
 											}
 										}
 
-										itemIndex++;
+										currentRow++;
 										wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-											new Object[] { itemIndex,1 });
+											new Object[] { currentRow,1 });
 										wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 										wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 										wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1059,7 +1059,7 @@ namespace GalvoNor.FunctionDlg
 											// text, so both values get a "0x" prefix.
 											bool b = (range[range.Length - 1] == 'h') ? true : false;
 											wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-												new Object[] { itemIndex,2 });
+												new Object[] { currentRow,2 });
 											wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 											wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 											wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1076,7 +1076,7 @@ namespace GalvoNor.FunctionDlg
 											wordCell = null;
 
 											wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-												new Object[] { itemIndex,3 });
+												new Object[] { currentRow,3 });
 											wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 											wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 											wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1102,7 +1102,7 @@ namespace GalvoNor.FunctionDlg
 											wordCell = null;
 
 											wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-												new Object[] { itemIndex,4 });
+												new Object[] { currentRow,4 });
 											wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 											wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 											wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1128,7 +1128,7 @@ namespace GalvoNor.FunctionDlg
 											wordCell = null;
 
 											wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-												new Object[] { itemIndex,5 });
+												new Object[] { currentRow,5 });
 											wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 											wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 											wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1145,7 +1145,7 @@ namespace GalvoNor.FunctionDlg
 											wordCell = null;
 
 											wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-												new Object[] { itemIndex,6 });
+												new Object[] { currentRow,6 });
 											wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 											wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 											wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1163,7 +1163,7 @@ namespace GalvoNor.FunctionDlg
 										}
 
 										wordCell = wordTable.GetType().InvokeMember("Cell",BindingFlags.InvokeMethod,null,wordTable,
-											new Object[] { itemIndex,7 });
+											new Object[] { currentRow,7 });
 										wordRange = wordCell.GetType().InvokeMember("Range",BindingFlags.GetProperty,null,wordCell,null);
 										wordFont = wordRange.GetType().InvokeMember("Font",BindingFlags.GetProperty,null,wordRange,null);
 										wordFont.GetType().InvokeMember("Size",BindingFlags.SetProperty,null,wordFont,new Object[] { 10f });
@@ -1183,7 +1183,7 @@ namespace GalvoNor.FunctionDlg
 									// The next group's title row follows the last item row. For
 									// example, a title on row 1 with five items on rows 2–6 puts
 									// the next title on row 7.
-									rowIndex = itemIndex + 1;
+									rowIndex = currentRow + 1;
 								}
 
 								temp = new object[1];
