@@ -84,7 +84,7 @@ namespace GalvoNor.FunctionDlg
 					{
 						fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 						sr = new StreamReader(fs);
-						int infoheader = 0;
+						int counter = 0;
 						string line;
 						// The header rows of infoHeader must appear on consecutive lines, compared
 						// cell by trimmed comma-separated cell. Any mismatch restarts the match at
@@ -100,13 +100,13 @@ namespace GalvoNor.FunctionDlg
 							}
 							line = line.Trim();
 							string[] lineArray = line.Split(new string[] {","}, StringSplitOptions.None);
-							if ((lineArray.Length == this.infoHeader[infoheader].Length))
+							if ((lineArray.Length == this.infoHeader[counter].Length))
 							{
 								bool headerMatched = true;
 								for (int i = 0; (i < lineArray.Length); i++)
 								{
 									lineArray[i] = lineArray[i].Trim();
-									if ((lineArray[i] != this.infoHeader[infoheader][i]))
+									if ((lineArray[i] != this.infoHeader[counter][i]))
 									{
 										headerMatched = false;
 										break;
@@ -114,20 +114,20 @@ namespace GalvoNor.FunctionDlg
 								}
 								if (headerMatched)
 								{
-									infoheader++;
-									if ((infoheader == this.infoHeader.GetLength(0)))
+									counter++;
+									if ((counter == this.infoHeader.GetLength(0)))
 									{
 										break;
 									}
 								}
 								else
 								{
-									infoheader = 0;
+									counter = 0;
 								}
 							}
 							else
 							{
-								infoheader = 0;
+								counter = 0;
 							}
 						}
 						BitArray[] flagParameterOpen = new BitArray[ParameterListForm.NormalParameterGroupNumber];
@@ -140,7 +140,7 @@ namespace GalvoNor.FunctionDlg
 						int numOfParameters = 0;
 						int group = 0;
 						// Each body line is split on single spaces, and empty tokens from runs of
-						// spaces are skipped. infoheader is reused here as a token counter: token
+						// spaces are skipped. counter now counts tokens, not header rows: token
 						// 0 is the id "SYM-NN", token 1 is ignored, and token 2 is the value. For
 						// example, "x-07" is upper-cased to "X-07", giving symbol "X" and
 						// zero-based index 6.
@@ -153,12 +153,12 @@ namespace GalvoNor.FunctionDlg
 							}
 							line = line.Trim();
 							string[] lineArray = line.Split(new string[] {" "}, StringSplitOptions.None);
-							infoheader = 0;
+							counter = 0;
 							for (int i = 0; (i < lineArray.Length); i++)
 							{
 								if ((lineArray[i] != ""))
 								{
-									if ((infoheader == 0))
+									if ((counter == 0))
 									{
 										int dashIndex = lineArray[i].IndexOf('-');
 										if (((dashIndex == -1) || (dashIndex + 1) == lineArray[i].Length))
@@ -205,7 +205,7 @@ namespace GalvoNor.FunctionDlg
 											break;
 										}
 									}
-									else if ((infoheader == 2))
+									else if ((counter == 2))
 									{
 										if (!this.SettingValueFromOpenParameterFile(group, index, this.Ranges[group][index], lineArray[i]))
 										{
@@ -216,7 +216,7 @@ namespace GalvoNor.FunctionDlg
 										flagParameterOpen[group][index] = true;
 										break;
 									}
-									infoheader++;
+									counter++;
 								}
 							}
 						}
