@@ -226,7 +226,7 @@ namespace GalvoNor.FunctionDlg
                                     }
 
                                     string str;
-                                    int settingGroupIndex = 0;
+                                    int groupParameterCount = 0;
                                     bool isSettingNotOK = false;
                                     int pm = 0;
                                     int pg = 0;
@@ -270,7 +270,7 @@ namespace GalvoNor.FunctionDlg
                                                         if (pgStr == ParameterGroupSymbols[j])
                                                         {
                                                             pg = j;
-                                                            settingGroupIndex = ParameterNumbers[j];
+                                                            groupParameterCount = ParameterNumbers[j];
                                                             break;
                                                         }
                                                     }
@@ -298,7 +298,7 @@ namespace GalvoNor.FunctionDlg
                                                     // Ranges[pg][pm] from being indexed out of range. An
                                                     // out-of-range or blank-range entry drops the rest
                                                     // of the line with no message.
-                                                    if (pm < 0 || pm >= settingGroupIndex || Ranges[pg][pm] == "")
+                                                    if (pm < 0 || pm >= groupParameterCount || Ranges[pg][pm] == "")
                                                     {
                                                         break;
                                                     }
@@ -392,8 +392,8 @@ namespace GalvoNor.FunctionDlg
                                 Excel.Workbook xlBook = null;
                                 Excel.Sheets xlSheets = null;
                                 Excel.Worksheet xlSheet = null;
-                                Excel.Range xlRange1 = null;
-                                Excel.Range xlRange2 = null;
+                                Excel.Range xlRows = null;
+                                Excel.Range xlColumns = null;
                                 Excel.Worksheet xlInfoSheet = null;
                                 Excel.Range xlCells = null;
                                 Excel.Range xlrange = null;
@@ -493,14 +493,14 @@ namespace GalvoNor.FunctionDlg
                                         args = new object[1] { i + 1 };//Sheet
                                         xlSheet = (Excel.Worksheet)xlSheets.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, xlSheets, args);
                                         xlrange = (Excel.Range)xlSheet.GetType().InvokeMember("UsedRange", BindingFlags.GetProperty, null, xlSheet, null);
-                                        xlRange1 = (Excel.Range)xlrange.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, xlrange, null);
-                                        int rowsCount = (int)xlRange1.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlRange1, null);
-                                        Marshal.ReleaseComObject(xlRange1);
-                                        xlRange1 = null;
-                                        xlRange2 = (Excel.Range)xlrange.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, xlrange, null);
-                                        int columnsCount = (int)xlRange2.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlRange2, null);
-                                        Marshal.ReleaseComObject(xlRange2);
-                                        xlRange2 = null;
+                                        xlRows = (Excel.Range)xlrange.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, xlrange, null);
+                                        int rowsCount = (int)xlRows.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlRows, null);
+                                        Marshal.ReleaseComObject(xlRows);
+                                        xlRows = null;
+                                        xlColumns = (Excel.Range)xlrange.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, xlrange, null);
+                                        int columnsCount = (int)xlColumns.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, xlColumns, null);
+                                        Marshal.ReleaseComObject(xlColumns);
+                                        xlColumns = null;
                                         Marshal.ReleaseComObject(xlrange);
                                         xlrange = null;
 
@@ -536,7 +536,7 @@ namespace GalvoNor.FunctionDlg
                                         int k = 0;
                                         for (int j = 0; j < settingNumber; j++)
                                         {
-                                            bool isNM = false;
+                                            bool isReserved = false;
                                             // For the SDB servo type, the listed Group/Number
                                             // pairs of Parameter(i, k) are treated as if their
                                             // range were blank. Their value is cleared and their
@@ -548,20 +548,20 @@ namespace GalvoNor.FunctionDlg
                                                 {
                                                     if ((p.Number == 3) || (p.Number >= 7 && p.Number <= 10) || (p.Number >= 14 && p.Number <= 37))
                                                     {
-                                                        isNM = true;
+                                                        isReserved = true;
                                                     }
                                                 }
                                                 if (p.Group == 2)
                                                 {
                                                     if (p.Number == 13 || (p.Number >= 27 && p.Number <= 30))
                                                     {
-                                                        isNM = true;
+                                                        isReserved = true;
                                                     }
                                                 }
                                             }
                                             // A blank range marks a parameter that is not loaded.
                                             // Its value is cleared, whatever the cell holds.
-                                            string range = isNM == false ? Ranges[i][k] : "";
+                                            string range = isReserved == false ? Ranges[i][k] : "";
                                             if (range == "")
                                             {
                                                 tempSettingValues[i][k] = "";     
@@ -615,15 +615,15 @@ namespace GalvoNor.FunctionDlg
                                     // Objects are released children first and the application
                                     // last. Each variable is nulled after release, so no object is
                                     // released twice.
-                                    if (xlRange1 != null)
+                                    if (xlRows != null)
                                     {
-                                        Marshal.ReleaseComObject(xlRange1);
-                                        xlRange1 = null;
+                                        Marshal.ReleaseComObject(xlRows);
+                                        xlRows = null;
                                     }
-                                    if (xlRange2 != null)
+                                    if (xlColumns != null)
                                     {
-                                        Marshal.ReleaseComObject(xlRange2);
-                                        xlRange2 = null;
+                                        Marshal.ReleaseComObject(xlColumns);
+                                        xlColumns = null;
                                     }
                                     if (xlrange != null)
                                     {

@@ -84,7 +84,7 @@ namespace GalvoNor.FunctionDlg
 					{
 						fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 						sr = new StreamReader(fs);
-						int infoheader = 0;
+						int counter = 0;
 						string line;
 						// The header rows of infoHeader must appear on consecutive lines, compared
 						// cell by trimmed comma-separated cell. Any mismatch restarts the match at
@@ -100,13 +100,13 @@ namespace GalvoNor.FunctionDlg
 							}
 							line = line.Trim();
 							string[] lineArray = line.Split(new string[] {","}, StringSplitOptions.None);
-							if ((lineArray.Length == this.infoHeader[infoheader].Length))
+							if ((lineArray.Length == this.infoHeader[counter].Length))
 							{
 								bool headerMatched = true;
 								for (int i = 0; (i < lineArray.Length); i++)
 								{
 									lineArray[i] = lineArray[i].Trim();
-									if ((lineArray[i] != this.infoHeader[infoheader][i]))
+									if ((lineArray[i] != this.infoHeader[counter][i]))
 									{
 										headerMatched = false;
 										break;
@@ -114,20 +114,20 @@ namespace GalvoNor.FunctionDlg
 								}
 								if (headerMatched)
 								{
-									infoheader++;
-									if ((infoheader == this.infoHeader.GetLength(0)))
+									counter++;
+									if ((counter == this.infoHeader.GetLength(0)))
 									{
 										break;
 									}
 								}
 								else
 								{
-									infoheader = 0;
+									counter = 0;
 								}
 							}
 							else
 							{
-								infoheader = 0;
+								counter = 0;
 							}
 						}
 						BitArray[] flagParameterOpen = new BitArray[ParameterListForm.NormalParameterGroupNumber];
@@ -140,7 +140,7 @@ namespace GalvoNor.FunctionDlg
 						int numOfParameters = 0;
 						int group = 0;
 						// Each body line is split on single spaces, and empty tokens from runs of
-						// spaces are skipped. infoheader is reused here as a token counter: token
+						// spaces are skipped. counter now counts tokens, not header rows: token
 						// 0 is the id "SYM-NN", token 1 is ignored, and token 2 is the value. For
 						// example, "x-07" is upper-cased to "X-07", giving symbol "X" and
 						// zero-based index 6.
@@ -153,12 +153,12 @@ namespace GalvoNor.FunctionDlg
 							}
 							line = line.Trim();
 							string[] lineArray = line.Split(new string[] {" "}, StringSplitOptions.None);
-							infoheader = 0;
+							counter = 0;
 							for (int i = 0; (i < lineArray.Length); i++)
 							{
 								if ((lineArray[i] != ""))
 								{
-									if ((infoheader == 0))
+									if ((counter == 0))
 									{
 										int dashIndex = lineArray[i].IndexOf('-');
 										if (((dashIndex == -1) || (dashIndex + 1) == lineArray[i].Length))
@@ -205,7 +205,7 @@ namespace GalvoNor.FunctionDlg
 											break;
 										}
 									}
-									else if ((infoheader == 2))
+									else if ((counter == 2))
 									{
 										if (!this.SettingValueFromOpenParameterFile(group, index, this.Ranges[group][index], lineArray[i]))
 										{
@@ -216,7 +216,7 @@ namespace GalvoNor.FunctionDlg
 										flagParameterOpen[group][index] = true;
 										break;
 									}
-									infoheader++;
+									counter++;
 								}
 							}
 						}
@@ -276,9 +276,9 @@ namespace GalvoNor.FunctionDlg
 					object objectInfoSheet = null;
 					object objectSheet = null;
 					object objectCells = null;
-					object objectRow = null;
-					object objectColumn = null;
 					object objectRange = null;
+					object objectColumn = null;
+					object objectRows = null;
 					object value = null;
 					object[] paraOpen = null;
 					try
@@ -320,10 +320,10 @@ namespace GalvoNor.FunctionDlg
 							{
 								paraOpen[0] = (i + 1);
 								paraOpen[1] = (j + 1);
-								objectRow = objectCells.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, objectCells, paraOpen);
-								value = objectRow.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRow, null);
-								Marshal.ReleaseComObject(objectRow);
-								objectRow = null;
+								objectRange = objectCells.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, objectCells, paraOpen);
+								value = objectRange.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRange, null);
+								Marshal.ReleaseComObject(objectRange);
+								objectRange = null;
 								// Value2 is compared through ToString, so a numeric header cell
 								// must format exactly like the expected text.
 								if (((value == null) || (value.ToString() != this.infoHeader[i][j])))
@@ -343,17 +343,17 @@ namespace GalvoNor.FunctionDlg
 						{
 							paraOpen = new object[] {(group + 1)};
 							objectSheet = objectSheets.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, objectSheets, paraOpen);
-							objectRow = objectSheet.GetType().InvokeMember("UsedRange", BindingFlags.GetProperty, null, objectSheet, null);
-							objectRange = objectRow.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, objectRow, null);
-							int numOfRow = ((int) objectRange.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, objectRange, null));
-							Marshal.ReleaseComObject(objectRange);
-							objectRange = null;
-							objectColumn = objectRow.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, objectRow, null);
+							objectRange = objectSheet.GetType().InvokeMember("UsedRange", BindingFlags.GetProperty, null, objectSheet, null);
+							objectRows = objectRange.GetType().InvokeMember("Rows", BindingFlags.GetProperty, null, objectRange, null);
+							int numOfRow = ((int) objectRows.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, objectRows, null));
+							Marshal.ReleaseComObject(objectRows);
+							objectRows = null;
+							objectColumn = objectRange.GetType().InvokeMember("Columns", BindingFlags.GetProperty, null, objectRange, null);
 							int numOfColumn = ((int) objectColumn.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, objectColumn, null));
 							Marshal.ReleaseComObject(objectColumn);
 							objectColumn = null;
-							Marshal.ReleaseComObject(objectRow);
-							objectRow = null;
+							Marshal.ReleaseComObject(objectRange);
+							objectRange = null;
 							int groupParaNum = this.ParameterNumbers[group];
 							// Each group sheet needs one title row plus one row per parameter, and
 							// at least 7 used columns.
@@ -367,17 +367,17 @@ namespace GalvoNor.FunctionDlg
 							// parameters give "C2":"C21". The lower bounds of the returned array
 							// are taken from the array, not assumed.
 							paraOpen = new object[] {"C2", ("C" + (groupParaNum + 1))};
-							objectRow = objectSheet.GetType().InvokeMember("Range", BindingFlags.GetProperty, null, objectSheet, paraOpen);
-							object[,] arrayRange = ((object[,]) objectRow.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRow, null));
-							Marshal.ReleaseComObject(objectRow);
-							objectRow = null;
+							objectRange = objectSheet.GetType().InvokeMember("Range", BindingFlags.GetProperty, null, objectSheet, paraOpen);
+							object[,] arrayRange = ((object[,]) objectRange.GetType().InvokeMember("Value2", BindingFlags.GetProperty, null, objectRange, null));
+							Marshal.ReleaseComObject(objectRange);
+							objectRange = null;
 							int iStartColumn = arrayRange.GetLowerBound(1);
 							int i = 0;
 							int startRow = arrayRange.GetLowerBound(0);
 							for (int j = 0; (j < this.ParameterNumbers[group]); j++)
 							{
 								ParameterListForm.Parameter parameter;
-								bool bTText = false;
+								bool bReserved = false;
 								parameter=new Parameter(group,i);
 								// For SDB, the listed group 0 and group 2 numbers are treated as
 								// having a blank range. They are stored as "" and their cells are
@@ -388,18 +388,18 @@ namespace GalvoNor.FunctionDlg
 									{
 										if (((parameter.Number == 3) || (((parameter.Number >= 7) && (parameter.Number <= 10)) || ((parameter.Number >= 14) && (parameter.Number <= 37)))))
 										{
-											bTText = true;
+											bReserved = true;
 										}
 									}
 									if ((parameter.Group == 2))
 									{
 										if (((parameter.Number == 13) || ((parameter.Number >= 27) && (parameter.Number <= 30))))
 										{
-											bTText = true;
+											bReserved = true;
 										}
 									}
 								}
-								string range = (bTText ? "" : this.Ranges[group][i]);
+								string range = (bReserved ? "" : this.Ranges[group][i]);
 								if ((range == ""))
 								{
 									this.tempSettingValues[group][i] = "";
@@ -463,15 +463,15 @@ namespace GalvoNor.FunctionDlg
 							Marshal.ReleaseComObject(objectColumn);
 							objectColumn = null;
 						}
+						if (objectRows != null)
+						{
+							Marshal.ReleaseComObject(objectRows);
+							objectRows = null;
+						}
 						if (objectRange != null)
 						{
 							Marshal.ReleaseComObject(objectRange);
 							objectRange = null;
-						}
-						if (objectRow != null)
-						{
-							Marshal.ReleaseComObject(objectRow);
-							objectRow = null;
 						}
 						if (objectCells != null)
 						{
