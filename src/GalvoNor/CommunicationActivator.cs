@@ -323,14 +323,14 @@ namespace GalvoNor
             }
 
             // echo back answer //因為block write 只會回傳六個bytes
-            byte[] ansErspacket = new byte[8];
+            byte[] expectedPacket = new byte[8];
             // The expected block-write reply is built ahead of time from the request's first six
             // bytes, with the CRC stored in bytes 6–7.
             for (int i = 0; i < 6; i++)
             {
-                ansErspacket[i] = outpacket[i];
+                expectedPacket[i] = outpacket[i];
             }
-            CRC(ansErspacket, 6);
+            CRC(expectedPacket, 6);
 
             // initialize index
             int index;
@@ -382,9 +382,9 @@ namespace GalvoNor
                             for (int i = 0; i < inpacket.Length; ++i)
                             {
                                 // check whether the response as same as origin packet
-                                if (ansErspacket[i] != inpacket[i])
+                                if (expectedPacket[i] != inpacket[i])
                                 {
-                                    // A block-write reply that differs from ansErspacket drains
+                                    // A block-write reply that differs from expectedPacket drains
                                     // the port until a timeout and is retried.
                                     while (true)
                                         GlobalVariable.RS232.ReadByte();
