@@ -471,7 +471,7 @@ namespace GalvoNor
             do { } while (GlobalVariable.HandleUSBRemovedMessageFlag == 1);
 
             errMsg = "";
-            bool isLRCNotEqual;
+            bool isEchoNotEqual;
 
             // 設定封包大小
             byte[] outpacket = new byte[13 + count];
@@ -540,19 +540,19 @@ namespace GalvoNor
                     {
                         GlobalVariable.USB.Transaction(outpacket, inpacket, true);
                         //檢查傳送與接收之資料是否一致，除了LRC
-                        isLRCNotEqual = false;
+                        isEchoNotEqual = false;
                         // The LRC and CR LF are left out of the comparison; only the echoed header
                         // and data must match the request.
                         for (int i = 0; i < inpacket.Length - 4; i++)
                         {
                             if (outpacket[i] != inpacket[i])
                             {
-                                isLRCNotEqual = true;
+                                isEchoNotEqual = true;
                                 break;
                             }
                         }
 
-                        if (!isLRCNotEqual)
+                        if (!isEchoNotEqual)
                         {
                             Interlocked.Exchange(ref GlobalVariable.ReadyCommunicationFlag, 0);
                             // 成功收到通訊訊息，不顯示訊息視窗
