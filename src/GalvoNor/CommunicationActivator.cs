@@ -110,12 +110,12 @@ namespace GalvoNor
             }
 
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
             try
             {
                 GlobalVariable.RS232.DiscardInBuffer();
                 // 最多重送4次
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -205,16 +205,16 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
                                 // Moving from partial replies to silence restarts the attempt
                                 // count, so each kind of failure gets its own set of tries.
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
+                            partialReply = false;
                             // The third silent attempt in a row gives up with the timeout message.
                             // Partial replies go on until the loop's four passes are used.
-                            if (retry2 == 2)
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -230,14 +230,14 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
                                 // Moving from silence to a partial reply restarts the attempt
                                 // count; a drive that answers slowly is not cut off by earlier
                                 // silent tries.
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -334,12 +334,12 @@ namespace GalvoNor
 
             // initialize index
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
             try
             {
                 GlobalVariable.RS232.DiscardInBuffer();
                 // 最多重送4次，每次讀 300 ms
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -400,12 +400,12 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
-                            if (retry2 == 2)
+                            partialReply = false;
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -419,11 +419,11 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -648,7 +648,7 @@ namespace GalvoNor
             byte[] inpacket = new byte[11 + count]; // here is not issue
 
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
 
             // 儲存接收到封包的總檢查值
             byte lc1;
@@ -662,7 +662,7 @@ namespace GalvoNor
                 GlobalVariable.RS232.DiscardInBuffer(); // 清空目前通訊埠的輸入緩衝區(InBuffer)
 
                 // 最多重送4次
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -729,12 +729,12 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
-                            if (retry2 == 2)
+                            partialReply = false;
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -748,11 +748,11 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -795,12 +795,12 @@ namespace GalvoNor
             byte[] inpacket = new byte[5 + size * 2];
 
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
             try
             {
                 GlobalVariable.RS232.DiscardInBuffer();
                 // 最多重送4次，每次讀 300 ms
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -867,12 +867,12 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
-                            if (retry2 == 2)
+                            partialReply = false;
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -886,11 +886,11 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
