@@ -700,7 +700,7 @@ namespace GalvoNor
                         // 確認前5碼是否一樣
                         if (!byte.TryParse(Encoding.ASCII.GetString(inpacket, 5, 2), NumberStyles.HexNumber, null,
                                            out length) ||
-                            inpacket[0] != 0x3a ||
+                            inpacket[0] != STX ||
                             inpacket[1] != outpacket[1] ||
                             inpacket[2] != outpacket[2] ||
                             inpacket[3] != outpacket[3] ||
@@ -708,8 +708,8 @@ namespace GalvoNor
                             length != size * 2 || // here is not issue
                             inpacket[inpacket.Length - 4] != lc1 ||
                             inpacket[inpacket.Length - 3] != lc2 ||
-                            inpacket[inpacket.Length - 2] != 0x0D ||
-                            inpacket[inpacket.Length - 1] != 0x0A)
+                            inpacket[inpacket.Length - 2] != CR ||
+                            inpacket[inpacket.Length - 1] != LF)
                         {
                             // Any header, length, checksum or footer mismatch drains the port
                             // until a timeout so the frame is re-requested.
@@ -942,7 +942,7 @@ namespace GalvoNor
             byte[] inpacket = new byte[11 + count];
 
             // 設定封包字頭
-            outpacket[0] = 0x3a; //:
+            outpacket[0] = STX; //:
             // 業界通訊協定慣例, Least Significant Byte(LSB)放前面, Most Significant Byte (MSB)放後面,
             // E.g. 3000 是用"12 08"傳送, 不是用"08 12"
             // 設定傳送站台
@@ -998,7 +998,7 @@ namespace GalvoNor
                         if (
                             LRC(inpacket, inpacket.Length - 4) &&
                             byte.TryParse(Encoding.ASCII.GetString(inpacket, 5, 2), NumberStyles.HexNumber, null, out length) &&
-                            inpacket[0] == 0x3a &&
+                            inpacket[0] == STX &&
                             inpacket[1] == outpacket[1] &&
                             inpacket[2] == outpacket[2] &&
                             inpacket[3] == outpacket[3] &&
@@ -1006,8 +1006,8 @@ namespace GalvoNor
                             length == size * 2 &&
                             inpacket[inpacket.Length - 4] == lc1 &&
                             inpacket[inpacket.Length - 3] == lc2 &&
-                            inpacket[inpacket.Length - 2] == 0x0D &&
-                            inpacket[inpacket.Length - 1] == 0x0A)
+                            inpacket[inpacket.Length - 2] == CR &&
+                            inpacket[inpacket.Length - 1] == LF)
                         {
                             Array.Copy(inpacket, 7, saveBuf, offset, count);//from inpacket offset 7byte
 
