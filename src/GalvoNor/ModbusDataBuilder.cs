@@ -53,18 +53,17 @@ namespace GalvoNor
         }
 
         /// <summary>
-        /// Hex pairs from statrIndex up to length are summed as bytes and then negated in two's
+        /// Hex pairs from startIndex up to length are summed as bytes and then negated in two's
         /// complement. Pairs that are not hex are skipped. A frame
         /// of 2 bytes or less gives two zero bytes. Example: ":010301000002" sums to 07 and gives
         /// "F9".
         /// </summary>
-        static byte[] getLrc(byte[] package, int statrIndex, int length)
+        static byte[] getLrc(byte[] package, int startIndex, int length)
         {
             byte[] lrc = new byte[2];
             if (package != null && package.Length > LENGTH_LRC)
             {
                 #region Declaration variables
-                int startIndex = statrIndex;
                 byte num = 0;
                 byte cur = 0;
                 #endregion
