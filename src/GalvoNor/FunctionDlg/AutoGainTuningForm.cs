@@ -8,7 +8,7 @@ namespace GalvoNor.FunctionDlg
 {
     internal partial class AutoGainTuningForm : FunctionForm
     {
-        private AutoGainTuningForm.TunningModes turnningMode = AutoGainTuningForm.TunningModes.Manual;
+        private AutoGainTuningForm.TunningModes tuningMode = AutoGainTuningForm.TunningModes.Manual;
         private ServoStatus servoStatus;
         private string strServoOn="啟動伺服";
         private string strServoOff = "關閉伺服"; 
@@ -584,7 +584,7 @@ namespace GalvoNor.FunctionDlg
             panelWorkArea.Enabled = enabled;
         }
 
-        private void setTurningModeDisplay(short pa02)
+        private void setTuningModeDisplay(short pa02)
         {
            string mode = string.Empty;
            TunningModes modes = TunningModes.Manual;
@@ -610,7 +610,7 @@ namespace GalvoNor.FunctionDlg
 
            labTunningMode.Text = mode;
 
-           turnningMode=modes;
+           tuningMode=modes;
         }
 
         private void setServoStatusDisplay(short pa02)
@@ -647,7 +647,7 @@ namespace GalvoNor.FunctionDlg
 
             updatePbDisplay();
 
-            setTurningModeDisplay(pa02);
+            setTuningModeDisplay(pa02);
 
             setServoStatusDisplay(getServoParameter(ADDRESS_SERVO_STATUS));
 
