@@ -613,13 +613,13 @@ namespace GalvoNor.FunctionDlg
            tuningMode=modes;
         }
 
-        private void setServoStatusDisplay(short pa02)
+        private void setServoStatusDisplay(short servoStatusValue)
         {
             string status=string.Empty ;
             ServoStatus servoStatus = ServoStatus.Off;
             // Only 1 counts as servo on. Every other value, including the -1 from a failed read,
             // shows off.
-            switch (pa02)
+            switch (servoStatusValue)
             {
                 case 0:
                     status = SERVO_STATUS_OFF;
