@@ -340,8 +340,8 @@ namespace GalvoNor.FunctionDlg
             bmpStart = Properties.Resources.cd_go;
             bmpStop = Properties.Resources.stop;
 
-            btnStartPosition.Image = (Image)bmpStart;
-            btnServoOn.Image = (Image)bmpStart;
+            btnStartPosition.Image = bmpStart;
+            btnServoOn.Image = bmpStart;
 
             // Index 1 is the starting choice for rigid holding.
             cbRigidHolding.SelectedIndex = 1;
