@@ -390,12 +390,12 @@ namespace GalvoNor.FunctionDlg
 
             for (intResult = 0; intResult < panel_Autonotch.Controls.Count; intResult++)
             {
-                Control tbAutonotch = panel_Autonotch.Controls[intResult];
-                GlobalVariable.GetPrivateProfileString("AutoGainTuningForm", tbAutonotch.Name, "", sbResult, sbResult.Capacity, filePath);
+                Control autonotchControl = panel_Autonotch.Controls[intResult];
+                GlobalVariable.GetPrivateProfileString("AutoGainTuningForm", autonotchControl.Name, "", sbResult, sbResult.Capacity, filePath);
                 // An empty entry keeps the text the control already has.
                 if (sbResult.ToString() != "")
                 {
-                    tbAutonotch.Text = sbResult.ToString();
+                    autonotchControl.Text = sbResult.ToString();
                 }
                 sbResult.Remove(0, sbResult.Length);
             }
