@@ -110,12 +110,12 @@ namespace GalvoNor
             }
 
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
             try
             {
                 GlobalVariable.RS232.DiscardInBuffer();
                 // 最多重送4次
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -205,16 +205,16 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
                                 // Moving from partial replies to silence restarts the attempt
                                 // count, so each kind of failure gets its own set of tries.
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
+                            partialReply = false;
                             // The third silent attempt in a row gives up with the timeout message.
                             // Partial replies go on until the loop's four passes are used.
-                            if (retry2 == 2)
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -230,14 +230,14 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
                                 // Moving from silence to a partial reply restarts the attempt
                                 // count; a drive that answers slowly is not cut off by earlier
                                 // silent tries.
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -323,23 +323,23 @@ namespace GalvoNor
             }
 
             // echo back answer //因為block write 只會回傳六個bytes
-            byte[] ansErspacket = new byte[8];
+            byte[] expectedPacket = new byte[8];
             // The expected block-write reply is built ahead of time from the request's first six
             // bytes, with the CRC stored in bytes 6–7.
             for (int i = 0; i < 6; i++)
             {
-                ansErspacket[i] = outpacket[i];
+                expectedPacket[i] = outpacket[i];
             }
-            CRC(ansErspacket, 6);
+            CRC(expectedPacket, 6);
 
             // initialize index
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
             try
             {
                 GlobalVariable.RS232.DiscardInBuffer();
                 // 最多重送4次，每次讀 300 ms
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -382,9 +382,9 @@ namespace GalvoNor
                             for (int i = 0; i < inpacket.Length; ++i)
                             {
                                 // check whether the response as same as origin packet
-                                if (ansErspacket[i] != inpacket[i])
+                                if (expectedPacket[i] != inpacket[i])
                                 {
-                                    // A block-write reply that differs from ansErspacket drains
+                                    // A block-write reply that differs from expectedPacket drains
                                     // the port until a timeout and is retried.
                                     while (true)
                                         GlobalVariable.RS232.ReadByte();
@@ -400,12 +400,12 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
-                            if (retry2 == 2)
+                            partialReply = false;
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -419,11 +419,11 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -471,7 +471,7 @@ namespace GalvoNor
             do { } while (GlobalVariable.HandleUSBRemovedMessageFlag == 1);
 
             errMsg = "";
-            bool isLRCNotEqual;
+            bool isEchoNotEqual;
 
             // 設定封包大小
             byte[] outpacket = new byte[13 + count];
@@ -540,19 +540,19 @@ namespace GalvoNor
                     {
                         GlobalVariable.USB.Transaction(outpacket, inpacket, true);
                         //檢查傳送與接收之資料是否一致，除了LRC
-                        isLRCNotEqual = false;
+                        isEchoNotEqual = false;
                         // The LRC and CR LF are left out of the comparison; only the echoed header
                         // and data must match the request.
                         for (int i = 0; i < inpacket.Length - 4; i++)
                         {
                             if (outpacket[i] != inpacket[i])
                             {
-                                isLRCNotEqual = true;
+                                isEchoNotEqual = true;
                                 break;
                             }
                         }
 
-                        if (!isLRCNotEqual)
+                        if (!isEchoNotEqual)
                         {
                             Interlocked.Exchange(ref GlobalVariable.ReadyCommunicationFlag, 0);
                             // 成功收到通訊訊息，不顯示訊息視窗
@@ -648,7 +648,7 @@ namespace GalvoNor
             byte[] inpacket = new byte[11 + count]; // here is not issue
 
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
 
             // 儲存接收到封包的總檢查值
             byte lc1;
@@ -662,7 +662,7 @@ namespace GalvoNor
                 GlobalVariable.RS232.DiscardInBuffer(); // 清空目前通訊埠的輸入緩衝區(InBuffer)
 
                 // 最多重送4次
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -700,7 +700,7 @@ namespace GalvoNor
                         // 確認前5碼是否一樣
                         if (!byte.TryParse(Encoding.ASCII.GetString(inpacket, 5, 2), NumberStyles.HexNumber, null,
                                            out length) ||
-                            inpacket[0] != 0x3a ||
+                            inpacket[0] != STX ||
                             inpacket[1] != outpacket[1] ||
                             inpacket[2] != outpacket[2] ||
                             inpacket[3] != outpacket[3] ||
@@ -708,8 +708,8 @@ namespace GalvoNor
                             length != size * 2 || // here is not issue
                             inpacket[inpacket.Length - 4] != lc1 ||
                             inpacket[inpacket.Length - 3] != lc2 ||
-                            inpacket[inpacket.Length - 2] != 0x0D ||
-                            inpacket[inpacket.Length - 1] != 0x0A)
+                            inpacket[inpacket.Length - 2] != CR ||
+                            inpacket[inpacket.Length - 1] != LF)
                         {
                             // Any header, length, checksum or footer mismatch drains the port
                             // until a timeout so the frame is re-requested.
@@ -729,12 +729,12 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
-                            if (retry2 == 2)
+                            partialReply = false;
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -748,11 +748,11 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -795,12 +795,12 @@ namespace GalvoNor
             byte[] inpacket = new byte[5 + size * 2];
 
             int index;
-            bool? retry1 = null;
+            bool? partialReply = null;
             try
             {
                 GlobalVariable.RS232.DiscardInBuffer();
                 // 最多重送4次，每次讀 300 ms
-                for (int retry2 = 0; retry2 < 4; retry2++)
+                for (int retry = 0; retry < 4; retry++)
                 {
                     // initialize index
                     index = 0;
@@ -867,12 +867,12 @@ namespace GalvoNor
                         if (index == 0)
                         {
                             // 無收到任何回應
-                            if (retry1 == true)
+                            if (partialReply == true)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = false;
-                            if (retry2 == 2)
+                            partialReply = false;
+                            if (retry == 2)
                             {
                                 errMsg = ex.Message;
                                 return false;
@@ -886,11 +886,11 @@ namespace GalvoNor
                         else
                         {
                             // 收到前面部分回應，判繫統狀態為傳輸中
-                            if (retry1 == false)
+                            if (partialReply == false)
                             {
-                                retry2 = 0;
+                                retry = 0;
                             }
-                            retry1 = true;
+                            partialReply = true;
                         }
                     }
                 }
@@ -942,7 +942,7 @@ namespace GalvoNor
             byte[] inpacket = new byte[11 + count];
 
             // 設定封包字頭
-            outpacket[0] = 0x3a; //:
+            outpacket[0] = STX; //:
             // 業界通訊協定慣例, Least Significant Byte(LSB)放前面, Most Significant Byte (MSB)放後面,
             // E.g. 3000 是用"12 08"傳送, 不是用"08 12"
             // 設定傳送站台
@@ -998,7 +998,7 @@ namespace GalvoNor
                         if (
                             LRC(inpacket, inpacket.Length - 4) &&
                             byte.TryParse(Encoding.ASCII.GetString(inpacket, 5, 2), NumberStyles.HexNumber, null, out length) &&
-                            inpacket[0] == 0x3a &&
+                            inpacket[0] == STX &&
                             inpacket[1] == outpacket[1] &&
                             inpacket[2] == outpacket[2] &&
                             inpacket[3] == outpacket[3] &&
@@ -1006,8 +1006,8 @@ namespace GalvoNor
                             length == size * 2 &&
                             inpacket[inpacket.Length - 4] == lc1 &&
                             inpacket[inpacket.Length - 3] == lc2 &&
-                            inpacket[inpacket.Length - 2] == 0x0D &&
-                            inpacket[inpacket.Length - 1] == 0x0A)
+                            inpacket[inpacket.Length - 2] == CR &&
+                            inpacket[inpacket.Length - 1] == LF)
                         {
                             Array.Copy(inpacket, 7, saveBuf, offset, count);//from inpacket offset 7byte
 

@@ -8,7 +8,7 @@ namespace GalvoNor.FunctionDlg
 {
     internal partial class AutoGainTuningForm : FunctionForm
     {
-        private AutoGainTuningForm.TunningModes turnningMode = AutoGainTuningForm.TunningModes.Manual;
+        private AutoGainTuningForm.TunningModes tuningMode = AutoGainTuningForm.TunningModes.Manual;
         private ServoStatus servoStatus;
         private string strServoOn="啟動伺服";
         private string strServoOff = "關閉伺服"; 
@@ -340,8 +340,8 @@ namespace GalvoNor.FunctionDlg
             bmpStart = Properties.Resources.cd_go;
             bmpStop = Properties.Resources.stop;
 
-            btnStartPosition.Image = (Image)bmpStart;
-            btnServoOn.Image = (Image)bmpStart;
+            btnStartPosition.Image = bmpStart;
+            btnServoOn.Image = bmpStart;
 
             // Index 1 is the starting choice for rigid holding.
             cbRigidHolding.SelectedIndex = 1;
@@ -390,12 +390,12 @@ namespace GalvoNor.FunctionDlg
 
             for (intResult = 0; intResult < panel_Autonotch.Controls.Count; intResult++)
             {
-                Control tbAutonotch = panel_Autonotch.Controls[intResult];
-                GlobalVariable.GetPrivateProfileString("AutoGainTuningForm", tbAutonotch.Name, "", sbResult, sbResult.Capacity, filePath);
+                Control autonotchControl = panel_Autonotch.Controls[intResult];
+                GlobalVariable.GetPrivateProfileString("AutoGainTuningForm", autonotchControl.Name, "", sbResult, sbResult.Capacity, filePath);
                 // An empty entry keeps the text the control already has.
                 if (sbResult.ToString() != "")
                 {
-                    tbAutonotch.Text = sbResult.ToString();
+                    autonotchControl.Text = sbResult.ToString();
                 }
                 sbResult.Remove(0, sbResult.Length);
             }
@@ -584,7 +584,7 @@ namespace GalvoNor.FunctionDlg
             panelWorkArea.Enabled = enabled;
         }
 
-        private void setTurningModeDisplay(short pa02)
+        private void setTuningModeDisplay(short pa02)
         {
            string mode = string.Empty;
            TunningModes modes = TunningModes.Manual;
@@ -610,16 +610,16 @@ namespace GalvoNor.FunctionDlg
 
            labTunningMode.Text = mode;
 
-           turnningMode=modes;
+           tuningMode=modes;
         }
 
-        private void setServoStatusDisplay(short pa02)
+        private void setServoStatusDisplay(short servoStatusValue)
         {
             string status=string.Empty ;
             ServoStatus servoStatus = ServoStatus.Off;
             // Only 1 counts as servo on. Every other value, including the -1 from a failed read,
             // shows off.
-            switch (pa02)
+            switch (servoStatusValue)
             {
                 case 0:
                     status = SERVO_STATUS_OFF;
@@ -647,7 +647,7 @@ namespace GalvoNor.FunctionDlg
 
             updatePbDisplay();
 
-            setTurningModeDisplay(pa02);
+            setTuningModeDisplay(pa02);
 
             setServoStatusDisplay(getServoParameter(ADDRESS_SERVO_STATUS));
 
