@@ -18,25 +18,25 @@ namespace GalvoNor.FunctionDlg
         protected event EventHandler ParameterReadComplete
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.w += value; }
+            add { this.parameterReadComplete += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.w -= value; }
+            remove { this.parameterReadComplete -= value; }
         }
 
         protected event EventHandler ParameterWriteComplete
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.x += value; }
+            add { this.parameterWriteComplete += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.x -= value; }
+            remove { this.parameterWriteComplete -= value; }
         }
 
         protected event EventHandler ParameterCommunicationError
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.y += value; }
+            add { this.parameterCommunicationError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.y -= value; }
+            remove { this.parameterCommunicationError -= value; }
         }
 
         private void ShowSettingValueTextBox(Point scrollPos)
@@ -460,25 +460,25 @@ namespace GalvoNor.FunctionDlg
 
         protected virtual void OnParameterReadComplete()
         {
-            if (this.w != null)
+            if (this.parameterReadComplete != null)
             {
-                this.w(this, new EventArgs());
+                this.parameterReadComplete(this, new EventArgs());
             }
         }
 
         protected virtual void OnParameterWriteComplete()
         {
-            if (this.x != null)
+            if (this.parameterWriteComplete != null)
             {
-                this.x(this, new EventArgs());
+                this.parameterWriteComplete(this, new EventArgs());
             }
         }
 
         protected virtual void OnParameterCommunicationError()
         {
-            if (this.y != null)
+            if (this.parameterCommunicationError != null)
             {
-                this.y(this, new EventArgs());
+                this.parameterCommunicationError(this, new EventArgs());
             }
         }
 

@@ -478,9 +478,9 @@ namespace GalvoNor.FunctionDlg
         /// </summary>
         private string errMsg;
 
-        private EventHandler w;
-        private EventHandler x;
-        private EventHandler y;
+        private EventHandler parameterReadComplete;
+        private EventHandler parameterWriteComplete;
+        private EventHandler parameterCommunicationError;
         #endregion
 
 
