@@ -340,9 +340,9 @@ namespace GalvoNor.FunctionDlg
                                 {
                                     tempString[4] = (tempString[4]).Replace("\"", String.Empty);
 
-                                    string tempBit = String.Empty,
-                                        tempUnit = String.Empty,
-                                        processOutputtempRangeMin = String.Empty;
+                                    string formattedMin = String.Empty,
+                                        formattedMax = String.Empty,
+                                        formattedRange = String.Empty;
 
                                     try
                                     {
@@ -359,28 +359,28 @@ namespace GalvoNor.FunctionDlg
                                             // leading zeros, for example "0a-ffh" becomes "A-FFh".
                                             if (tempString[4].Contains("h"))
                                             {
-                                                tempBit = string.Format("{0:X}", Int64.Parse(tempMinString, NumberStyles.HexNumber));
-                                                tempUnit = string.Format("{0:X}", Int64.Parse(tempMaxString, NumberStyles.HexNumber));
-                                                processOutputtempRangeMin = tempBit + "-" + tempUnit + "h";
+                                                formattedMin = string.Format("{0:X}", Int64.Parse(tempMinString, NumberStyles.HexNumber));
+                                                formattedMax = string.Format("{0:X}", Int64.Parse(tempMaxString, NumberStyles.HexNumber));
+                                                formattedRange = formattedMin + "-" + formattedMax + "h";
                                             }
                                             else
                                             {
-                                                tempBit = Convert.ToInt64(tempMinString).ToString();
-                                                tempUnit = Int64.Parse(tempMaxString).ToString();
-                                                processOutputtempRangeMin = tempBit + "-" + tempUnit;
+                                                formattedMin = Convert.ToInt64(tempMinString).ToString();
+                                                formattedMax = Int64.Parse(tempMaxString).ToString();
+                                                formattedRange = formattedMin + "-" + formattedMax;
                                             }
 
                                         }
                                         else
                                         {
-                                            processOutputtempRangeMin = tempString[4];
+                                            formattedRange = tempString[4];
                                         }
                                     }
                                     catch (Exception)
                                     {
-                                        processOutputtempRangeMin = tempString[4];
+                                        formattedRange = tempString[4];
                                     }
-                                    t_Ranges.Add(processOutputtempRangeMin);
+                                    t_Ranges.Add(formattedRange);
                                 }
                                 #endregion
                                 #region Section 5 : Parameter symbol
