@@ -704,7 +704,7 @@ namespace GalvoNor.FunctionDlg
             }
 
             Parameter[] parArray = GetParameterArray();
-            Parameter number;
+            Parameter parameter;
             SDAControl.ExcelTable.ExcelTableItem.ExcelTableSubItem subItem;
             if (bOpenFile)
             {
@@ -719,11 +719,11 @@ namespace GalvoNor.FunctionDlg
                 int j = 0;
                 for (int k = 0; k < parArray.Length; ++k)
                 {
-                    number = parArray[k];
+                    parameter = parArray[k];
                     // On SDB, PA-04, PA-08 to PA-11, PA-15 to PA-38, PC-14 and PC-28 to PC-31
                     // (zero-based numbers plus one) have no table row. This list must match the
                     // one used when the table rows are built.
-                    if (GlobalVariable.ServoType == ServoTypes.SDB && ((number.Group == 0 && (number.Number == 3 || (number.Number >= 7 && number.Number <= 10) || (number.Number >= 14 && number.Number <= 37))) || (number.Group == 2 && (number.Number == 13 || (number.Number >= 27 && number.Number <= 30)))))
+                    if (GlobalVariable.ServoType == ServoTypes.SDB && ((parameter.Group == 0 && (parameter.Number == 3 || (parameter.Number >= 7 && parameter.Number <= 10) || (parameter.Number >= 14 && parameter.Number <= 37))) || (parameter.Group == 2 && (parameter.Number == 13 || (parameter.Number >= 27 && parameter.Number <= 30)))))
                     {
                         continue;
                     }
@@ -733,7 +733,7 @@ namespace GalvoNor.FunctionDlg
                         subItem = this.excelTable1.Items[j].SubItems[5];
                         subItem.UseVisualStyleForeColor = false;
                         subItem.ForeColor = Color.Red;
-                        subItem.Text = settingValues[number.Group][number.Number];
+                        subItem.Text = settingValues[parameter.Group][parameter.Number];
                         ++j;
                     }
                 }
@@ -749,15 +749,15 @@ namespace GalvoNor.FunctionDlg
                 bool isRead, isWrite;
                 for (int k = 0; k < parArray.Length; ++k)
                 {
-                    number = parArray[k];
-                    if (GlobalVariable.ServoType == ServoTypes.SDB && ((number.Group == 0 && (number.Number == 3 || (number.Number >= 7 && number.Number <= 10) || (number.Number >= 14 && number.Number <= 37))) || (number.Group == 2 && (number.Number == 13 || (number.Number >= 27 && number.Number <= 30)))))
+                    parameter = parArray[k];
+                    if (GlobalVariable.ServoType == ServoTypes.SDB && ((parameter.Group == 0 && (parameter.Number == 3 || (parameter.Number >= 7 && parameter.Number <= 10) || (parameter.Number >= 14 && parameter.Number <= 37))) || (parameter.Group == 2 && (parameter.Number == 13 || (parameter.Number >= 27 && parameter.Number <= 30)))))
                     {
                         continue;
                     }
                     else
                     {
-                        isRead = this.IsParameterRead(new Parameter(number.Group, number.Number));
-                        isWrite = this.IsParameterWrite(new Parameter(number.Group, number.Number));
+                        isRead = this.IsParameterRead(new Parameter(parameter.Group, parameter.Number));
+                        isWrite = this.IsParameterWrite(new Parameter(parameter.Group, parameter.Number));
                         // Column 4 shows image 0 for values that can be read but not written.
                         if (isRead && !isWrite)
                         {
@@ -778,7 +778,7 @@ namespace GalvoNor.FunctionDlg
                         {
                             subItem.UseVisualStyleForeColor = true;
                         }
-                        subItem.Text = settingValues[number.Group][number.Number];
+                        subItem.Text = settingValues[parameter.Group][parameter.Number];
                         ++j;
                     }
                 }
@@ -793,9 +793,9 @@ namespace GalvoNor.FunctionDlg
         /// Says whether the current pa42 allows writing this parameter. On SDH, group 0 numbers
         /// 30–32 are never writable.
         /// </summary>
-        private bool IsParameterWrite(Parameter number)
+        private bool IsParameterWrite(Parameter parameter)
         {
-            if (GlobalVariable.ServoType == ServoTypes.SDH && number.Group == 0 && number.Number <= 32 && number.Number >= 30)
+            if (GlobalVariable.ServoType == ServoTypes.SDH && parameter.Group == 0 && parameter.Number <= 32 && parameter.Number >= 30)
             {
                 return false;
             }
@@ -809,10 +809,10 @@ namespace GalvoNor.FunctionDlg
                 case 0:
                     break;
                 case 1:
-                    if (number.Group == 3) return false;
+                    if (parameter.Group == 3) return false;
                     break;
                 case 2:
-                    if (number.Group <= 1){}
+                    if (parameter.Group <= 1){}
                     else
                     {
                         return false;
@@ -820,7 +820,7 @@ namespace GalvoNor.FunctionDlg
                     break;
                 case 3:
                 case 4:
-                    if (number.Group == 0){
+                    if (parameter.Group == 0){
                     }
                     else
                     {
@@ -830,7 +830,7 @@ namespace GalvoNor.FunctionDlg
                 case 5:
                 case 6:
                     // Only group 0, number 41 stays writable under these levels.
-                    if (number.Group == 0 && number.Number == 41)
+                    if (parameter.Group == 0 && parameter.Number == 41)
                     {
                     }
                     else
@@ -841,7 +841,7 @@ namespace GalvoNor.FunctionDlg
                 case 16:
                     break;
                 case 17:
-                    if (number.Group <= 4)
+                    if (parameter.Group <= 4)
                     {
                     }
                     else
@@ -850,7 +850,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 18:
-                    if (number.Group <= 3)
+                    if (parameter.Group <= 3)
                     {
                     }
                     else
@@ -859,7 +859,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 19:
-                    if (number.Group <= 2)
+                    if (parameter.Group <= 2)
                     {
                     }
                     else
@@ -868,7 +868,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 20:
-                    if (number.Group <= 1)
+                    if (parameter.Group <= 1)
                     {
                     }
                     else
@@ -877,7 +877,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 21:
-                    if (number.Group <= 0)
+                    if (parameter.Group <= 0)
                     {
                     }
                     else
@@ -886,7 +886,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 22:
-                    if (number.Group == 0 && number.Number == 41)
+                    if (parameter.Group == 0 && parameter.Number == 41)
                     {
                     }
                     else
@@ -902,7 +902,7 @@ namespace GalvoNor.FunctionDlg
         /// Same keying as IsParameterWrite, but levels 4 and 5 allow reading everything, and level
         /// 6 allows reading all of group 0.
         /// </summary>
-        private bool IsParameterRead(Parameter number)
+        private bool IsParameterRead(Parameter parameter)
         {
             switch (pa42 + ((int)GlobalVariable.ServoType / 2 * 16))
             {
@@ -911,10 +911,10 @@ namespace GalvoNor.FunctionDlg
                 case 0:
                     break;
                 case 1:
-                    if (number.Group == 3) return false;
+                    if (parameter.Group == 3) return false;
                     break;
                 case 2:
-                    if (number.Group <= 1){}
+                    if (parameter.Group <= 1){}
                     else
                     {
                         return false;
@@ -922,7 +922,7 @@ namespace GalvoNor.FunctionDlg
                     break;
                 case 3:
                 case 6:
-                    if (number.Group == 0){}
+                    if (parameter.Group == 0){}
                     else
                     {
                         return false;
@@ -934,7 +934,7 @@ namespace GalvoNor.FunctionDlg
                 case 16:
                     break;
                 case 17:
-                    if (number.Group <= 4)
+                    if (parameter.Group <= 4)
                     {
                     }
                     else
@@ -943,7 +943,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 18:
-                    if (number.Group <= 3)
+                    if (parameter.Group <= 3)
                     {
 
                     }
@@ -953,7 +953,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 19:
-                    if (number.Group <= 2)
+                    if (parameter.Group <= 2)
                     {
                     }
                     else
@@ -962,7 +962,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 20:
-                    if (number.Group <= 1)
+                    if (parameter.Group <= 1)
                     {
                     }
                     else
@@ -971,7 +971,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 21:
-                    if (number.Group <= 0)
+                    if (parameter.Group <= 0)
                     {
                     }
                     else
@@ -980,7 +980,7 @@ namespace GalvoNor.FunctionDlg
                     }
                     break;
                 case 22:
-                    if (number.Group == 0 && number.Number == 41)
+                    if (parameter.Group == 0 && parameter.Number == 41)
                     {
                     }
                     else
@@ -998,18 +998,18 @@ namespace GalvoNor.FunctionDlg
         /// </summary>
         private Parameter[] GetParameterArray()
         {
-            Parameter[] numberArray = null;
+            Parameter[] parameterArray = null;
 
-            // Indexes below the normal group count map directly to group and number.
+            // Indexes below the normal group count map directly to group and parameter.
             if (this.curParGroupIndex < NormalParaGroNum_m[(int)GlobalVariable.ServoType])
             {
-                numberArray = new Parameter[this.ParameterNumbers[this.curParGroupIndex]];
-                for (int i = 0; i < numberArray.Length; i++)
+                parameterArray = new Parameter[this.ParameterNumbers[this.curParGroupIndex]];
+                for (int i = 0; i < parameterArray.Length; i++)
                 {
-                    numberArray[i] = new Parameter(this.curParGroupIndex, i);
+                    parameterArray[i] = new Parameter(this.curParGroupIndex, i);
                 }
 
-                return numberArray;
+                return parameterArray;
             }
            
             else if (this.curParGroupIndex >= this.item[(int)GlobalVariable.ServoType].Length)
@@ -1021,12 +1021,12 @@ namespace GalvoNor.FunctionDlg
                 {
                     groupIndex -= 3;
                 }
-                numberArray = new Parameter[this.ParameterNumbers[groupIndex]];
-                for (int i = 0; i < numberArray.Length; i++)
+                parameterArray = new Parameter[this.ParameterNumbers[groupIndex]];
+                for (int i = 0; i < parameterArray.Length; i++)
                 {
-                    numberArray[i] = new Parameter(groupIndex, i);
+                    parameterArray[i] = new Parameter(groupIndex, i);
                 }
-                return numberArray;
+                return parameterArray;
             }          
             else
             {
@@ -1073,7 +1073,7 @@ namespace GalvoNor.FunctionDlg
                         return this.GantryParameters;
                 }
             }
-            return numberArray;
+            return parameterArray;
         }
 
         /// <summary>
