@@ -1032,11 +1032,11 @@ namespace GalvoNor.FunctionDlg
             {
                 // Category entries start at case 4. The per-type tables are indexed by servo type
                 // / 2, the same split used in the pa42 keys.
-                int parameterGroupIndex = this.curParGroupIndex - NormalParaGroNum_m[(int)GlobalVariable.ServoType] +4;
+                int parameterGroupIndex = this.curParGroupIndex - NormalParaGroNum_m[(int)GlobalVariable.ServoType] +PARAM_INDEX_VELOCITY;
 
                 switch (parameterGroupIndex)
                 {
-                    case 4:
+                    case PARAM_INDEX_VELOCITY:
                         return this.VelocityParameters;
 
                     case 5:

@@ -122,10 +122,10 @@ namespace GalvoNor.FunctionDlg
             // listed only when both flags are set.
             if (bShowHideParameter1)
             {
-                for (int i = 0; i < 1; ++i)
+                for (int i = 0; i < HideParameterGroupNumber_1; ++i)
                     cbGroup.Items.Add(HideParameterGroupNames[i]);
                 if (bShowHideParameter2)
-                    for (int i = 1; i < count; ++i)
+                    for (int i = HideParameterGroupNumber_1; i < count; ++i)
                         cbGroup.Items.Add(HideParameterGroupNames[i]);//把需要顯示的兩個群組顯示
             }
             cbGroup.SelectedIndex = sel;
