@@ -62,7 +62,7 @@ namespace GalvoNor.FunctionDlg
                                 int j = 4;
                                 j *= result2;
                                 Array.Resize(ref bReadData, j);
-                                if (!Communication.DSPtoPC((int)(result1 / 0x100), (int)(result1 % 0x100), ref bReadData, 0, j, out errMsg, false))
+                                if (!Communication.DSPtoPC(result1 / 0x100, result1 % 0x100, ref bReadData, 0, j, out errMsg, false))
                                 {
                                     // A compare keeps the plain transfer error, while a full read
                                     // adds the group symbol and the one-based number, e.g.
@@ -176,7 +176,7 @@ namespace GalvoNor.FunctionDlg
                                 j *= result2;
                                 Array.Resize(ref bReadData, j);
                                 
-                                if (Communication.DSPtoPC((int)(result1 / 0x100), (int)(result1 % 0x100), ref bReadData, 0, j, out errMsg, false))
+                                if (Communication.DSPtoPC(result1 / 0x100, result1 % 0x100, ref bReadData, 0, j, out errMsg, false))
                                 {
                                     bool flag = false;
                                     // Only the first four bytes are checked, and they must be

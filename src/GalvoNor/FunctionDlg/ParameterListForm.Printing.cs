@@ -106,7 +106,7 @@ namespace GalvoNor.FunctionDlg
             }
             else
             {
-                G.TranslateTransform((float)(e.MarginBounds.Left - e.PageSettings.PrintableArea.X), (float)(e.MarginBounds.Top - e.PageSettings.PrintableArea.Y));
+                G.TranslateTransform(e.MarginBounds.Left - e.PageSettings.PrintableArea.X, e.MarginBounds.Top - e.PageSettings.PrintableArea.Y);
             }
 
             int     Y = 0;
@@ -433,7 +433,7 @@ namespace GalvoNor.FunctionDlg
                 column1Width + column2Width + column3Width + column4Width + column5Width + column6Width,
                 excelTable1.HeaderStyles.Height);
 
-            ((Control)smallHelper).Bounds = new Rectangle(
+            smallHelper.Bounds = new Rectangle(
                 btnReadAllParameter.Left,
                 btnReadAllParameter.Bottom + 5,
                 column8Width + column9Width + column10Width,
