@@ -1012,7 +1012,7 @@ namespace GalvoNor.FunctionDlg
                 return parameterArray;
             }
            
-            else if (this.curParGroupIndex >= this.item[(int)GlobalVariable.ServoType].Length)
+            else if (this.curParGroupIndex >= this.cbGroupItems[(int)GlobalVariable.ServoType].Length)
             {
                 // Hidden groups follow the category entries in the tree, so the offset is 9, or 12
                 // on SDH.

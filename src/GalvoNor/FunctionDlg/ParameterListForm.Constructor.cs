@@ -27,7 +27,7 @@ namespace GalvoNor.FunctionDlg
             ParameterGroupSymbols = new string[] { "PA", "PB", "PC", "PD", "PE", "PF", "PG", "PH" };
 
             // Four slots only; each entry stays null until filled elsewhere.
-            item = new string[4][];
+            cbGroupItems = new string[4][];
 
             // Parameter count for each group, in the same order as ParameterGroupSymbols, so index
             // 0 is PA with 45 and index 7 is PH with 50. Every per-group array below is sized from

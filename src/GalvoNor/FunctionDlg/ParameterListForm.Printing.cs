@@ -18,7 +18,7 @@ namespace GalvoNor.FunctionDlg
         private void Add_cbGroup_Item()
         {
             // 組別
-            item[0] = new string[]{   "PA:基本設定參數"
+            cbGroupItems[0] = new string[]{   "PA:基本設定參數"
                                     , "PB:增益/濾波器參數"
                                     , "PC:擴充設定參數"
                                     , "PD:輸出入設定參數"
@@ -31,7 +31,7 @@ namespace GalvoNor.FunctionDlg
                                     , "通訊設定參數"
                                     , "監控相關參數"
                                     , "其它參數"};
-            item[1] = new string[]{   "PA:基本設定參數"
+            cbGroupItems[1] = new string[]{   "PA:基本設定參數"
                                     , "PB:增益/濾波器參數"
                                     , "PC:擴充設定參數"
                                     , "PD:輸出入設定參數"
@@ -44,7 +44,7 @@ namespace GalvoNor.FunctionDlg
                                     , "通訊設定參數"
                                     , "監控相關參數"
                                     , "其它參數"};
-            item[2] = new string[]{   "PA:基本設定參數"
+            cbGroupItems[2] = new string[]{   "PA:基本設定參數"
                                     , "PB:增益/濾波器參數"
                                     , "PC:擴充設定參數"
                                     , "PD:輸出入設定參數"
@@ -63,7 +63,7 @@ namespace GalvoNor.FunctionDlg
                                     , "全閉環參數"
                                     , "龍門同動參數"
                                     };
-            item[3] = new string[]{   "PA:基本設定參數"
+            cbGroupItems[3] = new string[]{   "PA:基本設定參數"
                                     , "PB:增益/濾波器參數"
                                     , "PC:擴充設定參數"
                                     , "PD:輸出入設定參數"
@@ -79,9 +79,9 @@ namespace GalvoNor.FunctionDlg
                                     , "其它參數"
                                     };
             cbGroup.Items.Clear();
-            // ServoType is used as an index into item, so it must be 0 to 3; each series has its
+            // ServoType is used as an index into cbGroupItems, so it must be 0 to 3; each series has its
             // own group list, and series 2 and 3 add PE/PF entries that shift the later indices.
-            cbGroup.Items.AddRange(item[(int)GlobalVariable.ServoType]);
+            cbGroup.Items.AddRange(cbGroupItems[(int)GlobalVariable.ServoType]);
         }
 
         /// <summary>開始列印動作</summary>

@@ -90,7 +90,7 @@ namespace GalvoNor.FunctionDlg
         /// <summary>
         /// Jagged string array; each row may have its own length.
         /// </summary>
-        private string[][] item;
+        private string[][] cbGroupItems;
 
         private string _pa43;
 
