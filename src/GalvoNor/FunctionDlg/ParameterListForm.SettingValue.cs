@@ -338,22 +338,22 @@ namespace GalvoNor.FunctionDlg
             // Only the lowercase prefix "0x" is stripped. Values reaching this method from the
             // file loader are already upper-cased without the prefix.
             string[] strArray = _strRange.Replace("0x", "").Replace("h", "").Replace("H", "").Trim().Split(new char[] { '-', '~', ' ' });
-            long result = 0L;
-            long num2 = 0L;
-            if (!long.TryParse(strArray[0].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out result))
+            long minValue = 0L;
+            long maxValue = 0L;
+            if (!long.TryParse(strArray[0].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out minValue))
             {
                 return false;
             }
-            if (!long.TryParse(strArray[strArray.Length - 1].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out num2))
+            if (!long.TryParse(strArray[strArray.Length - 1].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out maxValue))
             {
                 return false;
             }
-            long num3 = 0L;
-            if (!long.TryParse(strVal.Replace("0x", "").Replace("h", "").Replace("H", "").Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out num3))
+            long value = 0L;
+            if (!long.TryParse(strVal.Replace("0x", "").Replace("h", "").Replace("H", "").Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
             {
                 return false;
             }
-            if ((num3 < result) || (num3 > num2))
+            if ((value < minValue) || (value > maxValue))
             {
                 return false;
             }
@@ -373,19 +373,19 @@ namespace GalvoNor.FunctionDlg
             _strRange = _strRange.Replace("0x", "").Replace("h", "").Replace("H", "");
             // A range with no such '-' gives -1, and Substring then throws.
             int index = _strRange.IndexOf('-', 1);
-            string s = _strRange.Substring(0, index);
-            string str2 = _strRange.Substring(index + 1, _strRange.Length - (index + 1));
-            int result = 0;
-            int num3 = 0;
-            if (!int.TryParse(s, out result))
+            string minText = _strRange.Substring(0, index);
+            string maxText = _strRange.Substring(index + 1, _strRange.Length - (index + 1));
+            int minValue = 0;
+            int maxValue = 0;
+            if (!int.TryParse(minText, out minValue))
             {
                 return false;
             }
-            if (!int.TryParse(str2, out num3))
+            if (!int.TryParse(maxText, out maxValue))
             {
                 return false;
             }
-            return ((val >= result) && (val <= num3));
+            return ((val >= minValue) && (val <= maxValue));
         }
 
         /// <summary>
