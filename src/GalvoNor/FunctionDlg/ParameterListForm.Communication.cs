@@ -50,19 +50,19 @@ namespace GalvoNor.FunctionDlg
                             {
                                 continue;
                             }
-                            short result1 = 0;
-                            short result2 = 0;
+                            short address = 0;
+                            short wordCount = 0;
                             // An address like "0x0411" parses to 0x0411; dividing by 0x100 gives
                             // station 0x04, and the remainder gives address 0x11. Entries whose
                             // address or word count does not parse are skipped silently.
-                            if (short.TryParse(strAddress.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out result1) && short.TryParse(strWord, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out result2))
+                            if (short.TryParse(strAddress.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out address) && short.TryParse(strWord, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out wordCount))
                             {  
                                 // Each word arrives as four ASCII hex characters, so two words
                                 // need an 8-byte buffer.
                                 int j = 4;
-                                j *= result2;
+                                j *= wordCount;
                                 Array.Resize(ref bReadData, j);
-                                if (!Communication.DSPtoPC(result1 / 0x100, result1 % 0x100, ref bReadData, 0, j, out errMsg, false))
+                                if (!Communication.DSPtoPC(address / 0x100, address % 0x100, ref bReadData, 0, j, out errMsg, false))
                                 {
                                     // A compare keeps the plain transfer error, while a full read
                                     // adds the group symbol and the one-based number, e.g.
@@ -80,7 +80,7 @@ namespace GalvoNor.FunctionDlg
                                 {
                                     // Block size is always 4 here, because j is four times the
                                     // word count.
-                                    int k = j / result2;
+                                    int k = j / wordCount;
                                     this.swapArrayItems(bReadData, 0, k, k);
 
                                     strRange = this.Ranges[i_m][j_m];
@@ -164,19 +164,19 @@ namespace GalvoNor.FunctionDlg
                                     continue;
                                 }
 
-                                short result1;
-                                short result2;
-                                if (!short.TryParse(strAddress.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out result1) ||
-                                    !short.TryParse(strWord, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out result2))
+                                short address;
+                                short wordCount;
+                                if (!short.TryParse(strAddress.Replace("0x", ""), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out address) ||
+                                    !short.TryParse(strWord, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out wordCount))
                                 {
                                     continue;
                                 }
                                 
                                 int j = 4;
-                                j *= result2;
+                                j *= wordCount;
                                 Array.Resize(ref bReadData, j);
                                 
-                                if (Communication.DSPtoPC(result1 / 0x100, result1 % 0x100, ref bReadData, 0, j, out errMsg, false))
+                                if (Communication.DSPtoPC(address / 0x100, address % 0x100, ref bReadData, 0, j, out errMsg, false))
                                 {
                                     bool flag = false;
                                     // Only the first four bytes are checked, and they must be
