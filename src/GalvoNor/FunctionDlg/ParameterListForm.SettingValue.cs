@@ -44,10 +44,10 @@ namespace GalvoNor.FunctionDlg
             // Pixel top of the edited row inside the table. ScrollPosition.Y is zero or negative
             // as the table scrolls down, so it is added. For example, index 10 with 20-pixel rows,
             // 25-pixel header and Y = -100 gives 10*20 - 100 + 25 = 125.
-            int num = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPos.Y) + this.excelTable1.HeaderStyles.Height;
+            int rowTop = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPos.Y) + this.excelTable1.HeaderStyles.Height;
             // Hide the editor when its row lies wholly under the header or starts below the
             // visible client area.
-            if (((num + this.settingValueTextBox.Height) <= this.excelTable1.HeaderStyles.Height) || (num >= this.excelTable1.ClientSize.Height))
+            if (((rowTop + this.settingValueTextBox.Height) <= this.excelTable1.HeaderStyles.Height) || (rowTop >= this.excelTable1.ClientSize.Height))
             {
                 this.settingValuePanel.Visible = false;
             }
@@ -55,19 +55,19 @@ namespace GalvoNor.FunctionDlg
             {
                 // The row is partly under the header. The panel is clipped to the visible part,
                 // and the text box is shifted up inside it so the hidden top stays covered.
-                if (num < this.excelTable1.HeaderStyles.Height)
+                if (rowTop < this.excelTable1.HeaderStyles.Height)
                 {
-                    // Rows of the row hidden under the header. For example, num = 15 with a
-                    // 25-pixel header gives num2 = 10, so the panel is 10 pixels shorter and the
+                    // Rows of the row hidden under the header. For example, rowTop = 15 with a
+                    // 25-pixel header gives hiddenHeight = 10, so the panel is 10 pixels shorter and the
                     // box sits at -10.
-                    int num2 = this.excelTable1.HeaderStyles.Height - num;
+                    int hiddenHeight = this.excelTable1.HeaderStyles.Height - rowTop;
                     this.settingValuePanel.Top = this.excelTable1.HeaderStyles.Height;
-                    this.settingValuePanel.Height = this.settingValueTextBox.Height - num2;
-                    this.settingValueTextBox.Top = -num2;
+                    this.settingValuePanel.Height = this.settingValueTextBox.Height - hiddenHeight;
+                    this.settingValueTextBox.Top = -hiddenHeight;
                 }
                 else
                 {
-                    this.settingValuePanel.Top = num;
+                    this.settingValuePanel.Top = rowTop;
                     this.settingValuePanel.Height = this.settingValueTextBox.Height;
                     this.settingValueTextBox.Top = 0;
                 }
