@@ -101,12 +101,12 @@ namespace GalvoNor.FunctionDlg
                 }
                 else
                 {
-                    int num2 = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPosition.Y) + this.excelTable1.HeaderStyles.Height;
+                    int rowTop = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPosition.Y) + this.excelTable1.HeaderStyles.Height;
                     // The row sticks out past the bottom. Scroll down by the overflow and move the
                     // panel up by the same amount so it stays on its row.
-                    if ((num2 + this.excelTable1.RowStyles.Height) > this.excelTable1.ClientSize.Height)
+                    if ((rowTop + this.excelTable1.RowStyles.Height) > this.excelTable1.ClientSize.Height)
                     {
-                        num = ((num2 + this.excelTable1.RowStyles.Height) - this.excelTable1.ClientSize.Height);
+                        num = ((rowTop + this.excelTable1.RowStyles.Height) - this.excelTable1.ClientSize.Height);
                         this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y + num));
                         this.settingValuePanel.Top -= num;
                     }
@@ -128,9 +128,9 @@ namespace GalvoNor.FunctionDlg
                 {
                     // Top of the last full row slot. For example, a 300-pixel client area with
                     // 20-pixel rows gives 280.
-                    int num3 = this.excelTable1.ClientSize.Height - this.excelTable1.RowStyles.Height;
-                    this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y + (num - num3)));
-                    this.settingValuePanel.Top = num3;
+                    int lastRowTop = this.excelTable1.ClientSize.Height - this.excelTable1.RowStyles.Height;
+                    this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y + (num - lastRowTop)));
+                    this.settingValuePanel.Top = lastRowTop;
                 }
                 this.settingValuePanel.Visible = true;
             }
