@@ -190,31 +190,31 @@ namespace GalvoNor.FunctionDlg
             else
             {
                 StringBuilder builder = new StringBuilder(256);
-                StringBuilder builder2 = new StringBuilder();
+                StringBuilder helperText = new StringBuilder();
                 // Parameter label as group symbol plus a 1-based two-digit number. Number 0 of
                 // group "P0" reads "P0-01".
-                builder2.Append(this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + Environment.NewLine);
-                builder2.Append(this.strInitialValue + ": 0x" + this.InitialValues[this.settingValueTextBox.Parameter.Group][this.settingValueTextBox.Parameter.Number] + Environment.NewLine);
-                string str = "Helper" + this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + "_";
-                int num = 0;
+                helperText.Append(this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + Environment.NewLine);
+                helperText.Append(this.strInitialValue + ": 0x" + this.InitialValues[this.settingValueTextBox.Parameter.Group][this.settingValueTextBox.Parameter.Number] + Environment.NewLine);
+                string keyPrefix = "Helper" + this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + "_";
+                int keyIndex = 0;
                 // Reads the keys Helper<label>_0, _1, … from the language file until the first
                 // missing key, so a gap in the numbering ends the help text.
-                while (GlobalVariable.GetPrivateProfileString("ParameterHelper", str + num, "", builder, builder.Capacity, GlobalVariable.LanguageFilePath))
+                while (GlobalVariable.GetPrivateProfileString("ParameterHelper", keyPrefix + keyIndex, "", builder, builder.Capacity, GlobalVariable.LanguageFilePath))
                 {
                     // A line holding the two characters backslash and n stands for an empty line.
                     if (builder.ToString() == @"\n")
                     {
-                        builder2.Append(Environment.NewLine);
+                        helperText.Append(Environment.NewLine);
                     }
                     else
                     {
-                        builder2.Append(builder.ToString() + Environment.NewLine);
+                        helperText.Append(builder.ToString() + Environment.NewLine);
                     }
                     // The builder is reused across keys, so it is cleared after each line.
                     builder.Remove(0, builder.Length);
-                    num++;
+                    keyIndex++;
                 }
-                this.smallHelper.Message = builder2.ToString();
+                this.smallHelper.Message = helperText.ToString();
                 // Shown only when the help option is checked and the editor is on screen.
                 this.smallHelper.Visible = this.ckSmallHelper.Checked && this.settingValuePanel.Visible;
             }
