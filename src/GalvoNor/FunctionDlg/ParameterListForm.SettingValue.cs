@@ -155,8 +155,8 @@ namespace GalvoNor.FunctionDlg
         /// </summary>
         private bool ValidataSettingValue()
         {
-            string str;
-            if (this.settingValueTextBox.ValidataSettingValue(out str))
+            string errorMsg;
+            if (this.settingValueTextBox.ValidataSettingValue(out errorMsg))
             {
                 // An unchanged value leaves the red mark and the changed flag as they were.
                 if (this.settingValues[this.settingValueTextBox.Parameter.Group][this.settingValueTextBox.Parameter.Number] != this.settingValueTextBox.Text)
@@ -171,7 +171,7 @@ namespace GalvoNor.FunctionDlg
                 this.HideSettingValueTextBox();
                 return true;
             }
-            MessageBox.Show(this, str, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(this, errorMsg, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             this.SelectSettingValueTextBox();
             return false;
         }
@@ -243,25 +243,25 @@ namespace GalvoNor.FunctionDlg
                         this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                         return false;
                     }
-                    string str = strVal.Substring(2, 4);
+                    string hexDigits = strVal.Substring(2, 4);
                     for (int index = 0; index < 4; index++)
                     {
-                        if (((str[index] < '0') || (str[index] > '9')) && ((str[index] < 'A') || (str[index] > 'F')))
+                        if (((hexDigits[index] < '0') || (hexDigits[index] > '9')) && ((hexDigits[index] < 'A') || (hexDigits[index] > 'F')))
                         {
                             this.listOpenMsgCode.Add(6);
                             this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                             return false;
                         }
                     }
-                    if (this.CheckParameterSetValueRange(strPrRange, str))
+                    if (this.CheckParameterSetValueRange(strPrRange, hexDigits))
                     {
-                        this.tempSettingValues[groupIndex][number] = str;
+                        this.tempSettingValues[groupIndex][number] = hexDigits;
                     }
                     else
                     {
                         this.tempSettingValues[groupIndex][number] = this.InitialValues[groupIndex][number];
                         this.listOpenMsgCode.Add(8);
-                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + str + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
+                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + hexDigits + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
                     }
                 }
                 // These servo types accept four or eight hex digits after "0x". A servo type
@@ -275,25 +275,25 @@ namespace GalvoNor.FunctionDlg
                         this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                         return false;
                     }
-                    string str2 = strVal.Substring(2, strVal.Length - 2);
-                    for (int num2 = 0; num2 < str2.Length; num2++)
+                    string hexDigits = strVal.Substring(2, strVal.Length - 2);
+                    for (int num2 = 0; num2 < hexDigits.Length; num2++)
                     {
-                        if (((str2[num2] < '0') || (str2[num2] > '9')) && ((str2[num2] < 'A') || (str2[num2] > 'F')))
+                        if (((hexDigits[num2] < '0') || (hexDigits[num2] > '9')) && ((hexDigits[num2] < 'A') || (hexDigits[num2] > 'F')))
                         {
                             this.listOpenMsgCode.Add(6);
                             this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                             return false;
                         }
                     }
-                    if (this.CheckParameterSetValueRange(strPrRange, str2))
+                    if (this.CheckParameterSetValueRange(strPrRange, hexDigits))
                     {
-                        this.tempSettingValues[groupIndex][number] = str2;
+                        this.tempSettingValues[groupIndex][number] = hexDigits;
                     }
                     else
                     {
                         this.tempSettingValues[groupIndex][number] = this.InitialValues[groupIndex][number];
                         this.listOpenMsgCode.Add(8);
-                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + str2 + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
+                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + hexDigits + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
                     }
                 }
             }
