@@ -685,17 +685,17 @@ namespace GalvoNor.FunctionDlg
         {
             // The number of groups counted here must match what the read and write paths cover for
             // the same display flags.
-            int paraCnt = NormalParaGroNum_m[(int)GlobalVariable.ServoType];
+            int groupCount = NormalParaGroNum_m[(int)GlobalVariable.ServoType];
             if (bShowHideParameter1)
             {
-                paraCnt += HideParaGroNum1_Matrix[(int)GlobalVariable.ServoType];
+                groupCount += HideParaGroNum1_Matrix[(int)GlobalVariable.ServoType];
                 if (bShowHideParameter2)
                 {
-                    paraCnt += HideParaGroNum2_Matrix[(int)GlobalVariable.ServoType];
+                    groupCount += HideParaGroNum2_Matrix[(int)GlobalVariable.ServoType];
                 }
             }
 
-            for (int i = 0; i < paraCnt; i++)
+            for (int i = 0; i < groupCount; i++)
             {
                 for (int j = 0; j < this.ParameterNumbers[i]; j++)
                 {
@@ -708,7 +708,7 @@ namespace GalvoNor.FunctionDlg
             SDAControl.ExcelTable.ExcelTableItem.ExcelTableSubItem subItem;
             if (bOpenFile)
             {
-                for (int i = 0; i < paraCnt; ++i)
+                for (int i = 0; i < groupCount; ++i)
                 {
                     this.parameterChangedFlags[i].SetAll(true);
                 }
@@ -740,7 +740,7 @@ namespace GalvoNor.FunctionDlg
             }
             else
             {
-                for (int i = 0; i < paraCnt; ++i)
+                for (int i = 0; i < groupCount; ++i)
                 {
                     this.parameterChangedFlags[i].SetAll(false);
                 }
