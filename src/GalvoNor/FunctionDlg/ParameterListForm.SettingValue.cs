@@ -18,25 +18,25 @@ namespace GalvoNor.FunctionDlg
         protected event EventHandler ParameterReadComplete
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.w += value; }
+            add { this.parameterReadComplete += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.w -= value; }
+            remove { this.parameterReadComplete -= value; }
         }
 
         protected event EventHandler ParameterWriteComplete
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.x += value; }
+            add { this.parameterWriteComplete += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.x -= value; }
+            remove { this.parameterWriteComplete -= value; }
         }
 
         protected event EventHandler ParameterCommunicationError
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.y += value; }
+            add { this.parameterCommunicationError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.y -= value; }
+            remove { this.parameterCommunicationError -= value; }
         }
 
         private void ShowSettingValueTextBox(Point scrollPos)
@@ -44,10 +44,10 @@ namespace GalvoNor.FunctionDlg
             // Pixel top of the edited row inside the table. ScrollPosition.Y is zero or negative
             // as the table scrolls down, so it is added. For example, index 10 with 20-pixel rows,
             // 25-pixel header and Y = -100 gives 10*20 - 100 + 25 = 125.
-            int num = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPos.Y) + this.excelTable1.HeaderStyles.Height;
+            int rowTop = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPos.Y) + this.excelTable1.HeaderStyles.Height;
             // Hide the editor when its row lies wholly under the header or starts below the
             // visible client area.
-            if (((num + this.settingValueTextBox.Height) <= this.excelTable1.HeaderStyles.Height) || (num >= this.excelTable1.ClientSize.Height))
+            if (((rowTop + this.settingValueTextBox.Height) <= this.excelTable1.HeaderStyles.Height) || (rowTop >= this.excelTable1.ClientSize.Height))
             {
                 this.settingValuePanel.Visible = false;
             }
@@ -55,19 +55,19 @@ namespace GalvoNor.FunctionDlg
             {
                 // The row is partly under the header. The panel is clipped to the visible part,
                 // and the text box is shifted up inside it so the hidden top stays covered.
-                if (num < this.excelTable1.HeaderStyles.Height)
+                if (rowTop < this.excelTable1.HeaderStyles.Height)
                 {
-                    // Rows of the row hidden under the header. For example, num = 15 with a
-                    // 25-pixel header gives num2 = 10, so the panel is 10 pixels shorter and the
+                    // Rows of the row hidden under the header. For example, rowTop = 15 with a
+                    // 25-pixel header gives hiddenHeight = 10, so the panel is 10 pixels shorter and the
                     // box sits at -10.
-                    int num2 = this.excelTable1.HeaderStyles.Height - num;
+                    int hiddenHeight = this.excelTable1.HeaderStyles.Height - rowTop;
                     this.settingValuePanel.Top = this.excelTable1.HeaderStyles.Height;
-                    this.settingValuePanel.Height = this.settingValueTextBox.Height - num2;
-                    this.settingValueTextBox.Top = -num2;
+                    this.settingValuePanel.Height = this.settingValueTextBox.Height - hiddenHeight;
+                    this.settingValueTextBox.Top = -hiddenHeight;
                 }
                 else
                 {
-                    this.settingValuePanel.Top = num;
+                    this.settingValuePanel.Top = rowTop;
                     this.settingValuePanel.Height = this.settingValueTextBox.Height;
                     this.settingValueTextBox.Top = 0;
                 }
@@ -101,12 +101,12 @@ namespace GalvoNor.FunctionDlg
                 }
                 else
                 {
-                    int num2 = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPosition.Y) + this.excelTable1.HeaderStyles.Height;
+                    int rowTop = ((this.settingValueTextBox.ParameterIndex * this.excelTable1.RowStyles.Height) + scrollPosition.Y) + this.excelTable1.HeaderStyles.Height;
                     // The row sticks out past the bottom. Scroll down by the overflow and move the
                     // panel up by the same amount so it stays on its row.
-                    if ((num2 + this.excelTable1.RowStyles.Height) > this.excelTable1.ClientSize.Height)
+                    if ((rowTop + this.excelTable1.RowStyles.Height) > this.excelTable1.ClientSize.Height)
                     {
-                        num = ((num2 + this.excelTable1.RowStyles.Height) - this.excelTable1.ClientSize.Height);
+                        num = ((rowTop + this.excelTable1.RowStyles.Height) - this.excelTable1.ClientSize.Height);
                         this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y + num));
                         this.settingValuePanel.Top -= num;
                     }
@@ -128,9 +128,9 @@ namespace GalvoNor.FunctionDlg
                 {
                     // Top of the last full row slot. For example, a 300-pixel client area with
                     // 20-pixel rows gives 280.
-                    int num3 = this.excelTable1.ClientSize.Height - this.excelTable1.RowStyles.Height;
-                    this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y + (num - num3)));
-                    this.settingValuePanel.Top = num3;
+                    int lastRowTop = this.excelTable1.ClientSize.Height - this.excelTable1.RowStyles.Height;
+                    this.excelTable1.ScrollPosition = new Point(-scrollPosition.X, (-scrollPosition.Y + (num - lastRowTop)));
+                    this.settingValuePanel.Top = lastRowTop;
                 }
                 this.settingValuePanel.Visible = true;
             }
@@ -155,8 +155,8 @@ namespace GalvoNor.FunctionDlg
         /// </summary>
         private bool ValidataSettingValue()
         {
-            string str;
-            if (this.settingValueTextBox.ValidataSettingValue(out str))
+            string errorMsg;
+            if (this.settingValueTextBox.ValidataSettingValue(out errorMsg))
             {
                 // An unchanged value leaves the red mark and the changed flag as they were.
                 if (this.settingValues[this.settingValueTextBox.Parameter.Group][this.settingValueTextBox.Parameter.Number] != this.settingValueTextBox.Text)
@@ -171,7 +171,7 @@ namespace GalvoNor.FunctionDlg
                 this.HideSettingValueTextBox();
                 return true;
             }
-            MessageBox.Show(this, str, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(this, errorMsg, GlobalVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             this.SelectSettingValueTextBox();
             return false;
         }
@@ -190,31 +190,31 @@ namespace GalvoNor.FunctionDlg
             else
             {
                 StringBuilder builder = new StringBuilder(256);
-                StringBuilder builder2 = new StringBuilder();
+                StringBuilder helperText = new StringBuilder();
                 // Parameter label as group symbol plus a 1-based two-digit number. Number 0 of
                 // group "P0" reads "P0-01".
-                builder2.Append(this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + Environment.NewLine);
-                builder2.Append(this.strInitialValue + ": 0x" + this.InitialValues[this.settingValueTextBox.Parameter.Group][this.settingValueTextBox.Parameter.Number] + Environment.NewLine);
-                string str = "Helper" + this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + "_";
-                int num = 0;
+                helperText.Append(this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + Environment.NewLine);
+                helperText.Append(this.strInitialValue + ": 0x" + this.InitialValues[this.settingValueTextBox.Parameter.Group][this.settingValueTextBox.Parameter.Number] + Environment.NewLine);
+                string keyPrefix = "Helper" + this.ParameterGroupSymbols[this.settingValueTextBox.Parameter.Group] + "-" + (this.settingValueTextBox.Parameter.Number + 1).ToString("D2") + "_";
+                int keyIndex = 0;
                 // Reads the keys Helper<label>_0, _1, … from the language file until the first
                 // missing key, so a gap in the numbering ends the help text.
-                while (GlobalVariable.GetPrivateProfileString("ParameterHelper", str + num, "", builder, builder.Capacity, GlobalVariable.LanguageFilePath))
+                while (GlobalVariable.GetPrivateProfileString("ParameterHelper", keyPrefix + keyIndex, "", builder, builder.Capacity, GlobalVariable.LanguageFilePath))
                 {
                     // A line holding the two characters backslash and n stands for an empty line.
                     if (builder.ToString() == @"\n")
                     {
-                        builder2.Append(Environment.NewLine);
+                        helperText.Append(Environment.NewLine);
                     }
                     else
                     {
-                        builder2.Append(builder.ToString() + Environment.NewLine);
+                        helperText.Append(builder.ToString() + Environment.NewLine);
                     }
                     // The builder is reused across keys, so it is cleared after each line.
                     builder.Remove(0, builder.Length);
-                    num++;
+                    keyIndex++;
                 }
-                this.smallHelper.Message = builder2.ToString();
+                this.smallHelper.Message = helperText.ToString();
                 // Shown only when the help option is checked and the editor is on screen.
                 this.smallHelper.Visible = this.ckSmallHelper.Checked && this.settingValuePanel.Visible;
             }
@@ -243,25 +243,25 @@ namespace GalvoNor.FunctionDlg
                         this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                         return false;
                     }
-                    string str = strVal.Substring(2, 4);
+                    string hexDigits = strVal.Substring(2, 4);
                     for (int index = 0; index < 4; index++)
                     {
-                        if (((str[index] < '0') || (str[index] > '9')) && ((str[index] < 'A') || (str[index] > 'F')))
+                        if (((hexDigits[index] < '0') || (hexDigits[index] > '9')) && ((hexDigits[index] < 'A') || (hexDigits[index] > 'F')))
                         {
                             this.listOpenMsgCode.Add(6);
                             this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                             return false;
                         }
                     }
-                    if (this.CheckParameterSetValueRange(strPrRange, str))
+                    if (this.CheckParameterSetValueRange(strPrRange, hexDigits))
                     {
-                        this.tempSettingValues[groupIndex][number] = str;
+                        this.tempSettingValues[groupIndex][number] = hexDigits;
                     }
                     else
                     {
                         this.tempSettingValues[groupIndex][number] = this.InitialValues[groupIndex][number];
                         this.listOpenMsgCode.Add(8);
-                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + str + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
+                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + hexDigits + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
                     }
                 }
                 // These servo types accept four or eight hex digits after "0x". A servo type
@@ -275,25 +275,25 @@ namespace GalvoNor.FunctionDlg
                         this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                         return false;
                     }
-                    string str2 = strVal.Substring(2, strVal.Length - 2);
-                    for (int num2 = 0; num2 < str2.Length; num2++)
+                    string hexDigits = strVal.Substring(2, strVal.Length - 2);
+                    for (int num2 = 0; num2 < hexDigits.Length; num2++)
                     {
-                        if (((str2[num2] < '0') || (str2[num2] > '9')) && ((str2[num2] < 'A') || (str2[num2] > 'F')))
+                        if (((hexDigits[num2] < '0') || (hexDigits[num2] > '9')) && ((hexDigits[num2] < 'A') || (hexDigits[num2] > 'F')))
                         {
                             this.listOpenMsgCode.Add(6);
                             this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strHexFormatFalse + Environment.NewLine);
                             return false;
                         }
                     }
-                    if (this.CheckParameterSetValueRange(strPrRange, str2))
+                    if (this.CheckParameterSetValueRange(strPrRange, hexDigits))
                     {
-                        this.tempSettingValues[groupIndex][number] = str2;
+                        this.tempSettingValues[groupIndex][number] = hexDigits;
                     }
                     else
                     {
                         this.tempSettingValues[groupIndex][number] = this.InitialValues[groupIndex][number];
                         this.listOpenMsgCode.Add(8);
-                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + str2 + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
+                        this.tbOpenFileMessage.AppendText(this.ParameterGroupSymbols[groupIndex] + "-" + (number + 1).ToString("D2") + ": " + this.strParameterOverRange + " (0x" + hexDigits + " ==> 0x" + this.InitialValues[groupIndex][number] + ")" + Environment.NewLine);
                     }
                 }
             }
@@ -338,22 +338,22 @@ namespace GalvoNor.FunctionDlg
             // Only the lowercase prefix "0x" is stripped. Values reaching this method from the
             // file loader are already upper-cased without the prefix.
             string[] strArray = _strRange.Replace("0x", "").Replace("h", "").Replace("H", "").Trim().Split(new char[] { '-', '~', ' ' });
-            long result = 0L;
-            long num2 = 0L;
-            if (!long.TryParse(strArray[0].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out result))
+            long minValue = 0L;
+            long maxValue = 0L;
+            if (!long.TryParse(strArray[0].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out minValue))
             {
                 return false;
             }
-            if (!long.TryParse(strArray[strArray.Length - 1].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out num2))
+            if (!long.TryParse(strArray[strArray.Length - 1].Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out maxValue))
             {
                 return false;
             }
-            long num3 = 0L;
-            if (!long.TryParse(strVal.Replace("0x", "").Replace("h", "").Replace("H", "").Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out num3))
+            long value = 0L;
+            if (!long.TryParse(strVal.Replace("0x", "").Replace("h", "").Replace("H", "").Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
             {
                 return false;
             }
-            if ((num3 < result) || (num3 > num2))
+            if ((value < minValue) || (value > maxValue))
             {
                 return false;
             }
@@ -373,19 +373,19 @@ namespace GalvoNor.FunctionDlg
             _strRange = _strRange.Replace("0x", "").Replace("h", "").Replace("H", "");
             // A range with no such '-' gives -1, and Substring then throws.
             int index = _strRange.IndexOf('-', 1);
-            string s = _strRange.Substring(0, index);
-            string str2 = _strRange.Substring(index + 1, _strRange.Length - (index + 1));
-            int result = 0;
-            int num3 = 0;
-            if (!int.TryParse(s, out result))
+            string minText = _strRange.Substring(0, index);
+            string maxText = _strRange.Substring(index + 1, _strRange.Length - (index + 1));
+            int minValue = 0;
+            int maxValue = 0;
+            if (!int.TryParse(minText, out minValue))
             {
                 return false;
             }
-            if (!int.TryParse(str2, out num3))
+            if (!int.TryParse(maxText, out maxValue))
             {
                 return false;
             }
-            return ((val >= result) && (val <= num3));
+            return ((val >= minValue) && (val <= maxValue));
         }
 
         /// <summary>
@@ -460,25 +460,25 @@ namespace GalvoNor.FunctionDlg
 
         protected virtual void OnParameterReadComplete()
         {
-            if (this.w != null)
+            if (this.parameterReadComplete != null)
             {
-                this.w(this, new EventArgs());
+                this.parameterReadComplete(this, new EventArgs());
             }
         }
 
         protected virtual void OnParameterWriteComplete()
         {
-            if (this.x != null)
+            if (this.parameterWriteComplete != null)
             {
-                this.x(this, new EventArgs());
+                this.parameterWriteComplete(this, new EventArgs());
             }
         }
 
         protected virtual void OnParameterCommunicationError()
         {
-            if (this.y != null)
+            if (this.parameterCommunicationError != null)
             {
-                this.y(this, new EventArgs());
+                this.parameterCommunicationError(this, new EventArgs());
             }
         }
 

@@ -90,7 +90,7 @@ namespace GalvoNor.FunctionDlg
         /// <summary>
         /// Jagged string array; each row may have its own length.
         /// </summary>
-        private string[][] item;
+        private string[][] cbGroupItems;
 
         private string _pa43;
 
@@ -478,9 +478,9 @@ namespace GalvoNor.FunctionDlg
         /// </summary>
         private string errMsg;
 
-        private EventHandler w;
-        private EventHandler x;
-        private EventHandler y;
+        private EventHandler parameterReadComplete;
+        private EventHandler parameterWriteComplete;
+        private EventHandler parameterCommunicationError;
         #endregion
 
 
