@@ -552,8 +552,8 @@ namespace GalvoNor.FunctionDlg
 
                 PR64WriteData[1][pr64int - 1] = RegisterHexValue;
                 lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(RegisterHexValue, System.Globalization.NumberStyles.HexNumber).ToString();
-                // RiceSign is set only after the position word has been read as well.
-                RiceSign = true;
+                // EntryMatchesDrive is set only after the position word has been read as well.
+                EntryMatchesDrive = true;
             }
             #endregion
 
@@ -642,7 +642,7 @@ namespace GalvoNor.FunctionDlg
             if (Communication.PCtoDSP((7 + cycle), (cyc1 * 4) + 2, ref bDataToServo, 0, 8, out strECMessage, false))
             {
                 lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(strHH3, System.Globalization.NumberStyles.HexNumber).ToString();
-                RiceSign = true;
+                EntryMatchesDrive = true;
             }
             else
             {

@@ -163,14 +163,14 @@ namespace GalvoNor.FunctionDlg
 
             Control conInp7 = panel4.Controls[countfoucsindex];
             Button btnInp7 = conInp7 as Button;
-            // Type 0 and a raised RiceSign rewrite the label without the change marker; RiceSign
-            // is consumed once.
+            // Type 0 and a raised EntryMatchesDrive rewrite the label without the change marker;
+            // EntryMatchesDrive is consumed once.
             if (strTYPE == "0")
                 btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE;
-            else if (RiceSign)
+            else if (EntryMatchesDrive)
             {
                 btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE;
-                RiceSign = false;
+                EntryMatchesDrive = false;
             }
             else
             {

@@ -253,7 +253,7 @@ namespace GalvoNor.FunctionDlg
         /// <summary> 語言檔路徑 (underpanel 讀取) </summary>
         private string FilePATH;
         /// <summary> 目前路徑剛由驅動器讀寫過: 下一次切換不標記 "*" </summary>
-        private bool RiceSign;
+        private bool EntryMatchesDrive;
         /// <summary> 目前路徑編號 (1~63) </summary>
         private int CurrentFocus;
         /// <summary> 參數檔/驅動器的全部參數值 </summary>
