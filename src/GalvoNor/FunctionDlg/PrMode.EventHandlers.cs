@@ -369,7 +369,7 @@ namespace GalvoNor.FunctionDlg
         /// Only digits, backspace and '-' pass; the minus can still be typed anywhere, so values
         /// must still be parsed.
         /// </summary>
-        private void KeyPress(object sender, KeyPressEventArgs e)
+        private void NumberOnly_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == 8) return; //BackSpace
             if (e.KeyChar == 45) return; //Minus

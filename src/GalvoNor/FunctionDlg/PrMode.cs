@@ -545,7 +545,7 @@ namespace GalvoNor.FunctionDlg
                     tb_speedwrite[i * 16 + j].Tag = i.ToString();
 
                     tb_speedwrite[i * 16 + j].TextChanged +=new EventHandler(ColorChange_TextChanged);
-                    tb_speedwrite[i * 16 + j].KeyPress +=new KeyPressEventHandler(KeyPress);
+                    tb_speedwrite[i * 16 + j].KeyPress +=new KeyPressEventHandler(NumberOnly_KeyPress);
                     tb_speedwrite[i * 16 + j].Validating += new System.ComponentModel.CancelEventHandler(tb_Validating);
                 }
                 // Groups start collapsed, which matches the tight restacking below.
