@@ -788,10 +788,10 @@ namespace GalvoNor.FunctionDlg
                     }
 
                     #region 網路通訊Write
-                    int strHHHH1 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-                    int strHHHH3 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+                    int address1 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+                    int address2 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 
-                    if (Communication.PCtoDSP(strHHHH1, strHHHH3, ref bDataToServo, 0, 8, out strECMessage, false))
+                    if (Communication.PCtoDSP(address1, address2, ref bDataToServo, 0, 8, out strECMessage, false))
                     {
                         tb_PA06.ForeColor = tb_PA07.ForeColor = tb_PF86.ForeColor = tb_PF87.ForeColor = Color.Black;
                     }
@@ -825,10 +825,8 @@ namespace GalvoNor.FunctionDlg
                 byte[] bReadData = new byte[8];
                 int j, k;
                 #region 數位訊號轉換及網路通訊Write
-                int strwwww1 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-                j = strwwww1;
-                int strwwww3 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
-                k = strwwww3;
+                j = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+                k = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 
                 #region 網路通訊Write
 
