@@ -365,10 +365,10 @@ namespace GalvoNor.FunctionDlg
             cb_Home_ACC.SelectedIndex = int.Parse(HomeAndParameter_WriteData[3][3].Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
             cb_Home_DEC.SelectedIndex = int.Parse(HomeAndParameter_WriteData[3][3].Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
             cb_Home_DLY.SelectedIndex = int.Parse(HomeAndParameter_WriteData[3][3].Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-            int shit = int.Parse(HomeAndParameter_WriteData[3][3].Substring(0, 1), System.Globalization.NumberStyles.HexNumber);
+            int startFlag = int.Parse(HomeAndParameter_WriteData[3][3].Substring(0, 1), System.Globalization.NumberStyles.HexNumber);
 
             // Only a leading digit of 1 selects start. Any other value shows stop.
-            if (shit == 1)
+            if (startFlag == 1)
             {
                 rb_HomeStart.Checked = true;
             }
@@ -558,9 +558,9 @@ namespace GalvoNor.FunctionDlg
             #endregion
 
 
-            string shitData = btn_typemode.Text.ToString().Substring(3, 2);
+            string strPathNum = btn_typemode.Text.Substring(3, 2);
             // The controls are refreshed from the table only after both registers have been read.
-            PR64_Matrix2Control(shitData);
+            PR64_Matrix2Control(strPathNum);
 
             // Black text marks the boxes as matching the drive.
             tb1_bigdata.ForeColor = tb2_bigdata.ForeColor = tb8_bigdata_panelADD.ForeColor = tbA_bigdata.ForeColor = Color.Black;
