@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Media;
-
-using PLOT = System.Drawing.Point;
 #endregion
 
 namespace GalvoNor.FunctionDlg
