@@ -21,7 +21,7 @@ namespace GalvoNor.FunctionDlg
             // all-zero command word, an all-zero position word and switch figure "0".
             string typecho = cb_typechoose.Text.Substring(1, 1);
             string strToPen, strToACC, strToDEC, strToSPD, strToDLY;
-            string strToAlarm = "00000000"; //7的strAlarm不同
+            string strToCommand = "00000000"; //7的strToCommand不同
             string strToMark = "00000000";
             string strSwitchFigure = "0";//--> 0~9之交换格式 ff為不交換
             string jumppath = "0";
@@ -34,7 +34,7 @@ namespace GalvoNor.FunctionDlg
             {
                 #region PR mode 0
                 case "0":
-                    strToAlarm = "00000000";
+                    strToCommand = "00000000";
                     strSwitchFigure = "ff";
                     break;
                 #endregion
@@ -61,7 +61,7 @@ namespace GalvoNor.FunctionDlg
                     // Command word layout, as hex digits from the right: type, trigger bits, ACC,
                     // DEC, a fixed 0, DLY, then "00". For example, type 1, trigger 5, ACC 3, DEC 5
                     // and DLY 2 give "00205351".
-                    strToAlarm = "00" + strToDLY + "0" + strToDEC + strToACC + strToDITrigMode + typecho;
+                    strToCommand = "00" + strToDLY + "0" + strToDEC + strToACC + strToDITrigMode + typecho;
                     // The position box holds decimal text and is stored as hex, so 1000 becomes
                     // "3e8". A negative value gives eight two's-complement digits. A non-numeric
                     // entry throws before anything is sent.
@@ -105,7 +105,7 @@ namespace GalvoNor.FunctionDlg
 
                     // Same layout as type 1, except that the speed index takes the place of the
                     // fixed 0.
-                    strToAlarm = "00" + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtype + typecho;
+                    strToCommand = "00" + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtype + typecho;
 
                     #region 位置指令交換設定
                     // Absolute and relative types share the same bits. Relative adds 2, so for the
@@ -130,7 +130,7 @@ namespace GalvoNor.FunctionDlg
 
                     // Type 7 carries only the speed-mode bit and the delay. The ACC, DEC and speed
                     // digits are fixed at 0.
-                    strToAlarm = "00" + strToDLY + "000" + strTo7_SpeedMode + typecho;
+                    strToCommand = "00" + strToDLY + "000" + strTo7_SpeedMode + typecho;
 
                     // For type 7, the position word holds the jump target index in hex. jumpPath
                     // returns the same index in decimal.
@@ -168,7 +168,7 @@ namespace GalvoNor.FunctionDlg
                     // input number text and group+1, then the delay and mark mode below the top
                     // "0". cb_type8_number.Text is the two-digit item number, so the word has
                     // eight digits.
-                    strToAlarm = "0" + strToMarkMode + strToDLY + strToGroupStatus + strToInput1Type + strToProbeType + typecho;
+                    strToCommand = "0" + strToMarkMode + strToDLY + strToGroupStatus + strToInput1Type + strToProbeType + typecho;
                     #region 位置指令交換設定
                     strSwitchFigure = ((Convert.ToInt16(Radbtn8_opt2YES.Checked)) * 2 + Convert.ToInt16(Radbtn8_opt1YES.Checked)).ToString();
                     #endregion
@@ -221,7 +221,7 @@ namespace GalvoNor.FunctionDlg
                     strToMark = System.Convert.ToString(int.Parse(tbA_bigdata.Text), 16);
                     #endregion
 
-                    strToAlarm = "0" + strSP_Mode + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtypePA + typecho;
+                    strToCommand = "0" + strSP_Mode + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtypePA + typecho;
 
                     #region 位置指令交換設定
                     // The type A switch figure adds option 5 at weight 2, between option 2 (weight
@@ -232,7 +232,7 @@ namespace GalvoNor.FunctionDlg
                 #endregion
             }
             //回傳值
-            strwritedata = strToAlarm;
+            strwritedata = strToCommand;
             // Short hex strings are padded to the eight digits that the register write splits into
             // two halves.
             bigdata = strToMark.PadLeft(8, '0');
