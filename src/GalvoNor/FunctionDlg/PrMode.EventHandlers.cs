@@ -161,15 +161,15 @@ namespace GalvoNor.FunctionDlg
             PR64WriteData[0][countfoucsindex] = strWRITEDATA;
             PR64WriteData[1][countfoucsindex] = strBIGDATA;
 
-            Control conInp7 = panel4.Controls[countfoucsindex];
-            Button btnInp7 = conInp7 as Button;
+            Control entryControl = panel4.Controls[countfoucsindex];
+            Button entryButton = entryControl as Button;
             // Type 0 and a raised EntryMatchesDrive rewrite the label without the change marker;
             // EntryMatchesDrive is consumed once.
             if (strTYPE == "0")
-                btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE;
+                entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE;
             else if (EntryMatchesDrive)
             {
-                btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE;
+                entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE;
                 EntryMatchesDrive = false;
             }
             else
@@ -178,51 +178,51 @@ namespace GalvoNor.FunctionDlg
                 // button's right edge; an unknown font setting leaves the text unchanged.
                 if (tmepData1 != PR64WriteData[0][countfoucsindex] || tmepData2 != PR64WriteData[1][countfoucsindex])
                     if (Properties.Settings.Default.CurrentFont == "Regular")
-                        btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE + "           *";
+                        entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE + "           *";
                     else if (Properties.Settings.Default.CurrentFont == "Small")
-                        btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE + "                *";
+                        entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE + "                *";
                     else if (Properties.Settings.Default.CurrentFont == "Big")
-                        btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE + "                    *";
+                        entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE + "                    *";
             }
 
-            btnInp7.Tag = strJumpPath;
-            btnInp7.Refresh();
+            entryButton.Tag = strJumpPath;
+            entryButton.Refresh();
             
 
             switch (strSwitchFigure)
             {
                 case "0":
-                    btnInp7.ImageIndex = 0;
+                    entryButton.ImageIndex = 0;
                     break;
                 case "1":
-                    btnInp7.ImageIndex = 1;
+                    entryButton.ImageIndex = 1;
                     break;
                 case "2":
-                    btnInp7.ImageIndex = 2;
+                    entryButton.ImageIndex = 2;
                     break;
                 case "3":
-                    btnInp7.ImageIndex = 3;
+                    entryButton.ImageIndex = 3;
                     break;
                 case "4":
-                    btnInp7.ImageIndex = 4;
+                    entryButton.ImageIndex = 4;
                     break;
                 case "5":
-                    btnInp7.ImageIndex = 5;
+                    entryButton.ImageIndex = 5;
                     break;
                 case "6":
-                    btnInp7.ImageIndex = 6;
+                    entryButton.ImageIndex = 6;
                     break;
                 case "7":
-                    btnInp7.ImageIndex = 7;
+                    entryButton.ImageIndex = 7;
                     break;
                 case "8":
-                    btnInp7.ImageIndex = 8;
+                    entryButton.ImageIndex = 8;
                     break;
                 case "9":
-                    btnInp7.ImageIndex = 9;
+                    entryButton.ImageIndex = 9;
                     break;
                 case "ff":
-                    btnInp7.ImageKey = "(無)";
+                    entryButton.ImageKey = "(無)";
                     break;
             }
         }
@@ -385,42 +385,42 @@ namespace GalvoNor.FunctionDlg
         {
             for (int i = 0; i < 63; i++)//PR63
             {
-                Control conInp7 = panel4.Controls[i];
-                Button btnInp7 = conInp7 as Button;
+                Control entryControl = panel4.Controls[i];
+                Button entryButton = entryControl as Button;
                 // Character 7 is the type digit and character 6 the option digit; only the
                 // option's low two bits choose the icon, e.g. option 3 on type 2 gives 1*4+1 = 5.
                 string strSWITCH = PR64WriteData[0][i].Substring(7, 1);
-                btnInp7.Text = btnInp7.Text.Substring(0, 10) + strSWITCH;
+                entryButton.Text = entryButton.Text.Substring(0, 10) + strSWITCH;
                 // A type of A also adds 2 when data digit 1 is 4 or more, selecting the
                 // group/number icon set.
                 int MATRIXINDEX = int.Parse(PR64WriteData[0][i].Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                 switch (strSWITCH)
                 {
                     case "0":
-                        btnInp7.ImageKey = "(無)";
+                        entryButton.ImageKey = "(無)";
                         break;
                     case "1":
-                        btnInp7.ImageIndex =
+                        entryButton.ImageIndex =
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "2":
-                        btnInp7.ImageIndex =
+                        entryButton.ImageIndex =
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "3":
-                        btnInp7.ImageIndex =
+                        entryButton.ImageIndex =
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1)) + 2;
                         break;
                     case "7":
-                        btnInp7.ImageIndex =
+                        entryButton.ImageIndex =
                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1)) + 8;
-                        btnInp7.Tag = int.Parse(PR64WriteData[1][i], System.Globalization.NumberStyles.HexNumber);
+                        entryButton.Tag = int.Parse(PR64WriteData[1][i], System.Globalization.NumberStyles.HexNumber);
                         break;
                     case "8":
-                        btnInp7.ImageIndex =
+                        entryButton.ImageIndex =
                           int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
                           int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
@@ -429,7 +429,7 @@ namespace GalvoNor.FunctionDlg
                              int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
                              int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
                         imageValue = imageValue + (int.Parse(PR64WriteData[0][i].Substring(1, 1)) / 4) * 2;
-                        btnInp7.ImageIndex = imageValue;
+                        entryButton.ImageIndex = imageValue;
                         break;
                 }
             }
@@ -444,12 +444,12 @@ namespace GalvoNor.FunctionDlg
                 CurrentFocus = 1;
             else if (CurrentFocus >= 63)
                 CurrentFocus = 63;
-            Control conInp7 = panel4.Controls[CurrentFocus - 1];
-            if (conInp7 is Button)
+            Control entryControl = panel4.Controls[CurrentFocus - 1];
+            if (entryControl is Button)
             {
-                Button btnInp7 = conInp7 as Button;
-                btnInp7.PerformClick();
-                btnInp7.Focus();
+                Button entryButton = entryControl as Button;
+                entryButton.PerformClick();
+                entryButton.Focus();
             }
         }
 
@@ -462,12 +462,12 @@ namespace GalvoNor.FunctionDlg
                 CurrentFocus = 1;
             else if (CurrentFocus >= 63)
                 CurrentFocus = 63;
-            Control conInp7 = panel4.Controls[CurrentFocus - 1];
-            if (conInp7 is Button)
+            Control entryControl = panel4.Controls[CurrentFocus - 1];
+            if (entryControl is Button)
             {
-                Button btnInp7 = conInp7 as Button;
-                btnInp7.PerformClick();
-                btnInp7.Focus();
+                Button entryButton = entryControl as Button;
+                entryButton.PerformClick();
+                entryButton.Focus();
             }
         }
 
