@@ -265,8 +265,7 @@ namespace GalvoNor.FunctionDlg
             // Limit acceleration word: PL, NL, SPL and SNL fill digits 7 to 4 from the left, with
             // OVF at 2 and STP at 0. Digits 1 and 3 are always "0". Parameter_Matrix2Control reads
             // back these exact positions, so both methods must change together.
-            string HomeAndParameter_WriteData41 = STP_ACCchage + "0" + OFV_ACCchage + "0" + SNL_ACCchage + SPL_ACCchage + NL_ACCchage + PL_ACCchage;
-            HomeAndParameter_WriteData[1][4] = HomeAndParameter_WriteData41;
+            HomeAndParameter_WriteData[1][4] = STP_ACCchage + "0" + OFV_ACCchage + "0" + SNL_ACCchage + SPL_ACCchage + NL_ACCchage + PL_ACCchage;
 
             string EV1_ONchage = System.Convert.ToString(cb_EV1_ON.SelectedIndex, 16);
             string EV2_ONchage = System.Convert.ToString(cb_EV2_ON.SelectedIndex, 16);
@@ -275,15 +274,13 @@ namespace GalvoNor.FunctionDlg
 
             // The four event selections fill the low four digits, EV1 rightmost. Each index must
             // be 0 to 15 to stay one digit, because the reader takes digits 4 to 7.
-            string HomeAndParameter_WriteData51 = (EV4_ONchage + EV3_ONchage + EV2_ONchage + EV1_ONchage).PadLeft(8, '0');
-            HomeAndParameter_WriteData[1][5] = HomeAndParameter_WriteData51;
+            HomeAndParameter_WriteData[1][5] = (EV4_ONchage + EV3_ONchage + EV2_ONchage + EV1_ONchage).PadLeft(8, '0');
 
             string EV1_OFFchage = System.Convert.ToString(cb_EV1_OFF.SelectedIndex, 16);
             string EV2_OFFchage = System.Convert.ToString(cb_EV2_OFF.SelectedIndex, 16);
             string EV3_OFFchage = System.Convert.ToString(cb_EV3_OFF.SelectedIndex, 16);
             string EV4_OFFchage = System.Convert.ToString(cb_EV4_OFF.SelectedIndex, 16);
-            string HomeAndParameter_WriteData61 = (EV4_OFFchage + EV3_OFFchage + EV2_OFFchage + EV1_OFFchage).PadLeft(8, '0');
-            HomeAndParameter_WriteData[1][6] = HomeAndParameter_WriteData61;
+            HomeAndParameter_WriteData[1][6] = (EV4_OFFchage + EV3_OFFchage + EV2_OFFchage + EV1_OFFchage).PadLeft(8, '0');
         }
         #endregion
 
@@ -323,14 +320,12 @@ namespace GalvoNor.FunctionDlg
         {
             string PA04_Xchage, PA04_Ychage;
             string PA04_Zchage;
-            string HomeAndParameter_WriteData31;
             PA04_Xchage = cb_homePA04_X.SelectedIndex.ToString();
             PA04_Ychage = cb_homePA04_Y.SelectedIndex.ToString();
             PA04_Zchage = cb_homePA04_Z.SelectedIndex.ToString();
             // Here the indexes are written in decimal and read back as hex. They round-trip only
             // while each index is 0 to 9.
-            HomeAndParameter_WriteData31 = (PA04_Zchage + PA04_Ychage + PA04_Xchage).PadLeft(8, '0');
-            HomeAndParameter_WriteData[3][0] = HomeAndParameter_WriteData31;
+            HomeAndParameter_WriteData[3][0] = (PA04_Zchage + PA04_Ychage + PA04_Xchage).PadLeft(8, '0');
 
             HomeAndParameter_WriteData[3][1] = System.Convert.ToString(int.Parse(tb_Home_PA08.Text), 16);
             HomeAndParameter_WriteData[3][2] = System.Convert.ToString(int.Parse(tb_Home_PA09.Text), 16);
@@ -343,8 +338,7 @@ namespace GalvoNor.FunctionDlg
             DLYchg = System.Convert.ToString(cb_Home_DLY.SelectedIndex, 16);
             Trigchg = System.Convert.ToString(Convert.ToInt16(rb_HomeStart.Checked));
             // The start/stop flag is the leftmost digit. Digits 1 and 3 are fixed at "0".
-            string HomeAndParameter_WriteData32 = Trigchg + "0" + DLYchg + "0" + DECchg + ACCchg + PRichg;
-            HomeAndParameter_WriteData[3][3] = HomeAndParameter_WriteData32;
+            HomeAndParameter_WriteData[3][3] = Trigchg + "0" + DLYchg + "0" + DECchg + ACCchg + PRichg;
 
             HomeAndParameter_WriteData[3][4] = System.Convert.ToString(int.Parse(tb_Homebigdata_PE02.Text), 16);
 
@@ -448,8 +442,7 @@ namespace GalvoNor.FunctionDlg
             }
             for (i = 32; i < 48; i++)
             {
-                int Temp; Temp = (int)Decimal.Parse(tb_speedwrite[i].Text);
-                strRegisterData[i] = Temp.ToString("X8");
+                strRegisterData[i] = ((int)Decimal.Parse(tb_speedwrite[i].Text)).ToString("X8");
             }
             #endregion
 
@@ -556,9 +549,8 @@ namespace GalvoNor.FunctionDlg
             #endregion
 
 
-            string strPathNum = btn_typemode.Text.Substring(3, 2);
             // The controls are refreshed from the table only after both registers have been read.
-            PR64_Matrix2Control(strPathNum);
+            PR64_Matrix2Control(btn_typemode.Text.Substring(3, 2));
 
             // Black text marks the boxes as matching the drive.
             tb1_bigdata.ForeColor = tb2_bigdata.ForeColor = tb8_bigdata_panelADD.ForeColor = tbA_bigdata.ForeColor = Color.Black;

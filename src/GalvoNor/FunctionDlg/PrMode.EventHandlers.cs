@@ -161,8 +161,7 @@ namespace GalvoNor.FunctionDlg
             PR64WriteData[0][countfoucsindex] = strWRITEDATA;
             PR64WriteData[1][countfoucsindex] = strBIGDATA;
 
-            Control entryControl = panel4.Controls[countfoucsindex];
-            Button entryButton = entryControl as Button;
+            Button entryButton = panel4.Controls[countfoucsindex] as Button;
             // Type 0 and a raised EntryMatchesDrive rewrite the label without the change marker;
             // EntryMatchesDrive is consumed once.
             if (strTYPE == "0")
@@ -385,8 +384,7 @@ namespace GalvoNor.FunctionDlg
         {
             for (int i = 0; i < 63; i++)//PR63
             {
-                Control entryControl = panel4.Controls[i];
-                Button entryButton = entryControl as Button;
+                Button entryButton = panel4.Controls[i] as Button;
                 // Character 7 is the type digit and character 6 the option digit; only the
                 // option's low two bits choose the icon, e.g. option 3 on type 2 gives 1*4+1 = 5.
                 string strSWITCH = PR64WriteData[0][i].Substring(7, 1);

@@ -505,8 +505,7 @@ namespace GalvoNor.FunctionDlg
             Speedtime_Matrix2Control();
             Parameter_Matrix2Control();
             Home_Matrix2Control();
-            string strPathNum = btn_typemode.Text.Substring(3, 2);
-            PR64_Matrix2Control(strPathNum);
+            PR64_Matrix2Control(btn_typemode.Text.Substring(3, 2));
         }
 
 
