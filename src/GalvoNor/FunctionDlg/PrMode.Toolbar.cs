@@ -213,8 +213,7 @@ namespace GalvoNor.FunctionDlg
                     // off again by keeping the first eleven characters.
                     for (int i = 0; i < 63; i++)
                     {
-                        Control c1 = panel4.Controls[i] as Control;
-                        Button c = c1 as Button;
+                        Button c = panel4.Controls[i] as Button;
                         if (c.ImageIndex >= 0 && c.ImageIndex <= 9)
                         {
                             c.Text = c.Text + "           *";
@@ -402,8 +401,7 @@ namespace GalvoNor.FunctionDlg
             // Strips the "*" markers added when a file was opened.
             for (int i = 0; i < 63; i++)
             {
-                Control c1 = panel4.Controls[i] as Control;
-                Button c = c1 as Button;
+                Button c = panel4.Controls[i] as Button;
                 if (c.ImageIndex >= 0 && c.ImageIndex <= 9)
                 {
                     c.Text = c.Text.Substring(0, 11);
@@ -433,8 +431,7 @@ namespace GalvoNor.FunctionDlg
             tb1_bigdata.Text = tb2_bigdata.Text = tb8_bigdata_panelADD.Text = tbA_bigdata.Text = "0";
             for (int i = 0; i < 63; i++)
             {
-                Control c1 = panel4.Controls[i] as Control;
-                Button c = c1 as Button;
+                Button c = panel4.Controls[i] as Button;
                 // Keeps the first ten characters of each button label and sets the last to "0".
                 // Tag 0 and the "(無)" image key clear any mark.
                 c.Text = c.Text.Substring(0, 10) + "0";
@@ -521,16 +518,15 @@ namespace GalvoNor.FunctionDlg
             // reset to black.
             for (int i = 0; i < panel_48pen.Controls.Count; i++)
             {
-                Control c1 = panel_48pen.Controls[i] as Control;
+                Control c1 = panel_48pen.Controls[i];
                 if (c1 is Panel)
                 {
                     for (int j = 0; j < c1.Controls.Count; j++)
                     {
-                        Control c2 = c1.Controls[j] as Control;
+                        Control c2 = c1.Controls[j];
                         if (c2 is Label)
                         {
-                            Control cc = c2.Controls[0] as Control;
-                            cc.ForeColor = Color.Black;
+                            c2.Controls[0].ForeColor = Color.Black;
                         }
                     }
                 }
