@@ -611,14 +611,14 @@ namespace GalvoNor.FunctionDlg
                         // checks opt1YES, opt2No and opt3PPS.
                         ulong intOPT1 = ulong.Parse(strDATA.Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                         RadioButton[] rad1ps = { Radbtn1_opt1No, Radbtn1_opt1YES, Radbtn1_opt2No, Radbtn1_opt2YES, Radbtn1_opt3rpm, Radbtn1_opt3PPS };
-                        ulong bitLength1 = 0x0001;
+                        ulong bitMask1 = 0x0001;
                         for (int i = 0; i < 3; i++)
                         {
-                            if ((intOPT1 & bitLength1) != 0)
+                            if ((intOPT1 & bitMask1) != 0)
                                 rad1ps[2 * i + 1].Checked = true;
                             else
                                 rad1ps[2 * i].Checked = true;
-                            bitLength1 = bitLength1 << 1;
+                            bitMask1 = bitMask1 << 1;
                         }
                         int int11 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
                         cb1_16PenACC.SelectedIndex =int11;
