@@ -620,14 +620,11 @@ namespace GalvoNor.FunctionDlg
                                 rad1ps[2 * i].Checked = true;
                             bitMask1 = bitMask1 << 1;
                         }
-                        int int11 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb1_16PenACC.SelectedIndex =int11;
+                        cb1_16PenACC.SelectedIndex = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int12 = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);                   
-                        cb1_16PenDEC .SelectedIndex =int12;
+                        cb1_16PenDEC.SelectedIndex = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int13 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb1_16PenDLY.SelectedIndex = int13;
+                        cb1_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                         tb1_bigdata.Text = (int.Parse(PR64WriteData[1][int.Parse(PR64_index) - 1], System.Globalization.NumberStyles.HexNumber)).ToString();
                         break;
                     case 2: // Type 2, 3
@@ -641,17 +638,13 @@ namespace GalvoNor.FunctionDlg
                         rad2ps[(intOPT2 % 4 / 2) + 2].Checked = true;
                         rad2ps[intOPT2 / 4 + 4].Checked = true;
 
-                        int int21 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenACC.SelectedIndex = int21;
+                        cb2_16PenACC.SelectedIndex = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int22 = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenDEC.SelectedIndex = int22;
+                        cb2_16PenDEC.SelectedIndex = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int23 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenDLY.SelectedIndex = int23;
+                        cb2_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int24 = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenSPD.SelectedIndex = int24;
+                        cb2_16PenSPD.SelectedIndex = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
 
                         tb2_bigdata.Text = (int.Parse(PR64WriteData[1][int.Parse(PR64_index) - 1], System.Globalization.NumberStyles.HexNumber)).ToString();
                         break;
@@ -659,8 +652,7 @@ namespace GalvoNor.FunctionDlg
                         ulong intOPT7 = ulong.Parse(strDATA.Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                         var rad7ps = new RadioButton[] { Radbtn7_opt1No, Radbtn7_opt1YES };
                         rad7ps[intOPT7 % 2].Checked = true;
-                        int int71 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb7_16PenDLY.SelectedIndex = int71;
+                        cb7_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                         try
                         {
                             // An out-of-range data value throws here; the inner catch warns and
@@ -714,8 +706,7 @@ namespace GalvoNor.FunctionDlg
                             GlobalVariable.IsStopTickEvent = false;
                         }
                         
-                        int int82 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb8_16PenDLY.SelectedIndex = int82;
+                        cb8_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
 
                         int int83 = int.Parse(strDATA.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);
                         // Digit 1 divided by 4 picks the data mode, e.g. 0-3 give plain value and
@@ -744,17 +735,13 @@ namespace GalvoNor.FunctionDlg
                         radAps[intOPTA % 4 / 2 + 2].Checked = true;
                         radAps[intOPTA / 4 + 4].Checked = true;
 
-                        int intA1 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenACC.SelectedIndex = intA1;
+                        cbA_16PenACC.SelectedIndex = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
             
-                        int intA2 = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenDEC.SelectedIndex = intA2;
+                        cbA_16PenDEC.SelectedIndex = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
         
-                        int intA3 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenDLY.SelectedIndex = intA3;
+                        cbA_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                         
-                        int intA4 = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenSPD.SelectedIndex = intA4;
+                        cbA_16PenSPD.SelectedIndex = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
 
                         ulong intOPTA0 = ulong.Parse(strDATA.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);
 
