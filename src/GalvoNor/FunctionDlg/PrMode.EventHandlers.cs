@@ -391,7 +391,7 @@ namespace GalvoNor.FunctionDlg
                 entryButton.Text = entryButton.Text.Substring(0, 10) + strSWITCH;
                 // A type of A also adds 2 when data digit 1 is 4 or more, selecting the
                 // group/number icon set.
-                int MATRIXINDEX = int.Parse(PR64WriteData[0][i].Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
+                int intOPT = int.Parse(PR64WriteData[0][i].Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                 switch (strSWITCH)
                 {
                     case "0":
@@ -399,33 +399,33 @@ namespace GalvoNor.FunctionDlg
                         break;
                     case "1":
                         entryButton.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "2":
                         entryButton.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "3":
                         entryButton.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1)) + 2;
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1)) + 2;
                         break;
                     case "7":
                         entryButton.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1)) + 8;
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1)) + 8;
                         entryButton.Tag = int.Parse(PR64WriteData[1][i], System.Globalization.NumberStyles.HexNumber);
                         break;
                     case "8":
                         entryButton.ImageIndex =
-                          int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
-                          int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                          int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
+                          int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "A":
                         int imageValue =
-                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
-                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                             int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
+                             int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         imageValue = imageValue + (int.Parse(PR64WriteData[0][i].Substring(1, 1)) / 4) * 2;
                         entryButton.ImageIndex = imageValue;
                         break;
