@@ -430,14 +430,14 @@ namespace GalvoNor.FunctionDlg
                     // the fonts set above.
                     for (int i=0;i<this.Controls.Count;i++)
                     {
-                        Control cbobox=this.Controls[i];
-                        if (cbobox is ComboBox || cbobox is RadioButton)
+                        Control control=this.Controls[i];
+                        if (control is ComboBox || control is RadioButton)
 	                    {
-                            cbobox.Font=new Font("Arial",8,FontStyle.Regular);
+                            control.Font=new Font("Arial",8,FontStyle.Regular);
 	                    }
-                        else if (cbobox is Panel || cbobox is SplitContainer || cbobox is TabControl || cbobox is TabPage)
+                        else if (control is Panel || control is SplitContainer || control is TabControl || control is TabPage)
                         {
-                            underpanel2(cbobox);
+                            underpanel2(control);
                         }
                     }
                     #endregion
