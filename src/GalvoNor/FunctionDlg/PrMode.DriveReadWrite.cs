@@ -390,7 +390,7 @@ namespace GalvoNor.FunctionDlg
             for (i = 0; i < tb_speedwrite.Length; i++)
             {
                 // Each read returns eight ASCII hex characters for one 32-bit register.
-                if (Communication.DSPtoPC(8, (int)WLoad1_speed[i], ref bReadData, 0, 8, out strECMessage, false))
+                if (Communication.DSPtoPC(8, (int)tb_speedwrite_Offset[i], ref bReadData, 0, 8, out strECMessage, false))
                 {
                     string strTemp; strTemp = System.Text.Encoding.ASCII.GetString(bReadData);
                     // The drive sends the low 16-bit half first, so the halves are swapped into
@@ -467,7 +467,7 @@ namespace GalvoNor.FunctionDlg
                 }
                 // On the first failed write the loop stops. Registers before that point already
                 // hold new values; those after it do not.
-                if (Communication.PCtoDSP(8, (int)WLoad1_speed[i], ref bDataToServo, 0, 8, out strECMessage, false))
+                if (Communication.PCtoDSP(8, (int)tb_speedwrite_Offset[i], ref bDataToServo, 0, 8, out strECMessage, false))
                 {
                     tb_speedwrite[i].ForeColor = Color.Black;
                 }

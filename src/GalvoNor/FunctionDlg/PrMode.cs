@@ -177,7 +177,7 @@ namespace GalvoNor.FunctionDlg
             /// <summary>
             /// Type 8 異動(不可異動) PA :4A,4B,... , Thread Flag :87,97,...
             /// </summary>
-            private short[] WLoad1_speed=new short[]{
+            private short[] tb_speedwrite_Offset=new short[]{
                                                 96, 98, 100,102, 104, 106, 108, 110,
                                                 112, 114, 116, 118, 120, 122, 124, 126,
                                                 128, 130, 132, 134, 136, 138, 140, 142,
