@@ -580,10 +580,10 @@ namespace GalvoNor.FunctionDlg
 
             #region 網路通訊Write
 
-            string strHH2, strHH3; strHH2 = PR64WriteData[0][pr64int - 1];
+            string writedata, bigdata; writedata = PR64WriteData[0][pr64int - 1];
             // Parsing and reformatting as X8 turns any position string into exactly eight
             // upper-case digits for the two-half split.
-            strHH3 = (int.Parse(PR64WriteData[1][pr64int - 1], System.Globalization.NumberStyles.HexNumber)).ToString("X8");
+            bigdata = (int.Parse(PR64WriteData[1][pr64int - 1], System.Globalization.NumberStyles.HexNumber)).ToString("X8");
 
             bDataToServo = new byte[14];
             bDataToServo[0] = 48; bDataToServo[1] = 48;
@@ -591,11 +591,11 @@ namespace GalvoNor.FunctionDlg
             bDataToServo[4] = 48; bDataToServo[5] = 52;
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 6] = (byte)strHH2[j + 4];
+                bDataToServo[j + 6] = (byte)writedata[j + 4];
             }
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 10] = (byte)strHH2[j];
+                bDataToServo[j + 10] = (byte)writedata[j];
             }
             // Same bank and offset mapping as the read: 49 paths per bank, 4 units per path.
             int cycle = pr64int / 49;
@@ -604,7 +604,7 @@ namespace GalvoNor.FunctionDlg
             if (Communication.PCtoDSP((7 + cycle), (cyc1 * 4) + 0, ref bDataToServo, 0, 8, out strECMessage, false))
             {
                 tb1_bigdata.ForeColor = tb2_bigdata.ForeColor = tb8_bigdata_panelADD.ForeColor = tbA_bigdata.ForeColor = Color.Black;
-                lab_PE03.Text = lab_PE03.Text.Substring(0, 5) + "0x" + strHH2;
+                lab_PE03.Text = lab_PE03.Text.Substring(0, 5) + "0x" + writedata;
             }
             else
             {
@@ -623,15 +623,15 @@ namespace GalvoNor.FunctionDlg
             bDataToServo[4] = 48; bDataToServo[5] = 52;
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 6] = (byte)strHH3[j + 4];
+                bDataToServo[j + 6] = (byte)bigdata[j + 4];
             }
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 10] = (byte)strHH3[j];
+                bDataToServo[j + 10] = (byte)bigdata[j];
             }
             if (Communication.PCtoDSP((7 + cycle), (cyc1 * 4) + 2, ref bDataToServo, 0, 8, out strECMessage, false))
             {
-                lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(strHH3, System.Globalization.NumberStyles.HexNumber).ToString();
+                lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(bigdata, System.Globalization.NumberStyles.HexNumber).ToString();
                 EntryMatchesDrive = true;
             }
             else
@@ -762,7 +762,7 @@ namespace GalvoNor.FunctionDlg
                 {
                     // Values are padded to eight digits so that each half fills exactly four
                     // bytes.
-                    string strHHHH2 = HomeAndParameter_WriteData[1][i].PadLeft(8, '0');
+                    string data = HomeAndParameter_WriteData[1][i].PadLeft(8, '0');
 
                     byte[] bDataToServo = new byte[14];
                     bDataToServo[0] = 48; bDataToServo[1] = 48;
@@ -770,11 +770,11 @@ namespace GalvoNor.FunctionDlg
                     bDataToServo[4] = 48; bDataToServo[5] = 52;
                     for (int j = 0; j < 4; j++)
                     {
-                        bDataToServo[j + 6] = (byte)strHHHH2[j + 4];
+                        bDataToServo[j + 6] = (byte)data[j + 4];
                     }
                     for (int j = 0; j < 4; j++)
                     {
-                        bDataToServo[j + 10] = (byte)strHHHH2[j];
+                        bDataToServo[j + 10] = (byte)data[j];
                     }
 
                     #region 網路通訊Write
