@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Media;
-
-using PLOT = System.Drawing.Point;
 #endregion
 
 namespace GalvoNor.FunctionDlg
@@ -23,7 +21,7 @@ namespace GalvoNor.FunctionDlg
             // all-zero command word, an all-zero position word and switch figure "0".
             string typecho = cb_typechoose.Text.Substring(1, 1);
             string strToPen, strToACC, strToDEC, strToSPD, strToDLY;
-            string strToAlarm = "00000000"; //7的strAlarm不同
+            string strToCommand = "00000000"; //7的strToCommand不同
             string strToMark = "00000000";
             string strSwitchFigure = "0";//--> 0~9之交换格式 ff為不交換
             string jumppath = "0";
@@ -36,7 +34,7 @@ namespace GalvoNor.FunctionDlg
             {
                 #region PR mode 0
                 case "0":
-                    strToAlarm = "00000000";
+                    strToCommand = "00000000";
                     strSwitchFigure = "ff";
                     break;
                 #endregion
@@ -63,7 +61,7 @@ namespace GalvoNor.FunctionDlg
                     // Command word layout, as hex digits from the right: type, trigger bits, ACC,
                     // DEC, a fixed 0, DLY, then "00". For example, type 1, trigger 5, ACC 3, DEC 5
                     // and DLY 2 give "00205351".
-                    strToAlarm = "00" + strToDLY + "0" + strToDEC + strToACC + strToDITrigMode + typecho;
+                    strToCommand = "00" + strToDLY + "0" + strToDEC + strToACC + strToDITrigMode + typecho;
                     // The position box holds decimal text and is stored as hex, so 1000 becomes
                     // "3e8". A negative value gives eight two's-complement digits. A non-numeric
                     // entry throws before anything is sent.
@@ -107,7 +105,7 @@ namespace GalvoNor.FunctionDlg
 
                     // Same layout as type 1, except that the speed index takes the place of the
                     // fixed 0.
-                    strToAlarm = "00" + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtype + typecho;
+                    strToCommand = "00" + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtype + typecho;
 
                     #region 位置指令交換設定
                     // Absolute and relative types share the same bits. Relative adds 2, so for the
@@ -132,7 +130,7 @@ namespace GalvoNor.FunctionDlg
 
                     // Type 7 carries only the speed-mode bit and the delay. The ACC, DEC and speed
                     // digits are fixed at 0.
-                    strToAlarm = "00" + strToDLY + "000" + strTo7_SpeedMode + typecho;
+                    strToCommand = "00" + strToDLY + "000" + strTo7_SpeedMode + typecho;
 
                     // For type 7, the position word holds the jump target index in hex. jumpPath
                     // returns the same index in decimal.
@@ -170,7 +168,7 @@ namespace GalvoNor.FunctionDlg
                     // input number text and group+1, then the delay and mark mode below the top
                     // "0". cb_type8_number.Text is the two-digit item number, so the word has
                     // eight digits.
-                    strToAlarm = "0" + strToMarkMode + strToDLY + strToGroupStatus + strToInput1Type + strToProbeType + typecho;
+                    strToCommand = "0" + strToMarkMode + strToDLY + strToGroupStatus + strToInput1Type + strToProbeType + typecho;
                     #region 位置指令交換設定
                     strSwitchFigure = ((Convert.ToInt16(Radbtn8_opt2YES.Checked)) * 2 + Convert.ToInt16(Radbtn8_opt1YES.Checked)).ToString();
                     #endregion
@@ -223,7 +221,7 @@ namespace GalvoNor.FunctionDlg
                     strToMark = System.Convert.ToString(int.Parse(tbA_bigdata.Text), 16);
                     #endregion
 
-                    strToAlarm = "0" + strSP_Mode + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtypePA + typecho;
+                    strToCommand = "0" + strSP_Mode + strToDLY + strToSPD + strToDEC + strToACC + strToImDOtypePA + typecho;
 
                     #region 位置指令交換設定
                     // The type A switch figure adds option 5 at weight 2, between option 2 (weight
@@ -234,7 +232,7 @@ namespace GalvoNor.FunctionDlg
                 #endregion
             }
             //回傳值
-            strwritedata = strToAlarm;
+            strwritedata = strToCommand;
             // Short hex strings are padded to the eight digits that the register write splits into
             // two halves.
             bigdata = strToMark.PadLeft(8, '0');
@@ -267,8 +265,7 @@ namespace GalvoNor.FunctionDlg
             // Limit acceleration word: PL, NL, SPL and SNL fill digits 7 to 4 from the left, with
             // OVF at 2 and STP at 0. Digits 1 and 3 are always "0". Parameter_Matrix2Control reads
             // back these exact positions, so both methods must change together.
-            string HomeAndParameter_WriteData41 = STP_ACCchage + "0" + OFV_ACCchage + "0" + SNL_ACCchage + SPL_ACCchage + NL_ACCchage + PL_ACCchage;
-            HomeAndParameter_WriteData[1][4] = HomeAndParameter_WriteData41;
+            HomeAndParameter_WriteData[1][4] = STP_ACCchage + "0" + OFV_ACCchage + "0" + SNL_ACCchage + SPL_ACCchage + NL_ACCchage + PL_ACCchage;
 
             string EV1_ONchage = System.Convert.ToString(cb_EV1_ON.SelectedIndex, 16);
             string EV2_ONchage = System.Convert.ToString(cb_EV2_ON.SelectedIndex, 16);
@@ -277,15 +274,13 @@ namespace GalvoNor.FunctionDlg
 
             // The four event selections fill the low four digits, EV1 rightmost. Each index must
             // be 0 to 15 to stay one digit, because the reader takes digits 4 to 7.
-            string HomeAndParameter_WriteData51 = (EV4_ONchage + EV3_ONchage + EV2_ONchage + EV1_ONchage).PadLeft(8, '0');
-            HomeAndParameter_WriteData[1][5] = HomeAndParameter_WriteData51;
+            HomeAndParameter_WriteData[1][5] = (EV4_ONchage + EV3_ONchage + EV2_ONchage + EV1_ONchage).PadLeft(8, '0');
 
             string EV1_OFFchage = System.Convert.ToString(cb_EV1_OFF.SelectedIndex, 16);
             string EV2_OFFchage = System.Convert.ToString(cb_EV2_OFF.SelectedIndex, 16);
             string EV3_OFFchage = System.Convert.ToString(cb_EV3_OFF.SelectedIndex, 16);
             string EV4_OFFchage = System.Convert.ToString(cb_EV4_OFF.SelectedIndex, 16);
-            string HomeAndParameter_WriteData61 = (EV4_OFFchage + EV3_OFFchage + EV2_OFFchage + EV1_OFFchage).PadLeft(8, '0');
-            HomeAndParameter_WriteData[1][6] = HomeAndParameter_WriteData61;
+            HomeAndParameter_WriteData[1][6] = (EV4_OFFchage + EV3_OFFchage + EV2_OFFchage + EV1_OFFchage).PadLeft(8, '0');
         }
         #endregion
 
@@ -325,14 +320,12 @@ namespace GalvoNor.FunctionDlg
         {
             string PA04_Xchage, PA04_Ychage;
             string PA04_Zchage;
-            string HomeAndParameter_WriteData31;
             PA04_Xchage = cb_homePA04_X.SelectedIndex.ToString();
             PA04_Ychage = cb_homePA04_Y.SelectedIndex.ToString();
             PA04_Zchage = cb_homePA04_Z.SelectedIndex.ToString();
             // Here the indexes are written in decimal and read back as hex. They round-trip only
             // while each index is 0 to 9.
-            HomeAndParameter_WriteData31 = (PA04_Zchage + PA04_Ychage + PA04_Xchage).PadLeft(8, '0');
-            HomeAndParameter_WriteData[3][0] = HomeAndParameter_WriteData31;
+            HomeAndParameter_WriteData[3][0] = (PA04_Zchage + PA04_Ychage + PA04_Xchage).PadLeft(8, '0');
 
             HomeAndParameter_WriteData[3][1] = System.Convert.ToString(int.Parse(tb_Home_PA08.Text), 16);
             HomeAndParameter_WriteData[3][2] = System.Convert.ToString(int.Parse(tb_Home_PA09.Text), 16);
@@ -345,8 +338,7 @@ namespace GalvoNor.FunctionDlg
             DLYchg = System.Convert.ToString(cb_Home_DLY.SelectedIndex, 16);
             Trigchg = System.Convert.ToString(Convert.ToInt16(rb_HomeStart.Checked));
             // The start/stop flag is the leftmost digit. Digits 1 and 3 are fixed at "0".
-            string HomeAndParameter_WriteData32 = Trigchg + "0" + DLYchg + "0" + DECchg + ACCchg + PRichg;
-            HomeAndParameter_WriteData[3][3] = HomeAndParameter_WriteData32;
+            HomeAndParameter_WriteData[3][3] = Trigchg + "0" + DLYchg + "0" + DECchg + ACCchg + PRichg;
 
             HomeAndParameter_WriteData[3][4] = System.Convert.ToString(int.Parse(tb_Homebigdata_PE02.Text), 16);
 
@@ -365,10 +357,10 @@ namespace GalvoNor.FunctionDlg
             cb_Home_ACC.SelectedIndex = int.Parse(HomeAndParameter_WriteData[3][3].Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
             cb_Home_DEC.SelectedIndex = int.Parse(HomeAndParameter_WriteData[3][3].Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
             cb_Home_DLY.SelectedIndex = int.Parse(HomeAndParameter_WriteData[3][3].Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-            int shit = int.Parse(HomeAndParameter_WriteData[3][3].Substring(0, 1), System.Globalization.NumberStyles.HexNumber);
+            int startFlag = int.Parse(HomeAndParameter_WriteData[3][3].Substring(0, 1), System.Globalization.NumberStyles.HexNumber);
 
             // Only a leading digit of 1 selects start. Any other value shows stop.
-            if (shit == 1)
+            if (startFlag == 1)
             {
                 rb_HomeStart.Checked = true;
             }
@@ -398,7 +390,7 @@ namespace GalvoNor.FunctionDlg
             for (i = 0; i < tb_speedwrite.Length; i++)
             {
                 // Each read returns eight ASCII hex characters for one 32-bit register.
-                if (Communication.DSPtoPC(8, (int)WLoad1_speed[i], ref bReadData, 0, 8, out strECMessage, false))
+                if (Communication.DSPtoPC(8, (int)tb_speedwrite_Offset[i], ref bReadData, 0, 8, out strECMessage, false))
                 {
                     string strTemp; strTemp = System.Text.Encoding.ASCII.GetString(bReadData);
                     // The drive sends the low 16-bit half first, so the halves are swapped into
@@ -450,8 +442,7 @@ namespace GalvoNor.FunctionDlg
             }
             for (i = 32; i < 48; i++)
             {
-                int Temp; Temp = (int)Decimal.Parse(tb_speedwrite[i].Text);
-                strRegisterData[i] = Temp.ToString("X8");
+                strRegisterData[i] = ((int)Decimal.Parse(tb_speedwrite[i].Text)).ToString("X8");
             }
             #endregion
 
@@ -476,7 +467,7 @@ namespace GalvoNor.FunctionDlg
                 }
                 // On the first failed write the loop stops. Registers before that point already
                 // hold new values; those after it do not.
-                if (Communication.PCtoDSP(8, (int)WLoad1_speed[i], ref bDataToServo, 0, 8, out strECMessage, false))
+                if (Communication.PCtoDSP(8, (int)tb_speedwrite_Offset[i], ref bDataToServo, 0, 8, out strECMessage, false))
                 {
                     tb_speedwrite[i].ForeColor = Color.Black;
                 }
@@ -552,15 +543,14 @@ namespace GalvoNor.FunctionDlg
 
                 PR64WriteData[1][pr64int - 1] = RegisterHexValue;
                 lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(RegisterHexValue, System.Globalization.NumberStyles.HexNumber).ToString();
-                // RiceSign is set only after the position word has been read as well.
-                RiceSign = true;
+                // EntryMatchesDrive is set only after the position word has been read as well.
+                EntryMatchesDrive = true;
             }
             #endregion
 
 
-            string shitData = btn_typemode.Text.ToString().Substring(3, 2);
             // The controls are refreshed from the table only after both registers have been read.
-            PR64_Matrix2Control(shitData);
+            PR64_Matrix2Control(btn_typemode.Text.Substring(3, 2));
 
             // Black text marks the boxes as matching the drive.
             tb1_bigdata.ForeColor = tb2_bigdata.ForeColor = tb8_bigdata_panelADD.ForeColor = tbA_bigdata.ForeColor = Color.Black;
@@ -590,10 +580,10 @@ namespace GalvoNor.FunctionDlg
 
             #region 網路通訊Write
 
-            string strHH2, strHH3; strHH2 = PR64WriteData[0][pr64int - 1];
+            string writedata, bigdata; writedata = PR64WriteData[0][pr64int - 1];
             // Parsing and reformatting as X8 turns any position string into exactly eight
             // upper-case digits for the two-half split.
-            strHH3 = (int.Parse(PR64WriteData[1][pr64int - 1], System.Globalization.NumberStyles.HexNumber)).ToString("X8");
+            bigdata = (int.Parse(PR64WriteData[1][pr64int - 1], System.Globalization.NumberStyles.HexNumber)).ToString("X8");
 
             bDataToServo = new byte[14];
             bDataToServo[0] = 48; bDataToServo[1] = 48;
@@ -601,11 +591,11 @@ namespace GalvoNor.FunctionDlg
             bDataToServo[4] = 48; bDataToServo[5] = 52;
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 6] = (byte)strHH2[j + 4];
+                bDataToServo[j + 6] = (byte)writedata[j + 4];
             }
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 10] = (byte)strHH2[j];
+                bDataToServo[j + 10] = (byte)writedata[j];
             }
             // Same bank and offset mapping as the read: 49 paths per bank, 4 units per path.
             int cycle = pr64int / 49;
@@ -614,7 +604,7 @@ namespace GalvoNor.FunctionDlg
             if (Communication.PCtoDSP((7 + cycle), (cyc1 * 4) + 0, ref bDataToServo, 0, 8, out strECMessage, false))
             {
                 tb1_bigdata.ForeColor = tb2_bigdata.ForeColor = tb8_bigdata_panelADD.ForeColor = tbA_bigdata.ForeColor = Color.Black;
-                lab_PE03.Text = lab_PE03.Text.Substring(0, 5) + "0x" + strHH2;
+                lab_PE03.Text = lab_PE03.Text.Substring(0, 5) + "0x" + writedata;
             }
             else
             {
@@ -633,16 +623,16 @@ namespace GalvoNor.FunctionDlg
             bDataToServo[4] = 48; bDataToServo[5] = 52;
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 6] = (byte)strHH3[j + 4];
+                bDataToServo[j + 6] = (byte)bigdata[j + 4];
             }
             for (int j = 0; j < 4; j++)
             {
-                bDataToServo[j + 10] = (byte)strHH3[j];
+                bDataToServo[j + 10] = (byte)bigdata[j];
             }
             if (Communication.PCtoDSP((7 + cycle), (cyc1 * 4) + 2, ref bDataToServo, 0, 8, out strECMessage, false))
             {
-                lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(strHH3, System.Globalization.NumberStyles.HexNumber).ToString();
-                RiceSign = true;
+                lab_PE04.Text = lab_PE04.Text.Substring(0, 5) + int.Parse(bigdata, System.Globalization.NumberStyles.HexNumber).ToString();
+                EntryMatchesDrive = true;
             }
             else
             {
@@ -772,7 +762,7 @@ namespace GalvoNor.FunctionDlg
                 {
                     // Values are padded to eight digits so that each half fills exactly four
                     // bytes.
-                    string strHHHH2 = HomeAndParameter_WriteData[1][i].PadLeft(8, '0');
+                    string data = HomeAndParameter_WriteData[1][i].PadLeft(8, '0');
 
                     byte[] bDataToServo = new byte[14];
                     bDataToServo[0] = 48; bDataToServo[1] = 48;
@@ -780,18 +770,18 @@ namespace GalvoNor.FunctionDlg
                     bDataToServo[4] = 48; bDataToServo[5] = 52;
                     for (int j = 0; j < 4; j++)
                     {
-                        bDataToServo[j + 6] = (byte)strHHHH2[j + 4];
+                        bDataToServo[j + 6] = (byte)data[j + 4];
                     }
                     for (int j = 0; j < 4; j++)
                     {
-                        bDataToServo[j + 10] = (byte)strHHHH2[j];
+                        bDataToServo[j + 10] = (byte)data[j];
                     }
 
                     #region 網路通訊Write
-                    int strHHHH1 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-                    int strHHHH3 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+                    int address1 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+                    int address2 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 
-                    if (Communication.PCtoDSP(strHHHH1, strHHHH3, ref bDataToServo, 0, 8, out strECMessage, false))
+                    if (Communication.PCtoDSP(address1, address2, ref bDataToServo, 0, 8, out strECMessage, false))
                     {
                         tb_PA06.ForeColor = tb_PA07.ForeColor = tb_PF86.ForeColor = tb_PF87.ForeColor = Color.Black;
                     }
@@ -825,10 +815,8 @@ namespace GalvoNor.FunctionDlg
                 byte[] bReadData = new byte[8];
                 int j, k;
                 #region 數位訊號轉換及網路通訊Write
-                int strwwww1 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-                j = strwwww1;
-                int strwwww3 = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
-                k = strwwww3;
+                j = int.Parse(HomeAndParameter_WriteData[0][i].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+                k = int.Parse(HomeAndParameter_WriteData[0][i].Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 
                 #region 網路通訊Write
 

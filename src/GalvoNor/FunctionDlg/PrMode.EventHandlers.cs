@@ -161,16 +161,15 @@ namespace GalvoNor.FunctionDlg
             PR64WriteData[0][countfoucsindex] = strWRITEDATA;
             PR64WriteData[1][countfoucsindex] = strBIGDATA;
 
-            Control conInp7 = panel4.Controls[countfoucsindex];
-            Button btnInp7 = conInp7 as Button;
-            // Type 0 and a raised RiceSign rewrite the label without the change marker; RiceSign
-            // is consumed once.
+            Button entryButton = panel4.Controls[countfoucsindex] as Button;
+            // Type 0 and a raised EntryMatchesDrive rewrite the label without the change marker;
+            // EntryMatchesDrive is consumed once.
             if (strTYPE == "0")
-                btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE;
-            else if (RiceSign)
+                entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE;
+            else if (EntryMatchesDrive)
             {
-                btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE;
-                RiceSign = false;
+                entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE;
+                EntryMatchesDrive = false;
             }
             else
             {
@@ -178,51 +177,51 @@ namespace GalvoNor.FunctionDlg
                 // button's right edge; an unknown font setting leaves the text unchanged.
                 if (tmepData1 != PR64WriteData[0][countfoucsindex] || tmepData2 != PR64WriteData[1][countfoucsindex])
                     if (Properties.Settings.Default.CurrentFont == "Regular")
-                        btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE + "           *";
+                        entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE + "           *";
                     else if (Properties.Settings.Default.CurrentFont == "Small")
-                        btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE + "                *";
+                        entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE + "                *";
                     else if (Properties.Settings.Default.CurrentFont == "Big")
-                        btnInp7.Text = btnInp7.Text.Substring(0, 10) + strTYPE + "                    *";
+                        entryButton.Text = entryButton.Text.Substring(0, 10) + strTYPE + "                    *";
             }
 
-            btnInp7.Tag = strJumpPath;
-            btnInp7.Refresh();
+            entryButton.Tag = strJumpPath;
+            entryButton.Refresh();
             
 
             switch (strSwitchFigure)
             {
                 case "0":
-                    btnInp7.ImageIndex = 0;
+                    entryButton.ImageIndex = 0;
                     break;
                 case "1":
-                    btnInp7.ImageIndex = 1;
+                    entryButton.ImageIndex = 1;
                     break;
                 case "2":
-                    btnInp7.ImageIndex = 2;
+                    entryButton.ImageIndex = 2;
                     break;
                 case "3":
-                    btnInp7.ImageIndex = 3;
+                    entryButton.ImageIndex = 3;
                     break;
                 case "4":
-                    btnInp7.ImageIndex = 4;
+                    entryButton.ImageIndex = 4;
                     break;
                 case "5":
-                    btnInp7.ImageIndex = 5;
+                    entryButton.ImageIndex = 5;
                     break;
                 case "6":
-                    btnInp7.ImageIndex = 6;
+                    entryButton.ImageIndex = 6;
                     break;
                 case "7":
-                    btnInp7.ImageIndex = 7;
+                    entryButton.ImageIndex = 7;
                     break;
                 case "8":
-                    btnInp7.ImageIndex = 8;
+                    entryButton.ImageIndex = 8;
                     break;
                 case "9":
-                    btnInp7.ImageIndex = 9;
+                    entryButton.ImageIndex = 9;
                     break;
                 case "ff":
-                    btnInp7.ImageKey = "(無)";
+                    entryButton.ImageKey = "(無)";
                     break;
             }
         }
@@ -369,7 +368,7 @@ namespace GalvoNor.FunctionDlg
         /// Only digits, backspace and '-' pass; the minus can still be typed anywhere, so values
         /// must still be parsed.
         /// </summary>
-        private void KeyPress(object sender, KeyPressEventArgs e)
+        private void NumberOnly_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == 8) return; //BackSpace
             if (e.KeyChar == 45) return; //Minus
@@ -385,51 +384,50 @@ namespace GalvoNor.FunctionDlg
         {
             for (int i = 0; i < 63; i++)//PR63
             {
-                Control conInp7 = panel4.Controls[i];
-                Button btnInp7 = conInp7 as Button;
+                Button entryButton = panel4.Controls[i] as Button;
                 // Character 7 is the type digit and character 6 the option digit; only the
                 // option's low two bits choose the icon, e.g. option 3 on type 2 gives 1*4+1 = 5.
                 string strSWITCH = PR64WriteData[0][i].Substring(7, 1);
-                btnInp7.Text = btnInp7.Text.Substring(0, 10) + strSWITCH;
+                entryButton.Text = entryButton.Text.Substring(0, 10) + strSWITCH;
                 // A type of A also adds 2 when data digit 1 is 4 or more, selecting the
                 // group/number icon set.
-                int MATRIXINDEX = int.Parse(PR64WriteData[0][i].Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
+                int intOPT = int.Parse(PR64WriteData[0][i].Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                 switch (strSWITCH)
                 {
                     case "0":
-                        btnInp7.ImageKey = "(無)";
+                        entryButton.ImageKey = "(無)";
                         break;
                     case "1":
-                        btnInp7.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                        entryButton.ImageIndex =
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "2":
-                        btnInp7.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                        entryButton.ImageIndex =
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "3":
-                        btnInp7.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1)) + 2;
+                        entryButton.ImageIndex =
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1)) + 2;
                         break;
                     case "7":
-                        btnInp7.ImageIndex =
-                            int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1)) + 8;
-                        btnInp7.Tag = int.Parse(PR64WriteData[1][i], System.Globalization.NumberStyles.HexNumber);
+                        entryButton.ImageIndex =
+                            int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1)) + 8;
+                        entryButton.Tag = int.Parse(PR64WriteData[1][i], System.Globalization.NumberStyles.HexNumber);
                         break;
                     case "8":
-                        btnInp7.ImageIndex =
-                          int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
-                          int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                        entryButton.ImageIndex =
+                          int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 2 +
+                          int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         break;
                     case "A":
                         int imageValue =
-                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
-                             int.Parse(Convert.ToString(MATRIXINDEX, 2).PadLeft(4, '0').Substring(3, 1));
+                             int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(2, 1)) * 4 +
+                             int.Parse(Convert.ToString(intOPT, 2).PadLeft(4, '0').Substring(3, 1));
                         imageValue = imageValue + (int.Parse(PR64WriteData[0][i].Substring(1, 1)) / 4) * 2;
-                        btnInp7.ImageIndex = imageValue;
+                        entryButton.ImageIndex = imageValue;
                         break;
                 }
             }
@@ -444,12 +442,12 @@ namespace GalvoNor.FunctionDlg
                 CurrentFocus = 1;
             else if (CurrentFocus >= 63)
                 CurrentFocus = 63;
-            Control conInp7 = panel4.Controls[CurrentFocus - 1];
-            if (conInp7 is Button)
+            Control entryControl = panel4.Controls[CurrentFocus - 1];
+            if (entryControl is Button)
             {
-                Button btnInp7 = conInp7 as Button;
-                btnInp7.PerformClick();
-                btnInp7.Focus();
+                Button entryButton = entryControl as Button;
+                entryButton.PerformClick();
+                entryButton.Focus();
             }
         }
 
@@ -462,12 +460,12 @@ namespace GalvoNor.FunctionDlg
                 CurrentFocus = 1;
             else if (CurrentFocus >= 63)
                 CurrentFocus = 63;
-            Control conInp7 = panel4.Controls[CurrentFocus - 1];
-            if (conInp7 is Button)
+            Control entryControl = panel4.Controls[CurrentFocus - 1];
+            if (entryControl is Button)
             {
-                Button btnInp7 = conInp7 as Button;
-                btnInp7.PerformClick();
-                btnInp7.Focus();
+                Button entryButton = entryControl as Button;
+                entryButton.PerformClick();
+                entryButton.Focus();
             }
         }
 
@@ -613,23 +611,20 @@ namespace GalvoNor.FunctionDlg
                         // checks opt1YES, opt2No and opt3PPS.
                         ulong intOPT1 = ulong.Parse(strDATA.Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                         RadioButton[] rad1ps = { Radbtn1_opt1No, Radbtn1_opt1YES, Radbtn1_opt2No, Radbtn1_opt2YES, Radbtn1_opt3rpm, Radbtn1_opt3PPS };
-                        ulong bitLength1 = 0x0001;
+                        ulong bitMask1 = 0x0001;
                         for (int i = 0; i < 3; i++)
                         {
-                            if ((intOPT1 & bitLength1) != 0)
+                            if ((intOPT1 & bitMask1) != 0)
                                 rad1ps[2 * i + 1].Checked = true;
                             else
                                 rad1ps[2 * i].Checked = true;
-                            bitLength1 = bitLength1 << 1;
+                            bitMask1 = bitMask1 << 1;
                         }
-                        int int11 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb1_16PenACC.SelectedIndex =int11;
+                        cb1_16PenACC.SelectedIndex = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int12 = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);                   
-                        cb1_16PenDEC .SelectedIndex =int12;
+                        cb1_16PenDEC.SelectedIndex = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int13 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb1_16PenDLY.SelectedIndex = int13;
+                        cb1_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                         tb1_bigdata.Text = (int.Parse(PR64WriteData[1][int.Parse(PR64_index) - 1], System.Globalization.NumberStyles.HexNumber)).ToString();
                         break;
                     case 2: // Type 2, 3
@@ -643,17 +638,13 @@ namespace GalvoNor.FunctionDlg
                         rad2ps[(intOPT2 % 4 / 2) + 2].Checked = true;
                         rad2ps[intOPT2 / 4 + 4].Checked = true;
 
-                        int int21 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenACC.SelectedIndex = int21;
+                        cb2_16PenACC.SelectedIndex = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int22 = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenDEC.SelectedIndex = int22;
+                        cb2_16PenDEC.SelectedIndex = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int23 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenDLY.SelectedIndex = int23;
+                        cb2_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
 
-                        int int24 = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb2_16PenSPD.SelectedIndex = int24;
+                        cb2_16PenSPD.SelectedIndex = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
 
                         tb2_bigdata.Text = (int.Parse(PR64WriteData[1][int.Parse(PR64_index) - 1], System.Globalization.NumberStyles.HexNumber)).ToString();
                         break;
@@ -661,8 +652,7 @@ namespace GalvoNor.FunctionDlg
                         ulong intOPT7 = ulong.Parse(strDATA.Substring(6, 1), System.Globalization.NumberStyles.HexNumber);
                         var rad7ps = new RadioButton[] { Radbtn7_opt1No, Radbtn7_opt1YES };
                         rad7ps[intOPT7 % 2].Checked = true;
-                        int int71 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb7_16PenDLY.SelectedIndex = int71;
+                        cb7_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                         try
                         {
                             // An out-of-range data value throws here; the inner catch warns and
@@ -716,8 +706,7 @@ namespace GalvoNor.FunctionDlg
                             GlobalVariable.IsStopTickEvent = false;
                         }
                         
-                        int int82 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cb8_16PenDLY.SelectedIndex = int82;
+                        cb8_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
 
                         int int83 = int.Parse(strDATA.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);
                         // Digit 1 divided by 4 picks the data mode, e.g. 0-3 give plain value and
@@ -746,17 +735,13 @@ namespace GalvoNor.FunctionDlg
                         radAps[intOPTA % 4 / 2 + 2].Checked = true;
                         radAps[intOPTA / 4 + 4].Checked = true;
 
-                        int intA1 = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenACC.SelectedIndex = intA1;
+                        cbA_16PenACC.SelectedIndex = int.Parse(strDATA.Substring(5, 1), System.Globalization.NumberStyles.HexNumber);
             
-                        int intA2 = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenDEC.SelectedIndex = intA2;
+                        cbA_16PenDEC.SelectedIndex = int.Parse(strDATA.Substring(4, 1), System.Globalization.NumberStyles.HexNumber);
         
-                        int intA3 = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenDLY.SelectedIndex = intA3;
+                        cbA_16PenDLY.SelectedIndex = int.Parse(strDATA.Substring(2, 1), System.Globalization.NumberStyles.HexNumber);
                         
-                        int intA4 = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
-                        cbA_16PenSPD.SelectedIndex = intA4;
+                        cbA_16PenSPD.SelectedIndex = int.Parse(strDATA.Substring(3, 1), System.Globalization.NumberStyles.HexNumber);
 
                         ulong intOPTA0 = ulong.Parse(strDATA.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);
 

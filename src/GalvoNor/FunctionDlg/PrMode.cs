@@ -177,7 +177,7 @@ namespace GalvoNor.FunctionDlg
             /// <summary>
             /// Type 8 異動(不可異動) PA :4A,4B,... , Thread Flag :87,97,...
             /// </summary>
-            private short[] WLoad1_speed=new short[]{
+            private short[] tb_speedwrite_Offset=new short[]{
                                                 96, 98, 100,102, 104, 106, 108, 110,
                                                 112, 114, 116, 118, 120, 122, 124, 126,
                                                 128, 130, 132, 134, 136, 138, 140, 142,
@@ -253,7 +253,7 @@ namespace GalvoNor.FunctionDlg
         /// <summary> 語言檔路徑 (underpanel 讀取) </summary>
         private string FilePATH;
         /// <summary> 目前路徑剛由驅動器讀寫過: 下一次切換不標記 "*" </summary>
-        private bool RiceSign;
+        private bool EntryMatchesDrive;
         /// <summary> 目前路徑編號 (1~63) </summary>
         private int CurrentFocus;
         /// <summary> 參數檔/驅動器的全部參數值 </summary>
@@ -430,14 +430,14 @@ namespace GalvoNor.FunctionDlg
                     // the fonts set above.
                     for (int i=0;i<this.Controls.Count;i++)
                     {
-                        Control cbobox=this.Controls[i];
-                        if (cbobox is ComboBox || cbobox is RadioButton)
+                        Control control=this.Controls[i];
+                        if (control is ComboBox || control is RadioButton)
 	                    {
-                            cbobox.Font=new Font("Arial",8,FontStyle.Regular);
+                            control.Font=new Font("Arial",8,FontStyle.Regular);
 	                    }
-                        else if (cbobox is Panel || cbobox is SplitContainer || cbobox is TabControl || cbobox is TabPage)
+                        else if (control is Panel || control is SplitContainer || control is TabControl || control is TabPage)
                         {
-                            underpanel2(cbobox);
+                            underpanel2(control);
                         }
                     }
                     #endregion
@@ -545,7 +545,7 @@ namespace GalvoNor.FunctionDlg
                     tb_speedwrite[i * 16 + j].Tag = i.ToString();
 
                     tb_speedwrite[i * 16 + j].TextChanged +=new EventHandler(ColorChange_TextChanged);
-                    tb_speedwrite[i * 16 + j].KeyPress +=new KeyPressEventHandler(KeyPress);
+                    tb_speedwrite[i * 16 + j].KeyPress +=new KeyPressEventHandler(NumberOnly_KeyPress);
                     tb_speedwrite[i * 16 + j].Validating += new System.ComponentModel.CancelEventHandler(tb_Validating);
                 }
                 // Groups start collapsed, which matches the tight restacking below.
