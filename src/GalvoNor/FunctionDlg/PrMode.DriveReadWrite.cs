@@ -371,7 +371,7 @@ namespace GalvoNor.FunctionDlg
         }
         #endregion
 
-        #region Speedtime により R come W speedtime event
+        #region Speedtime read and write events
         private void but_READ1_speedtime_Click(object sender, System.EventArgs e)
         {
 
