@@ -729,7 +729,7 @@ namespace GalvoNor.FunctionDlg
         }
         #endregion
 
-        #region Parameter control R come W evnet
+        #region Parameter control read and write events
         private void but_WRITE2_Parameter_Click(object sender, System.EventArgs e)
         {
             if (GlobalVariable.AsyncResult != null)
